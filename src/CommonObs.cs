@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An obstacle that uses ObstacleBase behaviour unchanged.
+/// </summary>
+public class CommonObs : ObstacleBase 
+{
+
+}
