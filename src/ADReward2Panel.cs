@@ -131,7 +131,7 @@ public class ADReward2Panel: BasePanel
                 break;
         }
         OnGet(propType1);
-        RewardPanel.Instance.InitData((int) propType1);
+        RewardPanel.Instance.InitData((int) propType1, 1);
 
         // The game only resumes, and this panel only closes, once the reward panel's callback
         // runs.
@@ -151,7 +151,7 @@ public class ADReward2Panel: BasePanel
                 break;
         }
         OnGet(propType2);
-        RewardPanel.Instance.InitData((int) propType2);
+        RewardPanel.Instance.InitData((int) propType2, 1);
 
         UIManager.Instance.ShowPanel(PanelType.RewardPanel, () => { MonoSingletonBase<GameController>.Instance.Resume(); base.OnCloseClick(); });
     }
@@ -194,7 +194,7 @@ public class ADReward2Panel: BasePanel
                     "type2",propType2.ToString());
                 OnGet(propType1);
                 OnGet(propType2);
-                RewardPanel.Instance.InitData(new int[]{(int)propType1,(int)propType2});
+                RewardPanel.Instance.InitData(new int[]{(int)propType1,(int)propType2}, new int[]{1,1});
                 UIManager.Instance.ShowPanel(PanelType.RewardPanel, () =>
                 {
                     // With free toy on, the roll change panel opens after rewards; Hide then skips

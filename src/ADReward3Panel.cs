@@ -115,7 +115,7 @@ public class ADReward3Panel:BasePanel
         List<PropType> tempList = new List<PropType>() { PropType.Magnet, PropType.Shield, PropType.DoubleEnergy, PropType.DoubleScore, PropType.Aircraft };
 
         // Aircraft is only offered in the Jungle scene.
-        if (SingletonBase<GameData>.Instance.CurRunSceneType != RunSceneType.Jungle)
+        if (SingletonBase<GameData>.Instance.CurRunSceneType != SceneType.Jungle)
         {
             tempList.Remove(PropType.Aircraft);
         }

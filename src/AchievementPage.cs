@@ -44,7 +44,7 @@ public class AchievementPage : BasePage
     public void ShowTween(float delay = 0f)
     {
         // Nothing animates while the task tab is the current one, and isShowPage stays as it was.
-        if (TaskPage.Instance.CurPageType == TaskPage.PageType.Task)
+        if (TaskPage.Instance.CurPageType == TaskPageType.MainLine)
         {
             return;
         }

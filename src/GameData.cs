@@ -292,7 +292,7 @@ public class GameData : SingletonBase<GameData>
             // Init.
             if (value != 0)
             {
-                dailyMgr.Check(DailyTaskType.SlidCrash);
+                dailyMgr.Check(DailyTaskType.SlidCrash, 1);
             }
         }
     }
@@ -308,7 +308,7 @@ public class GameData : SingletonBase<GameData>
             enterTransferGate = value;
             if (value != 0)
             {
-                dailyMgr.Check(DailyTaskType.EnterTransferGate);
+                dailyMgr.Check(DailyTaskType.EnterTransferGate, 1);
             }
         }
     }
@@ -324,7 +324,7 @@ public class GameData : SingletonBase<GameData>
             colletTreasure = value;
             if (value != 0)
             {
-                dailyMgr.Check(DailyTaskType.ColletTreasure);
+                dailyMgr.Check(DailyTaskType.ColletTreasure, 1);
             }
         }
     }
@@ -340,7 +340,7 @@ public class GameData : SingletonBase<GameData>
             useReborn = value;
             if (value != 0)
             {
-                dailyMgr.Check(DailyTaskType.UseReborn);
+                dailyMgr.Check(DailyTaskType.UseReborn, 1);
             }
         }
     }
@@ -384,7 +384,7 @@ public class GameData : SingletonBase<GameData>
         SingletonBase<DailyTaskCheckManager>.Instance.Check(DailyTaskType.NewHighRecord, Mathf.RoundToInt(ScoreCount));
 
         TaskCheckManager taskMgr = SingletonBase<TaskCheckManager>.Instance;
-        taskMgr.Check(TaskType.RunCount);
+        taskMgr.Check(TaskType.RunCount, 1);
         taskMgr.Check(TaskType.SkipRoadblocks, SkipRoadblocks);
         taskMgr.Check(TaskType.SingleColletScore, Mathf.RoundToInt(ScoreCount));
         taskMgr.Check(TaskType.CollectCoin, EnergyCount);
@@ -393,7 +393,7 @@ public class GameData : SingletonBase<GameData>
         taskMgr.Check(TaskType.EnterTransferGate, EnterTransferGate);
 
         AchievementCheckManager achieveMgr = SingletonBase<AchievementCheckManager>.Instance;
-        achieveMgr.Check(AchievementType.RunCount);
+        achieveMgr.Check(AchievementType.RunCount, 1);
         achieveMgr.Check(AchievementType.JumpCount, SkipRoadblocks);
         achieveMgr.Check(AchievementType.SlideCount, SlideThroughObstacle);
         achieveMgr.Check(AchievementType.KillCount, HitMonster);

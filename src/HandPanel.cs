@@ -110,9 +110,9 @@ public class HandPanel : MonoSingletonBase<HandPanel>
             case HandShowType.EquipPageWingUpgrade:
                 {
                     bool isCombineBtn = showType == HandShowType.EquipPagePlaneCombie || showType == HandShowType.EquipPageWingCombie;
-                    // Both plane variants map to PlanePage and both wing variants to WingPage. The
+                    // Both plane variants map to the Plane page and both wing variants to the Wing page. The
                     // page is shown first so GetHandBtn looks on the visible page.
-                    var pageType = (showType == HandShowType.EquipPagePlaneCombie || showType == HandShowType.EquipPagePlaneUpgrade) ? EquipPageType.PlanePage : EquipPageType.WingPage;
+                    var pageType = (showType == HandShowType.EquipPagePlaneCombie || showType == HandShowType.EquipPagePlaneUpgrade) ? EquipPageType.Plane : EquipPageType.Wing;
                     EquipPage.Instance.ShowPage(pageType);
                     var btn = EquipPage.Instance.GetHandBtn(isCombineBtn, pageType);
                     if (btn == null)

@@ -160,7 +160,7 @@ public class PlayerInputControllor : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.C))
         {
-            PlayerController.Instance.playerPropController.StartDoubleCoin();
+            PlayerController.Instance.playerPropController.StartDoubleCoin(false);
         }
         else if (Input.GetKeyDown(KeyCode.Space))
         {

@@ -360,7 +360,7 @@ public class PlayerMoveController : MonoBehaviour
             bool isGroundAndUp = IsPlayerGrounded() && jumpUpSpeed < 0;
             if (MonoSingletonBase<PlayerCamera>.Instance.curCameraType == PlayerCamera.CameraType.Fly && isGroundAndUp)
             {
-                RunSceneType runType = SingletonBase<GameData>.Instance.CurRunSceneType;
+                SceneType runType = SingletonBase<GameData>.Instance.CurRunSceneType;
                 MonoSingletonBase<PlayerCamera>.Instance.SetCameraType(PlayerCamera.CameraType.Run);
             }
 

@@ -102,7 +102,7 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
 
         // On wheel 1 outside the city scene, flight is swapped for double score after the draw, so
         // the odds and the slot index stay the same.
-        if (turnTableData.id == 1 && SingletonBase<GameData>.Instance.CurRunSceneType != RunSceneType.City)
+        if (turnTableData.id == 1 && SingletonBase<GameData>.Instance.CurRunSceneType != SceneType.City)
         {
             for (int i = 0; i < tempAwards.Count; i++)
             {

@@ -119,10 +119,9 @@ public class Util
         return "11+";
     }
 
-    public static T DeepCloneObject<T>(object obj)
+    public static T DeepCloneObject<T>(T obj)
     {
-        // Copies by a JSON round trip, so only members Newtonsoft.Json serializes survive; the
-        // result may be a different type T.
+        // Copies by a JSON round trip, so only members Newtonsoft.Json serializes survive.
         string str = JsonConvert.SerializeObject(obj);
         return JsonConvert.DeserializeObject<T>(str);
     }

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// 角色模型的根：CharacterShowManager 生成模型后填入它的挂点控制和动画控制。
+/// </summary>
+public class CharacterInstance : MonoBehaviour
+{
+    public PlayerTransformControl tranControl { get; set; }
+    public AnimatorManager animManager { get; set; }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Achievement progress, keyed by AchievementType name: the count reached and the reward level
+/// claimed for each, plus the achievement experience and level.
+/// </summary>
+public class PlayerAchievementData : IJsonData<PlayerAchievementData>
+{
+    public AchievementDataParam achievementData;
+
+    public Action<int> ExperienceChange;
+    public Action<int> LevelChange;
+
+    public PlayerAchievementData()
+    {
+        string data = InitData(nameof(PlayerAchievementData), isBinary: true);
+        achievementData = JsonConvert.DeserializeObject<AchievementDataParam>(data);
+    }
+
+    public void SaveData()
+    {
+        SaveData(JsonConvert.SerializeObject(achievementData));
+    }
+
+    public int Experience
+    {
+        get
+        {
+            return achievementData.experience;
+        }
+        set
+        {
+            achievementData.experience = value;
+            ExperienceChange?.Invoke(value);
+        }
+    }
+
+    /// <summary>
+    /// Achievement level, starting at 1 (the AchievementExperienceData row whose experience is
+    /// needed next).
+    /// </summary>
+    public int Level
+    {
+        get
+        {
+            return achievementData.level;
+        }
+        set
+        {
+            achievementData.level = value;
+            LevelChange?.Invoke(value);
+        }
+    }
+
+    public int GetCount(string achievementType)
+    {
+        int count;
+        achievementData.countDic.TryGetValue(achievementType, out count);
+        return count;
+    }
+
+    public void SetCount(string text, int count)
+    {
+        achievementData.countDic[text] = count;
+    }
+
+    public void AddCount(string text, int count)
+    {
+        achievementData.countDic[text] = GetCount(text) + count;
+    }
+
+    /// <summary>
+    /// Rewards claimed for this achievement; also the index of its next target.
+    /// </summary>
+    public int GetLevel(string achievementType)
+    {
+        int level;
+        achievementData.levelDic.TryGetValue(achievementType, out level);
+        return level;
+    }
+
+    public void AddLevel(string text, int value)
+    {
+        achievementData.levelDic[text] = GetLevel(text) + value;
+    }
+}
+
+public class AchievementDataParam
+{
+    public int experience;
+    public int level = 1;
+    public Dictionary<string, int> countDic = new Dictionary<string, int>();
+    public Dictionary<string, int> levelDic = new Dictionary<string, int>();
+}

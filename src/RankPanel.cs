@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Text;
+using MiniJSON;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// 排行榜: sends the player's best score to the rank server, then shows the best players and the
+/// players around this one. A player without a nickname is asked for one first; NickNamePanel then
+/// sends the update itself.
+/// </summary>
+public class RankPanel : BasePanel
+{
+    public static RankPanel Instance;
+
+    public TextMeshProUGUI myRankTxt;
+    public TextMeshProUGUI topTxt;
+    public TextMeshProUGUI nearTxt;
+
+    public override void Init()
+    {
+        base.Init();
+        Instance = this;
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        if (string.IsNullOrEmpty(SingletonBase<PlayerData>.Instance.NickName))
+        {
+            UIManager.Instance.ShowPanel(PanelType.NickNamePanel);
+        }
+        else
+        {
+            SendUpdateRequest();
+        }
+    }
+
+    public void SendUpdateRequest()
+    {
+        MonoSingletonBase<WaitForPanel>.Instance.Show();
+
+        Dictionary<string, object> values = new Dictionary<string, object>();
+        values.Add("packageName", SingletonBase<DeviceTool>.Instance.GetPackageName());
+        values.Add("userMark", SingletonBase<DeviceTool>.Instance.GetUserId());
+        values.Add("nickName", SingletonBase<PlayerData>.Instance.NickName);
+        values.Add("score", SingletonBase<PlayerData>.Instance.ScoreRecord);
+        MonoSingletonBase<HttpTool>.Instance.Get("update", values, OnUpdateFinished);
+    }
+
+    void OnUpdateFinished(string result)
+    {
+        if (!IsSuccess(result))
+        {
+            return;
+        }
+
+        Dictionary<string, object> values = new Dictionary<string, object>();
+        values.Add("userMark", SingletonBase<DeviceTool>.Instance.GetUserId());
+        values.Add("topCount", (int)SectionSettingData.Instance.topUserCount);
+        values.Add("nearCount", (int)SectionSettingData.Instance.nearUserCount);
+        MonoSingletonBase<HttpTool>.Instance.Get("rank", values, OnRankFinished);
+    }
+
+    void OnRankFinished(string result)
+    {
+        if (!IsSuccess(result))
+        {
+            return;
+        }
+        MonoSingletonBase<WaitForPanel>.Instance.Hide();
+
+        Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(result);
+        List<object> top = (List<object>)data["top"];
+        List<object> near = (List<object>)data["near"];
+        topTxt.text = GetListText(top);
+        nearTxt.text = GetListText(near);
+
+        // The player's own entry is in the near list once the server has his score.
+        myRankTxt.text = "未上榜";
+        string userMark = SingletonBase<DeviceTool>.Instance.GetUserId();
+        for (int i = 0; i < near.Count; i++)
+        {
+            Dictionary<string, object> entry = (Dictionary<string, object>)near[i];
+            if ((string)entry["userMark"] == userMark)
+            {
+                myRankTxt.text = "我的排名：" + entry["rank"];
+            }
+        }
+    }
+
+    /// <summary>
+    /// An empty reply or an error closes the waiting cover and shows the maintenance toast.
+    /// </summary>
+    bool IsSuccess(string result)
+    {
+        if (!string.IsNullOrEmpty(result) && (int)((Dictionary<string, object>)Json.Deserialize(result))["error"] == 0)
+        {
+            return true;
+        }
+        MonoSingletonBase<WaitForPanel>.Instance.Hide();
+        MonoSingletonBase<PlatformSetting>.Instance.ShowToast("亲，服务器正在维护哦！");
+        return false;
+    }
+
+    /// <summary>
+    /// One line per player: "rank. nickname score".
+    /// </summary>
+    string GetListText(List<object> list)
+    {
+        StringBuilder sb = new StringBuilder();
+        for (int i = 0; i < list.Count; i++)
+        {
+            Dictionary<string, object> entry = (Dictionary<string, object>)list[i];
+            sb.AppendLine(string.Format("{0}. {1} {2}", entry["rank"], entry["nickName"], entry["score"]));
+        }
+        return sb.ToString().TrimEnd();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// 等待界面: covers the screen while a server request is under way.
+/// </summary>
+public class WaitForPanel : MonoSingletonBase<WaitForPanel>
+{
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for UnityEngine's Input (Unity can't run here): keys, the mouse and touches, set by the host
+// (stubs/Player) for each frame and read by the game during it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    /// <summary>Unity's key codes (same numbers).</summary>
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276
+    }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+        private static readonly List<Touch> touches = new List<Touch>();
+        private static bool mouseDown;
+        private static bool mouseHeld;
+        private static bool mouseUp;
+
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static Vector3 mousePosition { get; private set; }
+        public static int touchCount { get { return touches.Count; } }
+
+        public static Touch GetTouch(int index) { return touches[index]; }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
+        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
+
+        /// <summary>The host: a key goes down for the coming frame.</summary>
+        internal static void PressKey(KeyCode key)
+        {
+            keysDown.Add(key);
+            keysHeld.Add(key);
+        }
+
+        /// <summary>The host: the one finger of the coming frame, and the left mouse button it simulates.</summary>
+        internal static void SetFinger(TouchPhase phase, Vector2 position, Vector2 delta)
+        {
+            touches.Clear();
+            touches.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1 });
+            mousePosition = new Vector3(position.x, position.y, 0f);
+            mouseDown = phase == TouchPhase.Began;
+            mouseUp = phase == TouchPhase.Ended;
+            mouseHeld = phase != TouchPhase.Ended && phase != TouchPhase.Canceled;
+        }
+
+        /// <summary>The host, after each frame: key presses end, a finger that ended is lifted.</summary>
+        internal static void EndFrame()
+        {
+            keysDown.Clear();
+            keysHeld.Clear();
+            if (touches.Count > 0 && (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled))
+            {
+                touches.Clear();
+            }
+            mouseDown = false;
+            mouseUp = false;
+        }
+    }
+}

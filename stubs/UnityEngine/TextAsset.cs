@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.TextAsset (Unity can't run here): the text of a file under Resources.
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        private readonly string m_Text;
+
+        public TextAsset() : this("")
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            m_Text = text;
+        }
+
+        public string text { get { return m_Text; } }
+
+        public override string ToString() { return m_Text; }
+    }
+}
