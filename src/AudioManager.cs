@@ -1,21 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// 音频管理. Nothing is audible here: it keeps the music volume, the current background music and
-/// whether it is playing or paused, and lets sound effects go when sound is switched off.
+/// 音频管理. Nothing is audible here: it keeps the music volume, the background music that would
+/// play and whether it plays or is paused, and the last sound effect.
 /// </summary>
 public class AudioManager : MonoSingletonBase<AudioManager>
 {
-    private int musicVolume;
-
     /// <summary>
     /// 0 to 100. The settings toggles set 100 or 0.
     /// </summary>
-    public int MusicVolume
-    {
-        get { return musicVolume; }
-        set { musicVolume = value; }
-    }
+    public int MusicVolume { get; set; }
 
     public MusicName CurMusic { get; private set; }
 
@@ -25,7 +19,7 @@ public class AudioManager : MonoSingletonBase<AudioManager>
 
     private void Awake()
     {
-        musicVolume = SingletonBase<PlayerSettingData>.Instance.MusicState ? 100 : 0;
+        MusicVolume = SingletonBase<PlayerSettingData>.Instance.MusicState ? 100 : 0;
     }
 
     /// <summary>

@@ -3,15 +3,18 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Start of the "GameScene" scene. Awake builds the scene objects the code looks up: the four
-/// pools, the section manager and the city view (from Resources/Scene), the cameras (the UI camera is found by
-/// name) and the UI root. Start then runs the
-/// start-up behind the loading panel, one step a frame, and opens the first panel: the home
-/// screen, or on a fresh save the guided first run.
+/// Start of the "GameScene" scene. Awake builds the scene objects the code looks up: the pools,
+/// the section manager, the city view and the equipment manager (from Resources/Scene), the
+/// cameras (the UI camera is found by name) and the UI root. Start then runs the start-up behind
+/// the loading panel, one step a frame, and opens the first panel: the home screen, or on a fresh
+/// save the guided first run.
 /// </summary>
 public class GameScene : MonoBehaviour
 {
-    private static readonly string[] sceneObjectNames = { "ItemPool", "RoadPool", "ParticlePool", "ModelPool", "CreateSectionManager", "CityController" };
+    private static readonly string[] sceneObjectNames =
+    {
+        "ItemPool", "RoadPool", "ParticlePool", "ModelPool", "CreateSectionManager", "CityController", "EquipmentMgr"
+    };
 
     private void Awake()
     {
@@ -56,8 +59,16 @@ public class GameScene : MonoBehaviour
         yield return null;
 
         GameController.Instance.Init();
-        // Scene and data singletons whose Init nothing else calls. DailyTaskCheckManager builds
-        // the day's tasks before DailyTaskPanel reads them; it must run only once.
+        // DailyTaskCheckManager builds the day's tasks before DailyTaskPanel reads them in its
+        // Init; it must run only once.
+        SingletonBase<DailyTaskCheckManager>.Instance.Init();
+        LoadingPanel.Instance.SetProgress(0.5f);
+        yield return null;
+
+        UIManager.Instance.Init();
+        // The scene and UI singletons whose Init nothing else calls.
+        MonoSingletonBase<GuidePanel>.Instance.Init();
+        MonoSingletonBase<HandPanel>.Instance.Init();
         MonoSingletonBase<CityController>.Instance.Init();
         MonoSingletonBase<CityCamera>.Instance.Init();
         MonoSingletonBase<BgManager>.Instance.Init();
@@ -65,15 +76,8 @@ public class GameScene : MonoBehaviour
         MonoSingletonBase<ScreenController>.Instance.Init();
         MonoSingletonBase<SpaceController>.Instance.Init();
         MonoSingletonBase<EquipmentMgr>.Instance.Init();
-        SingletonBase<DailyTaskCheckManager>.Instance.Init();
         MonoSingletonBase<AdManager>.Instance.Init();
         MonoSingletonBase<CashTurnTableMgr>.Instance.Init();
-        LoadingPanel.Instance.SetProgress(0.5f);
-        yield return null;
-
-        UIManager.Instance.Init();
-        MonoSingletonBase<GuidePanel>.Instance.Init();
-        MonoSingletonBase<HandPanel>.Instance.Init();
         LoadingPanel.Instance.SetProgress(1);
         yield return null;
 

@@ -1,12 +1,14 @@
 /// <summary>
 /// One value per panel prefab under Resources/UI/Panel; the name is the prefab's file name.
+/// UIManager loads them in this order: GuidePanel comes first because the home pages ask it for
+/// the guide state while they set up.
 /// </summary>
 public enum PanelType
 {
     None,
+    GuidePanel,
     HomePanel,
     GameUIPanel,
-    GuidePanel,
     PausePanel,
     RebornPanel,
     ScorePanel,

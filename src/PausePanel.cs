@@ -217,7 +217,7 @@ public class PausePanel : BasePanel
         // Closing runs Hide, which resumes the game before GameEnd.
         OnCloseClick();
 
-        UIManager.Instance.HidePanel(PanelType.HomePanel);
+        UIManager.Instance.HidePanel(PanelType.GameUIPanel);
         UIManager.Instance.ShowPanel(PanelType.ScorePanel);
         GameController.Instance.GameEnd();
     }

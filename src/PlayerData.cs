@@ -77,7 +77,7 @@ public class PlayerData : IJsonData<PlayerData>
     public int GetPropNum(PropType propType)
     {
         int num;
-        playerData.propDic.TryGetValue(propType, out num);
+        playerData.propDic.TryGetValue((int)propType, out num);
         return num;
     }
 
@@ -107,7 +107,7 @@ public class PlayerData : IJsonData<PlayerData>
 
     private void SetPropNum(PropType propType, int num)
     {
-        playerData.propDic[propType] = num;
+        playerData.propDic[(int)propType] = num;
         switch (propType)
         {
             case PropType.Energy:

@@ -6,7 +6,10 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerDataParam
 {
-    public Dictionary<PropType, int> propDic = new Dictionary<PropType, int>();
+    /// <summary>
+    /// Prop counts by (int)PropType.
+    /// </summary>
+    public Dictionary<int, int> propDic = new Dictionary<int, int>();
 
     public int curCityIndex;
     public int maxCityIndex;

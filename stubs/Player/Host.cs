@@ -285,13 +285,10 @@ namespace Player
             }
             Vector2 start = new Vector2(Screen.width / 2f, Screen.height / 2f);
             float distance = Screen.height * 0.4f;
-            Vector2 previous = start;
             for (int frame = 0; frame < 6; frame++)
             {
                 TouchPhase phase = frame == 0 ? TouchPhase.Began : frame == 5 ? TouchPhase.Ended : TouchPhase.Moved;
-                Vector2 position = start + d * (distance * Math.Min(frame, 5) / 5f);
-                Input.SetFinger(phase, position, position - previous);
-                previous = position;
+                Input.SetFinger(phase, start + d * (distance * frame / 5f));
                 Frames(1);
             }
         }
@@ -304,10 +301,11 @@ namespace Player
             {
                 for (Type t = c.GetType(); t != null; t = t.BaseType)
                 {
-                    if (t.Name == "BasePanel" || t.Name == "BasePage")
+                    // GuidePanel is a panel of its own kind, not a BasePanel.
+                    if (t.Name == "BasePanel" || t.Name == "BasePage" || t.Name == "GuidePanel")
                     {
                         typeName = c.GetType().Name;
-                        return t.Name == "BasePanel" ? "==" : "--";
+                        return t.Name == "BasePage" ? "--" : "==";
                     }
                 }
             }

@@ -10,7 +10,6 @@ namespace UnityEngine
         private static string dataPath;
 
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
         /// <summary>Unity's default bundle identifier (the project's own is not known).</summary>
         public static string identifier { get { return "com.DefaultCompany.Game"; } }
 

@@ -7,7 +7,8 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        /// <summary>A clone at the original's world position and rotation, a root of the scene; Awake/OnEnable if active.</summary>
+        internal static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -22,32 +23,10 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject clone = Clone(source, map);
             clone.name = source.name + "(Clone)";
-
-            Transform t = clone.transform;
-            Transform from = source.transform;
-            if (parent == null || worldPositionStays)
-            {
-                // The clone starts where the original is in the world.
-                t.m_LocalPosition = position ?? from.position;
-                t.m_LocalRotation = rotation ?? from.rotation;
-            }
-            if (parent != null)
-            {
-                t.m_Parent = parent;
-                parent.m_Children.Add(t);
-                if (worldPositionStays)
-                {
-                    Vector3 world = t.m_LocalPosition;
-                    Quaternion worldRotation = t.m_LocalRotation;
-                    t.position = world;
-                    t.rotation = worldRotation;
-                }
-            }
-            else
-            {
-                clone.m_InScene = true;
-                PlayerLoop.roots.Add(clone);
-            }
+            clone.transform.m_LocalPosition = source.transform.position;
+            clone.transform.m_LocalRotation = source.transform.rotation;
+            clone.m_InScene = true;
+            PlayerLoop.roots.Add(clone);
             if (clone.IsLive) PlayerLoop.Activated(clone);
             return map[original];
         }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component and Behaviour (Unity can't run here): a component belongs to one GameObject.
-using System;
 
 namespace UnityEngine
 {
@@ -26,8 +25,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
@@ -55,7 +52,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject.activeInHierarchy; } }
     }
 }

@@ -21,14 +21,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         /// <summary>A blank object, either in the scene (a root) or a template outside it.</summary>
         internal GameObject(string name, bool inScene)
         {

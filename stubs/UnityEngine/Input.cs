@@ -15,11 +15,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Unity's key codes (same numbers).</summary>
@@ -67,10 +64,10 @@ namespace UnityEngine
         }
 
         /// <summary>The host: the one finger of the coming frame, and the left mouse button it simulates.</summary>
-        internal static void SetFinger(TouchPhase phase, Vector2 position, Vector2 delta)
+        internal static void SetFinger(TouchPhase phase, Vector2 position)
         {
             touches.Clear();
-            touches.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1 });
+            touches.Add(new Touch { position = position, phase = phase });
             mousePosition = new Vector3(position.x, position.y, 0f);
             mouseDown = phase == TouchPhase.Began;
             mouseUp = phase == TouchPhase.Ended;

@@ -61,12 +61,6 @@ namespace UnityEngine
             PlayerLoop.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            PlayerLoop.DestroyNow(obj);
-        }
-
         /// <summary>Keeps a root object (the root of the given one) through scene loads.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
@@ -76,33 +70,9 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, null, null);
+            return (T)Cloner.Instantiate(original);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
 
         /// <summary>The first object of the type on an active GameObject of the scene (hierarchy order), or null.</summary>
         public static T FindObjectOfType<T>() where T : Object
@@ -119,6 +89,7 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Every object of the type on an active GameObject of the scene, in hierarchy order.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> found = new List<T>();

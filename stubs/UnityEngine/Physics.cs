@@ -93,6 +93,7 @@ namespace UnityEngine
         private bool grounded;
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
         public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
         public bool isGrounded { get { return grounded; } }

@@ -31,11 +31,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue;
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
         public static void SetInt(string key, int value)
         {
             Values[key] = (long)value;

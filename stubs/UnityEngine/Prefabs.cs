@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
@@ -65,9 +66,10 @@ namespace UnityEngine
             {
                 if (fields != null) SetMembers(component, fields, root);
             }
-            foreach ((Component component, JObject _) in pending)
+            foreach ((Component component, JObject fields) in pending)
             {
-                Serializer.Wire(component);
+                // A field the description sets to null stays empty, as an unassigned inspector slot.
+                Serializer.Wire(component, fields?.Properties().Where(p => p.Value.Type == JTokenType.Null).Select(p => p.Name).ToList());
             }
             return root;
         }
@@ -93,7 +95,6 @@ namespace UnityEngine
             if (d["position"] != null) go.transform.localPosition = (Vector3)Convert(d["position"], typeof(Vector3), null, go);
             if (d["rotation"] != null) go.transform.localEulerAngles = (Vector3)Convert(d["rotation"], typeof(Vector3), null, go);
             if (d["scale"] != null) go.transform.localScale = (Vector3)Convert(d["scale"], typeof(Vector3), null, go);
-            if (d["size"] != null) ((RectTransform)go.transform).sizeDelta = (Vector2)Convert(d["size"], typeof(Vector2), null, go);
 
             if (prefab == null)
             {
@@ -173,7 +174,7 @@ namespace UnityEngine
                 }
                 if (type == typeof(GameObject)) return found.gameObject;
                 if (typeof(Transform).IsAssignableFrom(type)) return found;
-                return found.GetComponent(type);
+                return found.gameObject.GetComponent(type);
             }
             if (token is JArray a)
             {

@@ -94,6 +94,20 @@ namespace UnityEngine
                 }
                 return property;
             }
+
+            // Unity's serializer builds objects without calling a constructor; a class with only a
+            // copy constructor (TurnTableAward) is filled the same way here.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract contract = base.CreateObjectContract(objectType);
+                if (!objectType.IsValueType && objectType.GetConstructor(Type.EmptyTypes) == null)
+                {
+                    contract.CreatorParameters.Clear();
+                    contract.OverrideCreator = null;
+                    contract.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
+                }
+                return contract;
+            }
         }
     }
 }

@@ -55,7 +55,7 @@ namespace UnityEngine
         /// Gives each serialized field still null whose type is GameObject, Transform/RectTransform or a concrete
         /// component type a blank child object named after the field (never for MonoSingletonBase types).
         /// </summary>
-        internal static void Wire(Component component)
+        internal static void Wire(Component component, List<string> keepNull = null)
         {
             Type type = component.GetType();
             underway.Add(type);
@@ -66,7 +66,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     bool isGameObject = ft == typeof(GameObject);
                     if (!isGameObject && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || IsMonoSingleton(ft) || underway.Contains(ft))) continue;
-                    if (!IsUnityNull(f.GetValue(component))) continue;
+                    if (!IsUnityNull(f.GetValue(component)) || (keepNull != null && keepNull.Contains(f.Name))) continue;
                     GameObject child = new GameObject(f.Name, false);
                     child.transform.SetParent(component.transform, false);
                     if (isGameObject) f.SetValue(component, child);

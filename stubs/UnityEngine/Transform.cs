@@ -103,15 +103,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                if (t == parent) return true;
-            }
-            return false;
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, point);
@@ -127,14 +118,11 @@ namespace UnityEngine
 
         private static float Divide(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+            position += relativeTo == Space.World ? translation : rotation * translation;
         }
 
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
@@ -197,11 +185,6 @@ namespace UnityEngine
             else if (wasLive && !live) PlayerLoop.Deactivated(go);
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : PlayerLoop.roots.IndexOf(m_GameObject);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent != null)
@@ -234,9 +217,6 @@ namespace UnityEngine
         [SerializeField]
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { Vector2 p = anchoredPosition; m_AnchorMin = value; anchoredPosition = p; } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { Vector2 p = anchoredPosition; m_AnchorMax = value; anchoredPosition = p; } }
-        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 
         private Rect ParentRect { get { return m_Parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f); } }
