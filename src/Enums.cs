@@ -6,7 +6,7 @@
 /// NewRolePanel 以 4 表示胶囊）。Coin 是跑酷中拾取的能量币，与 Energy 同值（Section 以
 /// (int)PropType.Coin 认出金币道具）。
 /// 5..25 是装备碎片，值即 EquipClipData 的碎片 id：5..16 为飞机碎片（4 架 × 3 片），
-/// 17..25 为翅膀碎片（3 个 × 3 片）；OpenTreasurePanel 以 Ice..Clip20 判断碎片、
+/// 17..25 为翅膀碎片（3 个 × 3 片）；OpenTreasurePanel 以 Ice..Clip20（最后一片）判断碎片、
 /// 以 &gt; Clip16 判断翅膀；NewRolePanel 以 11、20 显示 Plane_Clip_3_1、Wing_Clip_2_1。
 /// 36..41 是现金转盘的六种奖励（CashTurnTablePanel 随机 36..41）。
 /// </summary>
@@ -24,7 +24,8 @@ public enum PropType
     Plane_Clip_3_1 = 11,
     /// <summary>最后一个飞机碎片</summary>
     Clip16 = 16,
-    Clip20 = 20,
+    /// <summary>最后一个碎片（翅膀 3 碎片 3）</summary>
+    Clip20 = 25,
     /// <summary>翅膀 2 碎片 1</summary>
     Wing_Clip_2_1 = 20,
 

@@ -61,14 +61,18 @@ public class PlayerAchievementData : IJsonData<PlayerAchievementData>
         return count;
     }
 
+    /// <summary>
+    /// Each change is sent as "Achievement_{type}", which the achievement's item listens for.
+    /// </summary>
     public void SetCount(string text, int count)
     {
         achievementData.countDic[text] = count;
+        EventManager.Send($"Achievement_{text}");
     }
 
     public void AddCount(string text, int count)
     {
-        achievementData.countDic[text] = GetCount(text) + count;
+        SetCount(text, GetCount(text) + count);
     }
 
     /// <summary>

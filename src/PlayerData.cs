@@ -10,11 +10,6 @@ public class PlayerData : IJsonData<PlayerData>
 {
     public PlayerDataParam playerData;
 
-    /// <summary>
-    /// The last wing clip id (PropType 17..25).
-    /// </summary>
-    private const int LastClipId = 25;
-
     public Action<int> EnergyChange;
     public Action<int> CrystalChange;
     public Action<int> JewelChange;
@@ -53,12 +48,20 @@ public class PlayerData : IJsonData<PlayerData>
     }
 
     /// <summary>
-    /// Stamps the quit time (read by the offline reward) and writes the save.
+    /// Stamps the quit time (read by the offline reward) and writes the save, with the player's
+    /// other data that nothing else saves (GameController saves on every pause and on quit).
     /// </summary>
     public void SaveData()
     {
         playerData.lastQuitTime = DateTime.Now;
         SaveData(JsonConvert.SerializeObject(playerData));
+        SingletonBase<PlayerSettingData>.Instance.SaveData();
+        SingletonBase<PlayerTaskData>.Instance.SaveData();
+        SingletonBase<PlayerEquipData>.Instance.SaveData();
+        SingletonBase<PlayerDailyTaskData>.Instance.SaveData();
+        SingletonBase<PlayerAchievementData>.Instance.SaveData();
+        SingletonBase<PlayerCashTurnTableData>.Instance.SaveData();
+        SingletonBase<PlayerFreeToyData>.Instance.SaveData();
     }
 
     public void ClearEvent()
@@ -92,7 +95,7 @@ public class PlayerData : IJsonData<PlayerData>
     /// </summary>
     public void AddPropNum(PropType propType, int count)
     {
-        if (propType >= PropType.Ice && (int)propType <= LastClipId)
+        if (propType >= PropType.Ice && propType <= PropType.Clip20)
         {
             AddEquipClip((int)propType);
             return;

@@ -60,6 +60,19 @@ public static class Isolated
 /// <summary>The start as its users run it: the host reads typed commands and prints what happens.</summary>
 public static class Game
 {
+    /// <summary>
+    /// A player who has been through the tutorial: every guide flag of the save is cleared, so the
+    /// start opens the home screen and no chapter opens by itself. Call it before Play.
+    /// </summary>
+    public static void Returning()
+    {
+        GuideDataParam guide = SingletonBase<PlayerGuideData>.Instance.guideData;
+        foreach (FieldInfo field in typeof(GuideDataParam).GetFields())
+        {
+            if (field.FieldType == typeof(bool)) field.SetValue(guide, false);
+        }
+    }
+
     public static string Play(string commands)
     {
         TextWriter console = Console.Out;
