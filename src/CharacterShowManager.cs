@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using PathologicalGames;
 using UnityEngine;
@@ -127,6 +128,17 @@ public class CharacterShowManager : MonoSingletonBase<CharacterShowManager>
         roleIdList[value] = id;
         ShowRole(roleIdList[0]);
         ShowAt(PlayerPosData.Instance.GetRoleConfig(modelId - 1));
+        //角色引导：换好角色后指向选择按钮（GuidePanel.ChangeRoleOnClick 随后才隐藏上一步，故下一帧显示）
+        if (SingletonBase<PlayerGuideData>.Instance.IsRolePageChange)
+        {
+            StartCoroutine(IEShowChangeRoleSelect());
+        }
+    }
+
+    private IEnumerator IEShowChangeRoleSelect()
+    {
+        yield return null;
+        MonoSingletonBase<GuidePanel>.Instance.Show(GuideStep.ChangeRoleSelect);
     }
 
     /// <summary>

@@ -228,6 +228,7 @@ public class DailyTaskPanel : BasePanel
         // With too few gems, a tips panel opens and the task stays unchanged.
         if (needCount > jewelNum)
         {
+            TipsPanel.Instance.InitData(PropType.Jewel);
             UIManager.Instance.ShowPanel(PanelType.TipsPanel);
             return;
         }

@@ -8,11 +8,11 @@ using UnityEngine;
 
 /// <summary>
 /// 服务器请求: HTTP GET to the rank server named by BuildSetting.serverUrl. The reply text is handed
-/// back on the main thread, in a later frame.
+/// back on the main thread in the next frame.
 /// </summary>
 public class HttpTool : MonoSingletonBase<HttpTool>
 {
-    private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+    private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
     /// <summary>
     /// Sends serverUrl/api?key=value&amp;... and calls callback with the reply text, or with "" when
@@ -32,20 +32,18 @@ public class HttpTool : MonoSingletonBase<HttpTool>
     IEnumerator IEGet(string url, Action<string> callback)
     {
         Task<string> task = client.GetStringAsync(url);
-        // 等待请求完成
-        while (!task.IsCompleted)
-        {
-            yield return null;
-        }
+        yield return null;
 
+        // 等待请求完成: frames here run as fast as the machine allows, so the next frame waits for
+        // the reply (at most the client's timeout), as a frame that waits on the network would.
         string result = "";
-        if (task.Status == TaskStatus.RanToCompletion)
+        try
         {
-            result = task.Result;
+            result = task.GetAwaiter().GetResult();
         }
-        else
+        catch (Exception e)
         {
-            Debug.Log("HttpTool: " + url + " failed: " + (task.Exception != null ? task.Exception.GetBaseException().Message : "timed out"));
+            Debug.Log("HttpTool: " + url + " failed: " + e.GetBaseException().Message);
         }
         callback(result);
     }

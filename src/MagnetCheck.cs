@@ -14,8 +14,8 @@ public class MagnetCheck : MonoBehaviour
 
     [Header("普通范围")]
     public Vector3 normalSize = new Vector3(2.4f, 2, 1);
-    [Header("磁铁范围")]
-    public Vector3 bigSize = new Vector3(9, 6, 18);
+    [Header("磁铁范围（能量币离角色 10 以内才会被吸过来，见 CoinProp）")]
+    public Vector3 bigSize = new Vector3(7, 4, 8);
 
     public void SetType(MType mType)
     {

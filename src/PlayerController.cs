@@ -91,7 +91,6 @@ public class PlayerController : MonoBehaviour
 
     public void OnUpdate(float deltaTime)
     {
-        if (Time.frameCount % 45 == 0) Debug.Log("DBG pos z=" + selfTran.position.z.ToString("F1") + " x=" + selfTran.position.x.ToString("F2") + " y=" + selfTran.position.y.ToString("F2") + " state=" + playerMoveController.playerState + " speed=" + playerMoveController.moveSpeed);
         playerMoveController.OnUpdate(deltaTime);
         if (isDead)
         {
@@ -162,7 +161,6 @@ public class PlayerController : MonoBehaviour
             return;
         }
 
-        Debug.Log("DBG hit " + colliderType.colType + " " + item.name + " id=" + item.id + " at z=" + selfTran.position.z.ToString("F1") + " x=" + selfTran.position.x.ToString("F2") + " y=" + selfTran.position.y.ToString("F2") + " state=" + playerMoveController.playerState);
         switch (colliderType.colType)
         {
             case ItemColliderType.ColType.Front:
@@ -284,7 +282,6 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void PreDead()
     {
-        Debug.Log("DBG PreDead z=" + selfTran.position.z.ToString("F1"));
         if (isDead)
         {
             return;

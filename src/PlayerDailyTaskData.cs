@@ -11,7 +11,8 @@ public class PlayerDailyTaskData : IJsonData<PlayerDailyTaskData>
     public DailyTaskDataParam dailyTaskData;
 
     /// <summary>
-    /// Raised with the task id whose progress or slot changed.
+    /// Raised with the task id whose progress or slot changed, or with the new TaskIndex after a
+    /// claim.
     /// </summary>
     public Action<int> TaskInfoChange;
 
@@ -41,7 +42,11 @@ public class PlayerDailyTaskData : IJsonData<PlayerDailyTaskData>
     public int TaskIndex
     {
         get { return dailyTaskData.taskIndex; }
-        set { dailyTaskData.taskIndex = value; }
+        set
+        {
+            dailyTaskData.taskIndex = value;
+            TaskInfoChange?.Invoke(value);
+        }
     }
 
     public int RefreshCount

@@ -55,6 +55,7 @@ public class PlayerData : IJsonData<PlayerData>
     {
         playerData.lastQuitTime = DateTime.Now;
         SaveData(JsonConvert.SerializeObject(playerData));
+        SingletonBase<PlayerGuideData>.Instance.SaveData();
         SingletonBase<PlayerSettingData>.Instance.SaveData();
         SingletonBase<PlayerTaskData>.Instance.SaveData();
         SingletonBase<PlayerEquipData>.Instance.SaveData();

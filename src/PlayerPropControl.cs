@@ -200,6 +200,7 @@ public class PlayerPropControl : MonoBehaviour {
         SingletonBase<GameData>.Instance.totalProtextShieldTime = protectShieldTime;
 
         particleCon.ShowParticle(PlayerParticleControl.PlayerParticleType.Shield, 0, transform);
+        shieldMaterial = transform.Find("tx_hudun_01").GetComponent<Renderer>().material;
 
         isShieldEndTips = false;
     }

@@ -44,6 +44,11 @@ public class TreasurePanel : BasePanel
         base.Show();
         treasureDataInfo = MonoSingletonBase<TreasureMgr>.Instance.GetSelectedTreasure();
         Refresh();
+        // 宝箱引导: the chapter goes on to its unlock step here.
+        if (SingletonBase<PlayerGuideData>.Instance.IsUnlockTreasure)
+        {
+            MonoSingletonBase<GuidePanel>.Instance.Show(GuideStep.UnlockTreasure);
+        }
     }
 
     /// <summary>

@@ -140,12 +140,12 @@ namespace UnityEngine
             return GetComponentInChildren<T>(false);
         }
 
-        /// <summary>This object and its children depth first; inactive ones only with includeInactive.</summary>
+        /// <summary>This object (always, as in Unity) and its children depth first; inactive children only with includeInactive.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return default(T);
             T found = GetComponent<T>();
             if (found != null) return found;
+            if (!includeInactive && !activeInHierarchy) return default(T);
             foreach (Transform child in transform.m_Children)
             {
                 if (!includeInactive && !child.m_GameObject.m_ActiveSelf) continue;
