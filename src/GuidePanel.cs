@@ -758,7 +758,6 @@ public class GuidePanel : MonoSingletonBase<GuidePanel>
     public void OnFirstEnterScorClick()
     {
         PlayerGuideData.Instance.IsFirstEnterGame = false;
-        PlayerGuideData.Instance.SaveData();
         ScorePanel.Instance.HomeOnClick();
         Hide(GuideStep.FirstEnterScorePanel);
         // Show runs after Hide for the reason given in Hide. EnterTreasure also sets the counter

@@ -1,26 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Second MonoBehaviour singleton base: Instance is the first T in the scene, or a new GameObject
-/// named after T carrying one.
+/// Second name of the MonoBehaviour singleton base (TrackPointMgr uses it); Instance is
+/// MonoSingletonBase's.
 /// </summary>
-public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
+public class SingletonMonoBehaviour<T> : MonoSingletonBase<T> where T : MonoBehaviour
 {
-    private static T instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<T>();
-                if (instance == null)
-                {
-                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-            }
-            return instance;
-        }
-    }
 }

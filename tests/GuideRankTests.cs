@@ -30,7 +30,8 @@ public class GuideRankTests
         string dir = Isolated.NewSaveDir();
         Isolated.Run(() =>
         {
-            string output = Game.Play(FirstRun);
+            // The player leaves the app (PlayerData saves the guide flags with the rest).
+            string output = Game.Play(FirstRun + "quit\n");
             int[] scores = Scores(output);
 
             Assert.DoesNotContain("[click] not found", output);

@@ -22,7 +22,7 @@ public class TaskTests
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("SignWeekItem0/itemTipTxt: 能量币 x100", output);
             Assert.Contains("RewardItem0/countText: 100", output);
-            Assert.Equal(1, Regex.Matches(output, @"\[event\] DailySign Count=第一天").Count);
+            Assert.Single(Regex.Matches(output, @"\[event\] DailySign Count=第一天"));
             Assert.Equal(100, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Energy));
             Assert.Equal(1, sign.lastSignDayId);
             Assert.True(sign.HasSign(1) && !sign.HasSign(2));
@@ -62,6 +62,7 @@ public class TaskTests
             sign.isSignToday = true;
             sign.lastSignTime = DateTime.Now.AddHours(-25);
             string output = Game.Play("frames 90\nclick MainPage.SignOnClick\nframes 30\nclick SignWeekPanel.OnClick\nframes 30\nscreen\n");
+            Assert.DoesNotContain("Exception", output);
             Assert.Equal(2, sign.weekId);
             Assert.Equal(1, sign.lastSignDayId);
             Assert.Contains("SignWeekItem0/itemTipTxt: 能量币 x200", output);
@@ -85,7 +86,7 @@ public class TaskTests
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("descText: 完成3次跑酷", output);
             Assert.Contains("progressText: 3/3", output);
-            Assert.Equal(1, Regex.Matches(output, @"MainQuest_GetReward ID=2").Count);
+            Assert.Single(Regex.Matches(output, @"MainQuest_GetReward ID=2"));
             Assert.Contains("descText: 累计击败10个怪兽", output);
             Assert.Contains("progressText: 0/10", output);
             Assert.Equal(20, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Crystal));
@@ -157,7 +158,7 @@ public class TaskTests
             Assert.Contains("levelText: 成就等级：1", output);
             Assert.Contains("levelText: 成就等级：2", output);
             Assert.Contains("progressText: 100/200", output);
-            Assert.Equal(1, Regex.Matches(output, @"Achievement_GetReward").Count);
+            Assert.Single(Regex.Matches(output, @"Achievement_GetReward"));
             Assert.Contains("RewardItem0/countText: 500", output);
             Assert.Equal(1, SingletonBase<PlayerAchievementData>.Instance.GetLevel("RunCount"));
             Assert.Equal(100 + 500, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Energy));
@@ -245,15 +246,18 @@ public class TaskTests
             SingletonBase<PlayerData>.Instance.MaxCityIndex = 2;
             SingletonBase<PlayerData>.Instance.AddPropNum(PropType.Jewel, 10);
             TodaysTasks(0);
-            string output = Game.Play("frames 90\nclick MainPage.TaskOnClick\nframes 60\nclick DailyTaskPanel.RefreshOnClick\nframes 30\nclick DailyTaskPanel.RefreshOnClick\nframes 30\n");
-            PlayerDailyTaskData daily = SingletonBase<PlayerDailyTaskData>.Instance;
+            // The first refresh draws another A/B task of another type for slot 0.
+            string output = Play("frames 90\nclick MainPage.TaskOnClick\nframes 60\nclick DailyTaskPanel.RefreshOnClick\nframes 30\nsettle\n"
+                + "click DailyTaskPanel.RefreshOnClick\nframes 30\n", () =>
+                {
+                    int taskId = SingletonBase<PlayerDailyTaskData>.Instance.GetTaskId(0);
+                    Assert.True(DailyTaskSetting.Instance.GetTaskLevel(taskId) <= DailyTaskLevel.B);
+                    Assert.NotEqual(DailyTaskType.SlidCrash, DailyTaskSetting.Instance.GetTaskType(taskId));
+                });
             Assert.DoesNotContain("TipsPanel", output);
             // 2 jewels, then 5: the cost doubles with each refresh.
             Assert.Equal(3, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Jewel));
-            Assert.Equal(2, daily.RefreshCount);
-            DailyTaskLevel level = DailyTaskSetting.Instance.GetTaskLevel(daily.GetTaskId(0));
-            Assert.True(level == DailyTaskLevel.A || level == DailyTaskLevel.B);
-            Assert.NotEqual(DailyTaskSetting.Instance.GetTaskType(2), DailyTaskSetting.Instance.GetTaskType(daily.GetTaskId(0)));
+            Assert.Equal(2, SingletonBase<PlayerDailyTaskData>.Instance.RefreshCount);
         });
     }
 
