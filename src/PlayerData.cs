@@ -23,6 +23,15 @@ public class PlayerData : IJsonData<PlayerData>
         string data = InitData(nameof(PlayerData), isBinary: true);
         playerData = JsonConvert.DeserializeObject<PlayerDataParam>(data);
         InitCityInfo();
+        // The first login of a new day starts the resource video counts again (TipsPanel and
+        // CityUpMatPanel stamp lastLoginTime on every start, so their own date check only sees a
+        // day change while the game runs).
+        if (playerData.adInfo.lastLoginTime.Date != DateTime.Now.Date)
+        {
+            playerData.adInfo.VideoGetEnergy = 0;
+            playerData.adInfo.VideoGetCrystal = 0;
+            playerData.adInfo.VideoGetJewel = 0;
+        }
     }
 
     /// <summary>

@@ -23,10 +23,12 @@ public class AdsShopTests
         });
     }
 
-    // Job 7's limits: five energy videos a day, then noAdGo; the floating packet gives 60 + 10 × city twice, then hides.
+    // Job 7's limits: five energy videos a day, then noAdGo until the next day's start; the floating packet
+    // gives 60 + 10 × city twice, then hides.
     [Fact]
     public void CurrencyVideosStopAtTheirLimits()
     {
+        string dir = Isolated.NewSaveDir();
         Isolated.Run(() =>
         {
             Game.Returning();
@@ -43,10 +45,49 @@ public class AdsShopTests
 
             Assert.Equal(120, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Crystal));
             Assert.Contains("[click] not found: PacketManager.PacketOnClick", output);
+
+            // The last start was yesterday.
+            SingletonBase<PlayerData>.Instance.playerData.adInfo.lastLoginTime = DateTime.Now.AddDays(-1);
+            SingletonBase<PlayerData>.Instance.SaveData();
+        }, dir);
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            string output = Game.Play("frames 90\nclick TopPage.EnergyOnClick\nframes 5\nscreen\n");
+            Assert.Contains("AdTipsTxt: 能量币x100", output);
+            Assert.DoesNotContain("今日观看次数已达上限", output);
+            Assert.True(TipsPanel.Instance.adGo.activeSelf);
+        }, dir);
+    }
+
+    // Job 5: a run opens the pick-of-two offer (Magnet first every fifth game), then each checkpoint opens the
+    // pick-of-three, whose second slot adds ADReward3Config's amount for the city.
+    [Fact]
+    public void ARunOffersRewardsAtTheStartAndAtACheckpoint()
+    {
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerData>.Instance.GameCount = 4;
+            string output = Game.Play("frames 90\nclick MainPage.StartOnClick\nframes 60\nscreen\nclick ADReward2Panel.OnReward1Click 1\nframes 10\nclick RewardPanel.CloseOnClick\n"
+                + JumpToTheCheckpoint + "screen\nclick ADReward3Panel.OnReward2Click 1\nframes 20\nscreen\nclick RewardPanel.CloseOnClick\nframes 20\n");
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("== ADReward2Panel\n  tipsTxt: \n  desc1Txt: 吸附周围能量币", output);
+            Assert.Contains("== ADReward3Panel\n  tipsTxt: \n  desc1Txt: 吸附周围能量币", output);
+            PropType slot2 = output.Contains("desc2Txt: 星石x") ? PropType.Crystal : PropType.Energy;
+            int amount = ADReward3Config.Instance.GetAwardCounts(1, slot2)[0];
+            Assert.Contains("desc2Txt: " + (slot2 == PropType.Crystal ? "星石x" : "能量币x") + amount, output);
+            Assert.Contains("RewardItem0/countText: " + amount, output.Substring(output.LastIndexOf("OnReward2Click")));
+            Assert.Equal(amount, SingletonBase<PlayerData>.Instance.GetPropNum(slot2));
+            Assert.Equal(1, SingletonBase<GameData>.Instance.GoThroughCheckPoint);
+            Assert.False(SingletonBase<GameData>.Instance.IsPause);
         });
     }
 
-    // A video that fails gives nothing: the tips panel closes; in a run the offer closes and the run goes on.
+    /// <summary>The first section has a jump obstacle before its checkpoint: the run jumps it and reaches the checkpoint.</summary>
+    private const string JumpToTheCheckpoint = "frames 190\nswipe up\nframes 600\n";
+
+    // A video that fails gives nothing: the tips panel closes; in a run the offers close and the run goes on.
     [Fact]
     public void AFailedVideoGivesNothingAndTheRunResumes()
     {
@@ -55,14 +96,19 @@ public class AdsShopTests
             Game.Returning();
             ADInterface.videoFailsForTest = true;
             string output = Game.Play("frames 90\nclick TopPage.JewelOnClick\nframes 5\nclick TipsPanel.OnAdClick\nframes 20\nscreen\n"
-                + "click MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.VideoGetClick\nframes 20\nscreen\n");
+                + "click MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.VideoGetClick\nframes 1\n" + JumpToTheCheckpoint
+                + "screen\nclick ADReward3Panel.OnVideoGet2Click\nframes 20\nscreen\n");
             Assert.Contains("[ad] video VideoGetJewel", output);
-            Assert.Contains("[ad] ADReward2PanelStart", output);
             Assert.Contains("[ad] video VideoIWantAll", output);
+            Assert.Contains("[ad] video VideoDoubleCoin", output);
             Assert.DoesNotContain("== TipsPanel", output);
-            Assert.DoesNotContain("== ADReward2Panel", output.Substring(output.LastIndexOf("VideoIWantAll")));
+            Assert.DoesNotContain("== ADReward2Panel", output);
+            Assert.Contains("== ADReward3Panel", output);
+            Assert.DoesNotContain("== ADReward3Panel", output.Substring(output.LastIndexOf("VideoDoubleCoin")));
             Assert.DoesNotContain("== RewardPanel", output);
             Assert.Equal(0, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Jewel));
+            Assert.Equal(0, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Crystal));
+            Assert.Equal(0, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Energy));
             Assert.Equal(0, SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetJewel);
             Assert.False(SingletonBase<GameData>.Instance.IsPause);
             Assert.True(SingletonBase<GameData>.Instance.IsRunning);

@@ -96,8 +96,8 @@ public class ChestEquipTests
             // the equip chest's 2-hour timer starts.
             Assert.Contains("TreasureBox/BoxItem2/UnLockGo/TimeTxt: 4小时", output);
             Assert.Contains("TreasureBox/BoxItem1/RemaningTimeGo/TimeTxt: 01:59:5", output);
-            // One timer at a time: the next unlock takes the video.
-            Assert.Contains("[ad] video VideoTreasureUnLock", output);
+            // One timer at a time: only the next unlock takes the video.
+            Assert.Equal(2, output.Split("[ad] video VideoTreasureUnLock").Length);
             Assert.Equal(TreasureState.RemianingTime, Slots()[1].state);
             Assert.Equal(TreasureState.RemianingTime, Slots()[2].state);
         });

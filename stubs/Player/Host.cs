@@ -152,6 +152,13 @@ namespace Player
             string spec = parts[0];
             string arg = parts.Length > 1 ? parts[1].Trim() : null;
             if (!FindTarget(spec, "click", out Component target, out string member)) return;
+            // A finger reaches nothing while the UI's raycaster is off (panels turn it off while they open or close).
+            UnityEngine.UI.GraphicRaycaster raycaster = UnityEngine.Object.FindObjectOfType<UnityEngine.UI.GraphicRaycaster>();
+            if (raycaster != null && !raycaster.enabled)
+            {
+                Console.WriteLine("[click] ignored: " + spec + " (the UI takes no touch now)");
+                return;
+            }
 
             MethodInfo method = null;
             foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
