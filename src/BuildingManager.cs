@@ -56,6 +56,8 @@ public class BuildingManager : MonoSingletonBase<BuildingManager>
         ShowBuilding(cityIndex, buildingIndex);
         AudioManager.Instance.PlaySound(SoundName.BuildUpgrade);
         CityPage.Instance.ShowBtnSkip();
+        // BuildingItem turned touch off for its fill; the upgrade itself can be skipped by touch.
+        UIManager.Instance.SetGraphicRaycasterState(true);
         StopCoroutine("IEUpgradeEnd");
         StartCoroutine("IEUpgradeEnd");
     }
@@ -83,7 +85,6 @@ public class BuildingManager : MonoSingletonBase<BuildingManager>
         CityPage.Instance.ShowUpEff(EffStartPos);
         CityPage.Instance.PlayYanHuaEff();
         CityPage.Instance.ScoreMultipleTween();
-        UIManager.Instance.SetGraphicRaycasterState(true);
         if (SingletonBase<PlayerGuideData>.Instance.IsCityPageUpgrade)
         {
             MonoSingletonBase<GuidePanel>.Instance.Show(GuideStep.CityUpgradeFinish);

@@ -13,7 +13,7 @@ public class AdsShopTests
         {
             Game.Returning();
             SingletonBase<PlayerData>.Instance.MaxCityIndex = 1;
-            string output = Game.Play("frames 90\nclick TopPage.JewelOnClick\nframes 5\nscreen\nclick TipsPanel.OnAdClick\nframes 5\nscreen\n");
+            string output = Game.Play("frames 90\nclick TopPage.JewelOnClick\nframes 20\nscreen\nclick TipsPanel.OnAdClick\nframes 5\nscreen\n");
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("AdTipsTxt: 奥特宝石x20", output);
             Assert.Contains("[ad] video VideoGetJewel", output);
@@ -32,8 +32,8 @@ public class AdsShopTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            string watch = "click TipsPanel.OnAdClick\nframes 5\n";
-            string output = Game.Play("frames 90\nclick TopPage.EnergyOnClick\nframes 5\n" + watch + watch + watch + watch + "screen\n" + watch + "screen\n"
+            string watch = "click TipsPanel.OnAdClick\nframes 20\n";
+            string output = Game.Play("frames 90\nclick TopPage.EnergyOnClick\nframes 20\n" + watch + watch + watch + watch + "screen\n" + watch + "screen\n"
                 + "click PacketManager.PacketOnClick\nframes 5\nclick PacketManager.PacketOnClick\nframes 5\nclick PacketManager.PacketOnClick\n");
             Assert.Contains("AdTipsTxt: 能量币x100", output);
             Assert.Contains("今日观看次数已达上限", output.Substring(output.LastIndexOf("== TipsPanel")));
@@ -53,7 +53,7 @@ public class AdsShopTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            string output = Game.Play("frames 90\nclick TopPage.EnergyOnClick\nframes 5\nscreen\n");
+            string output = Game.Play("frames 90\nclick TopPage.EnergyOnClick\nframes 20\nscreen\n");
             Assert.Contains("AdTipsTxt: 能量币x100", output);
             Assert.DoesNotContain("今日观看次数已达上限", output);
             Assert.True(TipsPanel.Instance.adGo.activeSelf);
@@ -95,7 +95,7 @@ public class AdsShopTests
         {
             Game.Returning();
             ADInterface.videoFailsForTest = true;
-            string output = Game.Play("frames 90\nclick TopPage.JewelOnClick\nframes 5\nclick TipsPanel.OnAdClick\nframes 20\nscreen\n"
+            string output = Game.Play("frames 90\nclick TopPage.JewelOnClick\nframes 20\nclick TipsPanel.OnAdClick\nframes 20\nscreen\n"
                 + "click MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.VideoGetClick\nframes 1\n" + JumpToTheCheckpoint
                 + "screen\nclick ADReward3Panel.OnVideoGet2Click\nframes 20\nscreen\n");
             Assert.Contains("[ad] video VideoGetJewel", output);
