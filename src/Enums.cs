@@ -450,6 +450,4 @@ public enum RoleEffectType
 
 public enum LanguageType
 {
-    Chinese,
-    English,
 }

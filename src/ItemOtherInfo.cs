@@ -4,21 +4,8 @@ using UnityEngine;
 /// <summary>
 /// 关卡数据中物体的附加信息（内容串的第 6 段）：道具的附加参数，道路的环境模型。
 /// </summary>
-public class ItemOtherInfo
+public class ItemOtherInfo : SingletonBase<ItemOtherInfo>
 {
-    private static ItemOtherInfo instance;
-    public static ItemOtherInfo Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new ItemOtherInfo();
-            }
-            return instance;
-        }
-    }
-
     /// <summary>
     /// 组物的附加信息是群组 id（GroupData 的行），引导道具的附加信息是要提示的操作（PlayerInputType 的名字）。
     /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// 离线奖励: on the first return to the home screen after a start, offers the reward for the

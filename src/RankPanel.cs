@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using MiniJSON;
 using TMPro;
-using UnityEngine;
 
 /// <summary>
 /// 排行榜: sends the player's best score to the rank server, then shows the best players and the

@@ -57,10 +57,9 @@ public enum SpeedType
 }
 
 /// <summary>
-/// 道路类型（直道、转弯道）。
+/// 道路类型（RoadBase.roadType；只有直道）。
 /// </summary>
 public enum RoadType
 {
     Normal,
-    Turn,
 }

@@ -5,21 +5,8 @@ using UnityEngine;
 /// <summary>
 /// 场景特效：从 ParticlePool 生成特效，放到指定位置，到时自动回收（时长小于 0 的由调用方 Recycle）。
 /// </summary>
-public class SceneParticleController : MonoBehaviour
+public class SceneParticleController : MonoSingletonBase<SceneParticleController>
 {
-    private static SceneParticleController instance;
-    public static SceneParticleController Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new GameObject("SceneParticleController").AddComponent<SceneParticleController>();
-            }
-            return instance;
-        }
-    }
-
     //正在播放、到时回收的特效及其回收时间
     private Dictionary<Transform, float> recycleTimeDic = new Dictionary<Transform, float>();
     private List<Transform> timeUpList = new List<Transform>();

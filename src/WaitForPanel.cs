@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// 等待界面: covers the screen while a server request is under way.
 /// </summary>

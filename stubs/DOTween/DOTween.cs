@@ -17,7 +17,7 @@ namespace DG.Tweening
     /// <summary>The ease curves the game names, in DOTween's order.</summary>
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, OutCubic, InOutCubic,
+        Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, OutCubic, InOutCubic,
         OutQuart, InOutQuart, InCirc, OutCirc, InOutCirc, OutElastic, OutBack, InOutBack
     }
 
@@ -33,7 +33,7 @@ namespace DG.Tweening
 
     public enum PathMode
     {
-        Ignore, Full3D
+        Full3D
     }
 
     /// <summary>Fast: each axis turns the short way (at most 180 degrees).</summary>

@@ -30,11 +30,6 @@ namespace PathologicalGames
             }
         }
 
-        public bool ContainsKey(string poolName)
-        {
-            return pools.ContainsKey(poolName);
-        }
-
         internal void Add(SpawnPool pool)
         {
             if (pools.ContainsKey(pool.poolName))

@@ -6,15 +6,12 @@ namespace UnityEngine
     [System.Flags]
     public enum DepthTextureMode
     {
-        None = 0,
         Depth = 1
     }
 
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-
-        public float nearClipPlane { get; set; } = 0.3f;
 
         public float farClipPlane { get; set; } = 1000f;
 
@@ -24,23 +21,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
 
         public DepthTextureMode depthTextureMode { get; set; }
-
-        /// <summary>The first enabled camera of the scene tagged "MainCamera"; without one, the first camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                Camera[] cameras = FindObjectsOfType<Camera>();
-                foreach (Camera camera in cameras)
-                {
-                    if (camera.enabled && camera.CompareTag("MainCamera"))
-                    {
-                        return camera;
-                    }
-                }
-                return cameras.Length > 0 ? cameras[0] : null;
-            }
-        }
 
         /// <summary>
         /// Screen pixels to world: the screen centre is the camera's position, half the screen

@@ -55,8 +55,6 @@ namespace UnityEngine
         /// <summary>Active in hierarchy and in the scene: the state in which messages are sent.</summary>
         internal bool IsLive { get { return !m_Destroyed && transform.root.gameObject.m_InScene && activeInHierarchy; } }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
@@ -96,10 +94,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
-                }
+                if (GetComponent(require.m_Type0) == null) AddComponent(require.m_Type0);
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.m_GameObject = this;

@@ -22,14 +22,15 @@ namespace UnityEngine
     /// <summary>Unity's key codes (same numbers).</summary>
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        A = 97, B, C, D,
+        F = 102,
+        M = 109, N,
+        P = 112, Q,
+        S = 115,
+        V = 118, W, X,
+        Z = 122,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
@@ -39,7 +40,6 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         private static readonly List<Touch> touches = new List<Touch>();
         private static bool mouseDown;
         private static bool mouseHeld;
@@ -51,7 +51,6 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
@@ -60,7 +59,6 @@ namespace UnityEngine
         internal static void PressKey(KeyCode key)
         {
             keysDown.Add(key);
-            keysHeld.Add(key);
         }
 
         /// <summary>The host: the one finger of the coming frame, and the left mouse button it simulates.</summary>
@@ -78,7 +76,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             keysDown.Clear();
-            keysHeld.Clear();
             if (touches.Count > 0 && (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled))
             {
                 touches.Clear();

@@ -24,13 +24,6 @@ namespace UnityEngine
             vectors = new Dictionary<string, Vector4>(source.vectors);
         }
 
-        /// <summary>The main colour, the "_Color" property.</summary>
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         /// <summary>The value set under name, or 0 when none was set.</summary>
         public float GetFloat(string name)
         {
@@ -40,11 +33,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            return colors.TryGetValue(name, out Color value) ? value : default(Color);
         }
 
         public void SetColor(string name, Color value)

@@ -33,11 +33,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Has(MonoBehaviour target, string name)
-        {
-            return FindMethod(target.GetType(), name) != null;
-        }
-
         /// <summary>Sends a message if the script has it; a returned IEnumerator runs as a coroutine (e.g. IEnumerator Start).</summary>
         internal static void Send(MonoBehaviour target, string name, object arg = null)
         {

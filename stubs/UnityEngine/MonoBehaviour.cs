@@ -47,30 +47,12 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in PlayerLoop.coroutines.ToArray())
-            {
-                if (c.owner == this && c.routine == routine) c.Stop();
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) routine.Stop();
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in PlayerLoop.coroutines.ToArray())
             {
                 if (c.owner == this && c.methodName == methodName) c.Stop();
             }
-        }
-
-        public void StopAllCoroutines()
-        {
-            PlayerLoop.StopCoroutines(this);
         }
 
         /// <summary>Calls the method by name after time seconds of game time.</summary>

@@ -46,19 +46,11 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) { return !(x == y); }
 
-        public static implicit operator bool(Object exists) { return !IsNull(exists); }
-
         /// <summary>Destroys the object at the end of the frame (a GameObject with its children and components).</summary>
         public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            PlayerLoop.QueueDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj)) return;
-            PlayerLoop.QueueDestroy(obj, t);
+            PlayerLoop.QueueDestroy(obj);
         }
 
         /// <summary>Keeps a root object (the root of the given one) through scene loads.</summary>

@@ -27,7 +27,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
-        private static readonly List<(Object obj, double time)> destroyQueue = new List<(Object, double)>();
+        private static readonly List<Object> destroyQueue = new List<Object>();
         internal static bool inEndOfFrame;
         internal static bool inFrame;
         /// <summary>A scene that LoadScene asked for during the frame; loaded at its end.</summary>
@@ -153,9 +153,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- destroy
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
-            destroyQueue.Add((obj, Time.preciseTime + delay));
+            destroyQueue.Add(obj);
         }
 
         /// <summary>Destroys now: OnDisable, OnDestroy (for scripts that had Awake), then the object equals null.</summary>
@@ -214,10 +214,9 @@ namespace UnityEngine
 
         private static void ProcessDestroys()
         {
-            double now = Time.preciseTime;
-            List<(Object obj, double time)> due = destroyQueue.FindAll(d => d.time <= now + 1e-6);
-            destroyQueue.RemoveAll(d => d.time <= now + 1e-6);
-            foreach ((Object obj, double _) in due)
+            Object[] due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object obj in due)
             {
                 DestroyNow(obj);
             }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-
         /// <summary>
         /// The renderer's material slots. A renderer in a scene always has a material, so a blank
         /// one fills the single slot unless a prefab description gives the list (as objects with a
@@ -17,12 +15,6 @@ namespace UnityEngine
 
         /// <summary>Copies this renderer made of shared materials through material/materials.</summary>
         private readonly List<Material> ownCopies = new List<Material>();
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         /// <summary>The first slot's material asset itself: changing it changes every renderer that shares it.</summary>
         public Material sharedMaterial
@@ -48,20 +40,6 @@ namespace UnityEngine
         {
             get { return m_Materials.Length > 0 ? OwnCopy(0) : null; }
             set { sharedMaterial = value; }
-        }
-
-        /// <summary>Every slot as this renderer's own copy.</summary>
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < m_Materials.Length; i++)
-                {
-                    OwnCopy(i);
-                }
-                return (Material[])m_Materials.Clone();
-            }
-            set { sharedMaterials = value; }
         }
 
         private Material OwnCopy(int index)

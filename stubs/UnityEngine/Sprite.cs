@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Sprite, Texture and Texture2D (Unity can't run here): blank placeholder
+// Stand-in for UnityEngine.Sprite (Unity can't run here): blank placeholder
 // assets with a name and no pixels; Resources.Load makes them with the parameterless constructor.
 namespace UnityEngine
 {
@@ -6,13 +6,5 @@ namespace UnityEngine
     {
         /// <summary>The sprite's area in its texture, in pixels; a placeholder has no pixels, so it is empty.</summary>
         public Rect rect { get; }
-    }
-
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
     }
 }

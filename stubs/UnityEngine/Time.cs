@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get { return (float)scaledTime; } }
         public static float realtimeSinceStartup { get { return (float)realTime; } }
         public static int frameCount { get; private set; }
@@ -24,7 +23,6 @@ namespace UnityEngine
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = FrameStep;
             deltaTime = FrameStep * timeScale;
             scaledTime += (double)FrameStep * timeScale;
             realTime += FrameStep;

@@ -7,38 +7,21 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public interface IEventSystemHandler
+    public interface IPointerDownHandler
     {
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
-        void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IDragHandler
     {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
-    /// <summary>The event system that sends the UI's pointer events (none runs here, so current stays null).</summary>
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
     }
 
     /// <summary>One pointer's state: where it is, in screen pixels.</summary>
     public class PointerEventData
     {
         public Vector2 position { get; set; }
-
-        public PointerEventData(EventSystem eventSystem)
-        {
-        }
     }
 }

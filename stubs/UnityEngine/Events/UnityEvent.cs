@@ -25,16 +25,6 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call)
-        {
-            listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.RemoveAll(d => d.Equals(call));
-        }
-
         public void Invoke()
         {
             foreach (System.Delegate call in listeners.ToArray())
@@ -49,11 +39,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.RemoveAll(d => d.Equals(call));
         }
 
         public void Invoke(T0 arg0)

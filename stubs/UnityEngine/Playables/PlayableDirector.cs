@@ -16,10 +16,5 @@ namespace UnityEngine.Playables
         {
             state = PlayState.Playing;
         }
-
-        public void Stop()
-        {
-            state = PlayState.Paused;
-        }
     }
 }

@@ -19,11 +19,6 @@ namespace UnityEngine.UI
         {
             get { return transform as RectTransform; }
         }
-
-        /// <summary>Sizes the RectTransform to the graphic's own pixel size; a plain Graphic has none.</summary>
-        public virtual void SetNativeSize()
-        {
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -49,7 +44,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Sets sizeDelta to the sprite's pixel size (pixels per unit 1); without a sprite nothing changes.</summary>
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             if (m_Sprite == null)
             {
