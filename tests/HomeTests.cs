@@ -44,7 +44,7 @@ public class HomeTests
         {
             Game.Returning();
             PlayerData.Instance.MaxCityIndex = 1;
-            string output = Play("frames 90\ncheck\nclick MainPage.RightOnClick\nframes 60\nscreen\n", () =>
+            string output = Game.Play("frames 90\ncheck\nclick MainPage.RightOnClick\nframes 60\nscreen\n", () =>
             {
                 Assert.False(MainPage.Instance.btnLeft.activeSelf);
                 Assert.True(MainPage.Instance.btnRight.activeSelf);
@@ -136,7 +136,7 @@ public class HomeTests
             Game.Returning();
             SetCityLevels(0, 3, 3, 3, 3, 2);
             PlayerData.Instance.AddPropNum(PropType.Energy, 60);
-            string output = Play("frames 90\nclick BottomPage.CityPageOnClick\nframes 60\nclick BuildingItem.PropOnClick\nframes 200\nscreen\ncheck\n"
+            string output = Game.Play("frames 90\nclick BottomPage.CityPageOnClick\nframes 60\nclick BuildingItem.PropOnClick\nframes 200\nscreen\ncheck\n"
                 + "click NewRolePanel.OnCloseClick\nframes 60\nscreen\n", () =>
             {
                 Assert.Equal(1, PlayerData.Instance.MaxCityIndex);
@@ -185,7 +185,7 @@ public class HomeTests
         {
             Game.Returning();
             PlayerData.Instance.MaxCityIndex = 1;
-            string output = Play("frames 90\nclick BottomPage.RolePageOnClick\nframes 60\nclick RolePage.Role3OnClick\nframes 30\nscreen\ncheck\nclick RolePage.Role2OnClick\nframes 30\n", () =>
+            string output = Game.Play("frames 90\nclick BottomPage.RolePageOnClick\nframes 60\nclick RolePage.Role3OnClick\nframes 30\nscreen\ncheck\nclick RolePage.Role2OnClick\nframes 30\n", () =>
             {
                 // Hero 3 needs the third city.
                 Assert.True(RolePage.Instance.btnLock.activeSelf);
@@ -338,42 +338,6 @@ public class HomeTests
         foreach (int level in levels)
         {
             item.totalLevel += level;
-        }
-    }
-
-    /// <summary>Game.Play, where each line "check" runs the next of the given checks between the commands.</summary>
-    private static string Play(string commands, params Action[] checks)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Player.Host.Run(new CheckReader(commands, checks));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
-    }
-
-    private class CheckReader : StringReader
-    {
-        private readonly Action[] checks;
-        private int next;
-
-        public CheckReader(string commands, Action[] checks) : base(commands)
-        {
-            this.checks = checks;
-        }
-
-        public override string ReadLine()
-        {
-            string line = base.ReadLine();
-            if (line != "check") return line;
-            checks[next++]();
-            return "";
         }
     }
 }

@@ -73,19 +73,42 @@ public static class Game
         }
     }
 
-    public static string Play(string commands)
+    /// <summary>
+    /// Runs the commands through the host and returns what it printed; each line "check" runs the
+    /// next of the given checks there, between the commands.
+    /// </summary>
+    public static string Play(string commands, params Action[] checks)
     {
         TextWriter console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            Player.Host.Run(new StringReader(commands));
+            Player.Host.Run(new CheckReader(commands, checks));
         }
         finally
         {
             Console.SetOut(console);
         }
         return output.ToString();
+    }
+
+    private class CheckReader : StringReader
+    {
+        private readonly Action[] checks;
+        private int next;
+
+        public CheckReader(string commands, Action[] checks) : base(commands)
+        {
+            this.checks = checks;
+        }
+
+        public override string ReadLine()
+        {
+            string line = base.ReadLine();
+            if (line != "check") return line;
+            checks[next++]();
+            return "";
+        }
     }
 }

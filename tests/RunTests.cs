@@ -26,7 +26,7 @@ public class RunTests
         {
             Returning();
             PlayerData.Instance.ScoreRecord = 20;
-            string output = Play("frames 90\nclick MainPage.StartOnClick\ncheck\nframes 60\nclick MainPage.StartOnClick\n"
+            string output = Game.Play("frames 90\nclick MainPage.StartOnClick\ncheck\nframes 60\nclick MainPage.StartOnClick\n"
                 + "click ADReward2Panel.OnReward1Click 1\nframes 30\nclick RewardPanel.CloseOnClick\n"
                 + "frames 150\ncheck\nframes 80\ncheck\nframes 160\nclick RebornPanel.OnCostRebornClick\nframes 15\ncheck\n"
                 + "click TipsPanel.OnCloseClick\nframes 15\ncheck\nframes 400\nscreen\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\n"
@@ -77,7 +77,7 @@ public class RunTests
         {
             Returning();
             float paused = 0;
-            string output = Play(Start + "frames 60\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\nframes 60\ncheck\n"
+            string output = Game.Play(Start + "frames 60\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\nframes 60\ncheck\n"
                 + "click PausePanel.CloseOnClick\nframes 60\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
                 + "click PausePanel.HomeOnClick\nframes 30\nscreen\n",
                 () =>
@@ -108,7 +108,7 @@ public class RunTests
         Isolated.Run(() =>
         {
             // The guided first run has no pause.
-            string output = Play("frames 30\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\n", () =>
+            string output = Game.Play("frames 30\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\n", () =>
             {
                 Assert.False(GameData.Instance.IsPause);
                 Assert.Equal(PanelType.GameUIPanel, UIManager.Instance.CurPanelType);
@@ -123,7 +123,7 @@ public class RunTests
         Isolated.Run(() =>
         {
             Returning();
-            string output = Play(Start + "frames 20\nswipe left\nframes 8\ncheck\nswipe left\nframes 8\ncheck\n"
+            string output = Game.Play(Start + "frames 20\nswipe left\nframes 8\ncheck\nswipe left\nframes 8\ncheck\n"
                 + "swipe right\nswipe right\nswipe right\nframes 8\ncheck\nswipe left\nframes 100\n"
                 + "swipe up\ncheck\nframes 104\nswipe left\nframes 8\ncheck\nswipe right\nframes 18\nswipe down\ncheck\nframes 30\ncheck\n",
                 () => Assert.Equal(-1.8f, X()),
@@ -164,7 +164,7 @@ public class RunTests
         {
             Returning();
             // A free revive, as the checkpoint offer's third slot gives one.
-            string output = Play(Start + "check\nframes 260\ncheck\n",
+            string output = Game.Play(Start + "check\nframes 260\ncheck\n",
                 () => GameData.Instance.FreeRebornCount = 1,
                 () =>
                 {
@@ -187,7 +187,7 @@ public class RunTests
             Returning();
             PlayerData.Instance.UpgradeBuilding(0, 0);
             float z0 = 0, score0 = 0;
-            string output = Play(Start + "check\nframes 150\ncheck\n",
+            string output = Game.Play(Start + "check\nframes 150\ncheck\n",
                 () =>
                 {
                     z0 = PlayerController.Instance.selfTran.position.z;
@@ -213,7 +213,7 @@ public class RunTests
             Returning();
             PlayerData.Instance.HitMonster = 30;
             int empty = TreasureMgr.Instance.GetEmptyCount();
-            Play(Start + "frames 30\ncheck\n" + EndByPause, () => GameData.Instance.HitMonster = 45);
+            Game.Play(Start + "frames 30\ncheck\n" + EndByPause, () => GameData.Instance.HitMonster = 45);
 
             // (30 + 45) / 50: one chest, 25 kept for the next.
             Assert.Equal(25, PlayerData.Instance.HitMonster);
@@ -224,7 +224,7 @@ public class RunTests
             Returning();
             PlayerData.Instance.HitMonster = 10;
             int empty = TreasureMgr.Instance.GetEmptyCount();
-            Play(Start + "frames 30\ncheck\n" + EndByPause, () => GameData.Instance.HitMonster = 5);
+            Game.Play(Start + "frames 30\ncheck\n" + EndByPause, () => GameData.Instance.HitMonster = 5);
 
             Assert.Equal(15, PlayerData.Instance.HitMonster);
             Assert.Equal(empty, TreasureMgr.Instance.GetEmptyCount());
@@ -252,7 +252,7 @@ public class RunTests
             info.costRebornTime = 1;
             info.lastLoginDay = DateTime.Now.Date;
             PlayerData.Instance.AddPropNum(PropType.Jewel, 30);
-            string output = Play(Start + "frames 400\ncheck\nclick RebornPanel.OnCostRebornClick\nframes 30\ncheck\n",
+            string output = Game.Play(Start + "frames 400\ncheck\nclick RebornPanel.OnCostRebornClick\nframes 30\ncheck\n",
                 () => Assert.Equal("25", UnityEngine.Object.FindObjectOfType<RebornPanel>().costBtnTxt.text),
                 () =>
                 {
@@ -271,7 +271,7 @@ public class RunTests
             info.loginTime = 1;
             info.costRebornTime = 3;
             info.lastLoginDay = DateTime.Now.Date;
-            Play(Start + "frames 400\ncheck\n",
+            Game.Play(Start + "frames 400\ncheck\n",
                 () => Assert.False(UnityEngine.Object.FindObjectOfType<RebornPanel>().costRebornBtn.gameObject.activeSelf));
         });
     }
@@ -283,7 +283,7 @@ public class RunTests
     private static void AssertMultiplied(int runEnergy, int times)
     {
         Returning();
-        Play(Start + "frames 30\ncheck\n" + EndByPause + "click ScorePanel.OnMultBtnClick\nframes 5\n",
+        Game.Play(Start + "frames 30\ncheck\n" + EndByPause + "click ScorePanel.OnMultBtnClick\nframes 5\n",
             () => GameData.Instance.EnergyCount = runEnergy);
         Assert.Equal(times + "倍奖励", ScorePanel.Instance.multRewardTxt.text);
         Assert.Equal(runEnergy * times, PlayerData.Instance.GetPropNum(PropType.Energy));
@@ -304,41 +304,5 @@ public class RunTests
     {
         Game.Returning();
         PlayerData.Instance.GameCount = 4;
-    }
-
-    /// <summary>Game.Play, where each line "check" runs the next of the given checks between the commands.</summary>
-    private static string Play(string commands, params Action[] checks)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Player.Host.Run(new CheckReader(commands, checks));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
-    }
-
-    private class CheckReader : StringReader
-    {
-        private readonly Action[] checks;
-        private int next;
-
-        public CheckReader(string commands, Action[] checks) : base(commands)
-        {
-            this.checks = checks;
-        }
-
-        public override string ReadLine()
-        {
-            string line = base.ReadLine();
-            if (line != "check") return line;
-            checks[next++]();
-            return "";
-        }
     }
 }
