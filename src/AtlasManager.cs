@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 图集管理: hands out sprites by atlas and sprite name. A sprite is loaded once from
+/// Hands out sprites by atlas and sprite name. A sprite is loaded once from
 /// Resources/Atlas/&lt;atlas&gt;/&lt;name&gt; and then kept.
 /// </summary>
 public class AtlasManager : MonoSingletonBase<AtlasManager>

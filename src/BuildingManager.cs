@@ -14,7 +14,8 @@ public class BuildingManager : MonoSingletonBase<BuildingManager>
     /// <summary>
     /// 升级特效飞出的位置（点中的建筑条目）。
     /// </summary>
-    public Vector3 EffStartPos { get; set; }
+    [HideInInspector]
+    public Vector3 EffStartPos;
 
     private int curCityIndex;
     private int curBuildingIndex;

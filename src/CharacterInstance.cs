@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class CharacterInstance : MonoBehaviour
 {
-    public PlayerTransformControl tranControl { get; set; }
-    public AnimatorManager animManager { get; set; }
+    [HideInInspector]
+    public PlayerTransformControl tranControl;
+    [HideInInspector]
+    public AnimatorManager animManager;
 }

@@ -186,7 +186,7 @@ public class CashTurnTableDataParam
 /// </summary>
 public class RewardRecord
 {
-    public PropType propType { get; set; }
+    public PropType propType;
     public int count;
-    public DateTime time { get; set; }
+    public DateTime time;
 }

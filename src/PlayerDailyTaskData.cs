@@ -139,7 +139,7 @@ public class DailyTaskDataParam
 /// </summary>
 public struct DailyTaskInfo
 {
-    public int taskId { get; set; }
-    public int targetCount { get; set; }
-    public int sceneIndex { get; set; }
+    public int taskId;
+    public int targetCount;
+    public int sceneIndex;
 }

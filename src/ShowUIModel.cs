@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class ShowUIModel : MonoBehaviour
 {
-    [System.NonSerialized]
+    [HideInInspector]
     public GameObject modelGO;
 
     private Transform roleTran;

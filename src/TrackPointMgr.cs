@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 红点管理: keeps every registered red dot. Several dots may share a type (one per building,
+/// Keeps every registered red dot. Several dots may share a type (one per building,
 /// achievement or equipment card); a dot whose type is another dot's parent type feeds it.
 /// </summary>
 public class TrackPointMgr : SingletonMonoBehaviour<TrackPointMgr>

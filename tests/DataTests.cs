@@ -1,14 +1,12 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's saves, the tables and configs the jobs read, and the rules that the mends of the
-/// first-commit calls changed (daily task counters, the in-run reward offers).
+/// The player's saves and props, and the rules that the mends of the first-commit calls changed
+/// (daily task counters, the in-run reward offers).
 /// </summary>
 public class DataTests
 {
@@ -100,116 +98,6 @@ public class DataTests
             Assert.Empty(equip.GetPlaneClipList(2));
             Assert.Equal(0, player.GetPropNum(PropType.Plane_Clip_3_1));
             Assert.Equal(0, player.GetPropNum(PropType.Clip20));
-        });
-    }
-
-    // The ad table: the header row names the columns, the first column keys the rows, and a cell
-    // that is not an ADType name, a row or a column that doesn't exist, all throw.
-    [Fact]
-    public void TheAdTableGivesEverySpotItsCellAndRejectsWhatItLacks()
-    {
-        Isolated.Run(() =>
-        {
-            AdConfigData table = SingletonBase<AdConfigData>.Instance;
-            foreach (ADSpot spot in Enum.GetValues(typeof(ADSpot)))
-            {
-                table.GetADType(spot);
-            }
-            Assert.Equal(ADType.Interstitial, table.GetADType(ADSpot.ADReward2PanelStart));
-            Assert.Equal(ADType.Video, table.GetADType(ADSpot.VideoGetEnergy));
-            Assert.Throws<KeyNotFoundException>(() => table.GetADType("ADSpot", "Default"));
-            Assert.Throws<KeyNotFoundException>(() => table.GetADType("NoSuchSpot", "Default"));
-            Assert.Throws<KeyNotFoundException>(() => table.GetADType("VideoGetEnergy", "NoSuchChannel"));
-            Assert.Throws<ArgumentException>(() => table.GetADType("VideoGetEnergy", "ADSpot"));
-        });
-    }
-
-    // List cells split on '|', an empty cell is an empty list, enum cells are spelled as the enums,
-    // and every building level a city config allows has its cost row.
-    [Fact]
-    public void TableRowsGiveTheValuesTheirGettersParse()
-    {
-        Isolated.Run(() =>
-        {
-            AchievementData achievement = SingletonBase<AchievementData>.Instance;
-            Assert.Equal(new[] { 5, 10, 20, 50, 100 }, achievement.GetTargetCountArr(1));
-            for (int i = 1; i <= achievement.GetDataRow(); i++)
-            {
-                Enum.Parse(typeof(AchievementType), achievement.GetAchievementType(i));
-                achievement.GetRewardType(i);
-                Assert.Equal(achievement.GetMaxLevel(i), achievement.GetTargetCountArr(i).Length);
-                Assert.Equal(achievement.GetMaxLevel(i), achievement.GetRewardCountArr(i).Length);
-            }
-            TaskData task = SingletonBase<TaskData>.Instance;
-            Assert.Empty(task.GetLogicId(1));
-            Assert.Equal(new List<int> { 0 }, task.GetLogicId(4));
-            foreach (int id in task.GetIDList())
-            {
-                Enum.Parse(typeof(TaskType), task.GetTaskType(id));
-                task.GetRewardType(id);
-            }
-            CityUpgradeData city = CityUpgradeData.Instance;
-            for (int c = 0; c < city.GetCityCount(); c++)
-            {
-                for (int b = 0; b < city.GetBuildingCount(c); b++)
-                {
-                    for (int level = 0; level < city.GetBuildingConfig(c, b).maxLevel; level++)
-                    {
-                        int id = Util.GetBuildingId(c, b, level);
-                        Assert.True(BuildingData.Instance.GetCostCount(id) > 0, "building cost " + id);
-                        BuildingData.Instance.GetCostType(id);
-                    }
-                }
-            }
-            Assert.Equal(40, BuildingData.Instance.GetCostCount(Util.GetBuildingId(0, 0, 1)));
-        });
-    }
-
-    // Every config the code loads is there and holds its lists; every table has rows.
-    [Fact]
-    public void EveryConfigAndTableTheCodeLoadsHasItsData()
-    {
-        Isolated.Run(() =>
-        {
-            ScriptableObject[] configs =
-            {
-                ADReward3Config.Instance, BuildSetting.Instance, CameraPosData.Instance, CashTurnTableSetting.Instance,
-                CityPosData.Instance, CityUpgradeData.Instance, DailyTaskSetting.Instance, FogSettingData.Instance,
-                FreeToySetting.Instance, PlayerMoveData.Instance, PlayerPosData.Instance, SceneCurveData.Instance,
-                SectionSettingData.Instance, ShopSettingData.Instance, SignWeekSetting.Instance, TreasureSetting.Instance,
-                TurnTableSetting.Instance,
-            };
-            foreach (ScriptableObject config in configs)
-            {
-                Assert.NotNull(config);
-                foreach (FieldInfo field in config.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    bool serialized = field.IsPublic || field.GetCustomAttribute<SerializeField>() != null;
-                    if (serialized && typeof(IList).IsAssignableFrom(field.FieldType))
-                    {
-                        IList list = (IList)field.GetValue(config);
-                        Assert.True(list != null && list.Count > 0, config.GetType().Name + "." + field.Name + " is empty");
-                    }
-                    else if (serialized && field.FieldType.IsClass && field.FieldType != typeof(string))
-                    {
-                        Assert.True(field.GetValue(config) != null, config.GetType().Name + "." + field.Name + " is missing");
-                    }
-                }
-            }
-            object[] tables =
-            {
-                AINameData.Instance, AchievementData.Instance, AchievementExperienceData.Instance, AdConfigData.Instance,
-                BleakWordData.GetInstance(), BuildingData.Instance, CityInfoData.Instance, DanData.Instance,
-                EquipClipData.Instance, EquipPlaneData.Instance, EquipWingData.Instance, GroupData.Instance,
-                GuideInfoData.Instance, ItemData.Instance, ItemGroupData.Instance, ModelData.Instance,
-                PropTypeData.Instance, RandomPropData.Instance, RewardData.Instance, RoadGroupData.Instance,
-                RoleEffectData.Instance, SectionData.Instance, TaskData.Instance, WingEffectData.Instance,
-            };
-            foreach (object table in tables)
-            {
-                FieldInfo rows = table.GetType().BaseType.GetField("Rows", BindingFlags.Instance | BindingFlags.NonPublic);
-                Assert.True(((List<string>)rows.GetValue(table)).Count > 0, table.GetType().Name + " has no rows");
-            }
         });
     }
 

@@ -52,7 +52,7 @@ namespace UnityEngine
         private static readonly List<Type> underway = new List<Type>();
 
         /// <summary>
-        /// Gives each serialized field still null whose type is GameObject, Transform/RectTransform or a concrete
+        /// Gives each serialized field shown in the inspector and still null whose type is GameObject, Transform/RectTransform or a concrete
         /// component type a blank child object named after the field (never for MonoSingletonBase types).
         /// </summary>
         internal static void Wire(Component component, List<string> keepNull = null)
@@ -66,6 +66,8 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     bool isGameObject = ft == typeof(GameObject);
                     if (!isGameObject && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || IsMonoSingleton(ft) || underway.Contains(ft))) continue;
+                    // A field hidden from the inspector holds no reference the editor could set.
+                    if (f.GetCustomAttribute<HideInInspector>() != null) continue;
                     if (!IsUnityNull(f.GetValue(component)) || (keepNull != null && keepNull.Contains(f.Name))) continue;
                     GameObject child = new GameObject(f.Name, false);
                     child.transform.SetParent(component.transform, false);
