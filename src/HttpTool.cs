@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
-/// 服务器请求: HTTP GET to the rank server named by BuildSetting.serverUrl. The reply text is handed
-/// back on the main thread in the next frame.
+/// HTTP GET requests to the rank server named by BuildSetting.serverUrl. A request runs beside the
+/// frames; its reply text is handed back on the main loop, in the first frame after it arrives.
 /// </summary>
 public class HttpTool : MonoSingletonBase<HttpTool>
 {
@@ -32,18 +32,20 @@ public class HttpTool : MonoSingletonBase<HttpTool>
     IEnumerator IEGet(string url, Action<string> callback)
     {
         Task<string> task = client.GetStringAsync(url);
-        yield return null;
-
-        // 等待请求完成: frames here run as fast as the machine allows, so the next frame waits for
-        // the reply (at most the client's timeout), as a frame that waits on the network would.
-        string result = "";
-        try
+        // 每帧看一次请求是否完成
+        while (!task.IsCompleted)
         {
-            result = task.GetAwaiter().GetResult();
+            yield return null;
         }
-        catch (Exception e)
+
+        string result = "";
+        if (task.Status == TaskStatus.RanToCompletion)
         {
-            Debug.Log("HttpTool: " + url + " failed: " + e.GetBaseException().Message);
+            result = task.Result;
+        }
+        else
+        {
+            Debug.Log("HttpTool: " + url + " failed: " + (task.IsCanceled ? "no reply in time" : task.Exception.GetBaseException().Message));
         }
         callback(result);
     }

@@ -4,9 +4,9 @@ using MiniJSON;
 using TMPro;
 
 /// <summary>
-/// 排行榜: sends the player's best score to the rank server, then shows the best players and the
-/// players around this one. A player without a nickname is asked for one first; NickNamePanel then
-/// sends the update itself.
+/// Sends the player's best score to the rank server, then shows the best players, the players
+/// around this one and the season's best players (kept in SeasonJsonData). A player without a
+/// nickname is asked for one first; NickNamePanel then sends the update itself.
 /// </summary>
 public class RankPanel : BasePanel
 {
@@ -15,6 +15,7 @@ public class RankPanel : BasePanel
     public TextMeshProUGUI myRankTxt;
     public TextMeshProUGUI topTxt;
     public TextMeshProUGUI nearTxt;
+    public TextMeshProUGUI seasonTxt;
 
     public override void Init()
     {
@@ -67,7 +68,6 @@ public class RankPanel : BasePanel
         {
             return;
         }
-        MonoSingletonBase<WaitForPanel>.Instance.Hide();
 
         Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(result);
         List<object> top = (List<object>)data["top"];
@@ -75,7 +75,7 @@ public class RankPanel : BasePanel
         topTxt.text = GetListText(top);
         nearTxt.text = GetListText(near);
 
-        // The player's own entry is in the near list once the server has his score.
+        // 自己的排名在附近榜里
         myRankTxt.text = "未上榜";
         string userMark = SingletonBase<DeviceTool>.Instance.GetUserId();
         for (int i = 0; i < near.Count; i++)
@@ -86,6 +86,24 @@ public class RankPanel : BasePanel
                 myRankTxt.text = "我的排名：" + entry["rank"];
             }
         }
+
+        Dictionary<string, object> values = new Dictionary<string, object>();
+        values.Add("seasonCount", (int)SectionSettingData.Instance.seasonUserCount);
+        MonoSingletonBase<HttpTool>.Instance.Get("season", values, OnSeasonFinished);
+    }
+
+    void OnSeasonFinished(string result)
+    {
+        if (!IsSuccess(result))
+        {
+            return;
+        }
+        MonoSingletonBase<WaitForPanel>.Instance.Hide();
+
+        // 赛季榜先存档，再从存档显示
+        SingletonBase<SeasonJsonData>.Instance.SetJsonData(result);
+        Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(SingletonBase<SeasonJsonData>.Instance.GetJsonData());
+        seasonTxt.text = GetListText((List<object>)data["season"]);
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 /// <summary>
-/// 等待界面: covers the screen while a server request is under way.
+/// Covers the screen while a server request is under way.
 /// </summary>
 public class WaitForPanel : MonoSingletonBase<WaitForPanel>
 {

@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -153,10 +155,10 @@ public class GuideRankTests
             BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + FreePort();
             // Seven characters: the longest name allowed.
             string output = Game.Play("frames 90\nclick MainPage.RankOnClick\nframes 10\n" +
-                "type NickNamePanel.nickName abcdefg\nclick NickNamePanel.SureOnClick\nframes 5\nscreen\nframes 60\nscreen\n");
+                "type NickNamePanel.nickName abcdefg\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n", Pauses);
 
             Assert.Contains("[toast] 亲，服务器正在维护哦！", output);
-            Assert.Equal(2, Regex.Matches(output, "== NickNamePanel").Count);
+            Assert.Contains("== NickNamePanel", output);
             // The name is kept locally before the server answers.
             Assert.Equal("abcdefg", PlayerData.Instance.NickName);
             Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
@@ -164,34 +166,76 @@ public class GuideRankTests
     }
 
     [Fact]
-    public void ANicknameSentToTheRankServerIsStoredAndListed()
+    public void TwoPlayersSeeEachOtherInTheSeasonListByScore()
     {
-        Isolated.Run(() =>
+        int port = FreePort();
+        string first = Isolated.NewSaveDir(), second = Isolated.NewSaveDir();
+        File.WriteAllText(Path.Combine(first, "port.txt"), port.ToString());
+        File.WriteAllText(Path.Combine(second, "port.txt"), port.ToString());
+        using (Process server = StartRankServer(port))
         {
-            Game.Returning();
-            int port = FreePort();
-            using (Process server = StartRankServer(port))
+            try
             {
-                try
+                // The first player has no nickname yet: the rank screen asks for one.
+                Isolated.Run(() =>
                 {
-                    BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + port;
+                    Game.Returning();
+                    UseRankServer();
+                    PlayerData.Instance.ScoreRecord = 300;
                     string output = Game.Play("frames 90\nclick MainPage.RankOnClick\nframes 10\n" +
-                        "type NickNamePanel.nickName abc\nclick NickNamePanel.SureOnClick\nframes 5\nscreen\nframes 60\nscreen\n");
+                        "type NickNamePanel.nickName abc\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n", Pauses);
 
                     Assert.DoesNotContain("[toast]", output);
                     Assert.Equal("abc", PlayerData.Instance.NickName);
-                    // Within the frames after the click, the ranking the server answers from what it stored.
-                    Assert.Contains("topTxt: 1. abc 0", output);
+                    Assert.Contains("topTxt: 1. abc 300", output);
                     Assert.Contains("myRankTxt: 我的排名：1", output);
-                    Assert.Single(Regex.Matches(output, "== NickNamePanel"));
-                }
-                finally
+                    Assert.DoesNotContain("== NickNamePanel", output);
+                }, first);
+                Isolated.Run(() =>
                 {
-                    server.Kill();
-                    server.WaitForExit(5000);
-                }
+                    Game.Returning();
+                    UseRankServer();
+                    PlayerData.Instance.ScoreRecord = 500;
+                    PlayerData.Instance.NickName = "bob";
+                    string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer + "screen\n", Pauses);
+
+                    Assert.Contains("seasonTxt: 1. bob 500\\n2. abc 300", output);
+                    Assert.Matches("\"season\":\\[.*\"bob\".*\"abc\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "SeasonJsonData")));
+                    Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
+                }, second);
             }
-        });
+            finally
+            {
+                server.Kill();
+                server.WaitForExit(5000);
+            }
+        }
+        // The server is gone: the rank screen shows the toast and the cover goes away.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            UseRankServer();
+            PlayerData.Instance.NickName = "bob";
+            string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer, Pauses);
+
+            Assert.Contains("[toast] 亲，服务器正在维护哦！", output);
+            Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
+        }, second);
+    }
+
+    // A phone's frames take real time: while the waiting cover shows, the player waits between frames
+    // (up to 3 s in all) for the server's replies, which a later frame hands on.
+    private const int PauseCount = 60;
+    private static readonly string WaitForServer = string.Concat(Enumerable.Repeat("frames 2\ncheck\n", PauseCount));
+    private static readonly Action[] Pauses = Enumerable.Repeat<Action>(() =>
+    {
+        if (WaitForPanel.Instance.gameObject.activeSelf) Thread.Sleep(50);
+    }, PauseCount).ToArray();
+
+    /// <summary>Points the game's serverUrl at the rank server whose port the test wrote into the save folder.</summary>
+    private static void UseRankServer()
+    {
+        BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + File.ReadAllText(Path.Combine(Application.persistentDataPath, "port.txt"));
     }
 
     /// <summary>A returning player's start with one set of chapter conditions: the step the home screen opens.</summary>
@@ -243,7 +287,7 @@ public class GuideRankTests
     private static Process StartRankServer(int port, [CallerFilePath] string testFile = "")
     {
         string project = Path.Combine(Path.GetDirectoryName(testFile), "..", "stubs", "RankServer", "RankServer.csproj");
-        string outDir = Path.Combine(Path.GetTempPath(), "game-tests", "rank-server");
+        string outDir = Path.Combine(AppContext.BaseDirectory, "rank-server");
         using (Process build = Process.Start("dotnet", "build \"" + project + "\" -nologo -v:q -o \"" + outDir + "\""))
         {
             Assert.True(build.WaitForExit(180000), "the rank server's build timed out");

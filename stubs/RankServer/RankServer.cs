@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -21,6 +22,9 @@ public static class RankServer
         public int score;
         public bool hasScore;
         public long scoreOrder;
+        public string season;
+        public int seasonScore;
+        public long seasonOrder;
     }
 
     private static readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
@@ -55,6 +59,7 @@ public static class RankServer
             case "info": return Info(query);
             case "update": return Update(query);
             case "rank": return Rank(query);
+            case "season": return Season(query);
             default: return Error();
         }
     }
@@ -89,6 +94,14 @@ public static class RankServer
         }
         player.score = score;
         player.hasScore = true;
+        // The season's score: the best one sent since the season began.
+        string season = CurrentSeason();
+        if (player.season != season || score > player.seasonScore)
+        {
+            player.season = season;
+            player.seasonScore = score;
+            player.seasonOrder = ++scoreCount;
+        }
         return Ok();
     }
 
@@ -107,7 +120,7 @@ public static class RankServer
         List<object> top = new List<object>();
         for (int i = 0; i < ranking.Count && i < topCount; i++)
         {
-            top.Add(Entry(ranking, i));
+            top.Add(Entry(ranking[i], i, ranking[i].score));
         }
         List<object> near = new List<object>();
         int index = ranking.FindIndex(p => p.userMark == query["userMark"]);
@@ -116,18 +129,42 @@ public static class RankServer
             int first = Math.Max(0, Math.Min(index - nearCount / 2, ranking.Count - nearCount));
             for (int i = first; i < ranking.Count && i < first + nearCount; i++)
             {
-                near.Add(Entry(ranking, i));
+                near.Add(Entry(ranking[i], i, ranking[i].score));
             }
         }
         return new Dictionary<string, object> { { "error", 0 }, { "top", top }, { "near", near } };
     }
 
-    private static object Entry(List<Player> ranking, int index)
+    /// <summary>
+    /// season?seasonCount: the seasonCount best players of the current season (a calendar month, UTC),
+    /// by the best score each sent in it; on equal scores, who got there first.
+    /// </summary>
+    private static object Season(NameValueCollection query)
     {
-        Player p = ranking[index];
+        if (!int.TryParse(query["seasonCount"], out int seasonCount) || seasonCount < 0)
+        {
+            return Error();
+        }
+        string season = CurrentSeason();
+        List<Player> ranking = players.Values.Where(p => p.season == season).OrderByDescending(p => p.seasonScore).ThenBy(p => p.seasonOrder).ToList();
+        List<object> list = new List<object>();
+        for (int i = 0; i < ranking.Count && i < seasonCount; i++)
+        {
+            list.Add(Entry(ranking[i], i, ranking[i].seasonScore));
+        }
+        return new Dictionary<string, object> { { "error", 0 }, { "seasonId", season }, { "season", list } };
+    }
+
+    private static string CurrentSeason()
+    {
+        return DateTime.UtcNow.ToString("yyyy-MM", CultureInfo.InvariantCulture);
+    }
+
+    private static object Entry(Player p, int index, int score)
+    {
         return new Dictionary<string, object>
         {
-            { "rank", index + 1 }, { "userMark", p.userMark }, { "nickName", p.nickName }, { "headImage", p.headImage }, { "score", p.score }
+            { "rank", index + 1 }, { "userMark", p.userMark }, { "nickName", p.nickName }, { "headImage", p.headImage }, { "score", score }
         };
     }
 
