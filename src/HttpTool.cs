@@ -2,9 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Net.Http;
-using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
 /// HTTP GET requests to the rank server named by BuildSetting.serverUrl. A request runs beside the
@@ -12,8 +11,6 @@ using UnityEngine;
 /// </summary>
 public class HttpTool : MonoSingletonBase<HttpTool>
 {
-    private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
-
     /// <summary>
     /// Sends serverUrl/api?key=value&amp;... and calls callback with the reply text, or with "" when
     /// the server can't be reached or answers with an error status.
@@ -31,22 +28,21 @@ public class HttpTool : MonoSingletonBase<HttpTool>
 
     IEnumerator IEGet(string url, Action<string> callback)
     {
-        Task<string> task = client.GetStringAsync(url);
-        // 每帧看一次请求是否完成
-        while (!task.IsCompleted)
+        using (UnityWebRequest request = UnityWebRequest.Get(url))
         {
-            yield return null;
-        }
+            request.timeout = 3;
+            yield return request.SendWebRequest();
 
-        string result = "";
-        if (task.Status == TaskStatus.RanToCompletion)
-        {
-            result = task.Result;
+            string result = "";
+            if (request.result == UnityWebRequest.Result.Success)
+            {
+                result = request.downloadHandler.text;
+            }
+            else
+            {
+                Debug.Log("HttpTool: " + url + " failed: " + request.error);
+            }
+            callback(result);
         }
-        else
-        {
-            Debug.Log("HttpTool: " + url + " failed: " + (task.IsCanceled ? "no reply in time" : task.Exception.GetBaseException().Message));
-        }
-        callback(result);
     }
 }

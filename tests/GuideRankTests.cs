@@ -1,12 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -155,7 +153,7 @@ public class GuideRankTests
             BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + FreePort();
             // Seven characters: the longest name allowed.
             string output = Game.Play("frames 90\nclick MainPage.RankOnClick\nframes 10\n" +
-                "type NickNamePanel.nickName abcdefg\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n", Pauses);
+                "type NickNamePanel.nickName abcdefg\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n");
 
             Assert.Contains("[toast] 亲，服务器正在维护哦！", output);
             Assert.Contains("== NickNamePanel", output);
@@ -170,8 +168,7 @@ public class GuideRankTests
     {
         int port = FreePort();
         string first = Isolated.NewSaveDir(), second = Isolated.NewSaveDir();
-        File.WriteAllText(Path.Combine(first, "port.txt"), port.ToString());
-        File.WriteAllText(Path.Combine(second, "port.txt"), port.ToString());
+        Environment.SetEnvironmentVariable("RANK_SERVER_URL", "http://127.0.0.1:" + port);
         using (Process server = StartRankServer(port))
         {
             try
@@ -183,7 +180,7 @@ public class GuideRankTests
                     UseRankServer();
                     PlayerData.Instance.ScoreRecord = 300;
                     string output = Game.Play("frames 90\nclick MainPage.RankOnClick\nframes 10\n" +
-                        "type NickNamePanel.nickName abc\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n", Pauses);
+                        "type NickNamePanel.nickName abc\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n");
 
                     Assert.DoesNotContain("[toast]", output);
                     Assert.Equal("abc", PlayerData.Instance.NickName);
@@ -197,7 +194,7 @@ public class GuideRankTests
                     UseRankServer();
                     PlayerData.Instance.ScoreRecord = 500;
                     PlayerData.Instance.NickName = "bob";
-                    string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer + "screen\n", Pauses);
+                    string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer + "screen\n");
 
                     Assert.Contains("seasonTxt: 1. bob 500\\n2. abc 300", output);
                     Assert.Matches("\"season\":\\[.*\"bob\".*\"abc\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "SeasonJsonData")));
@@ -216,26 +213,20 @@ public class GuideRankTests
             Game.Returning();
             UseRankServer();
             PlayerData.Instance.NickName = "bob";
-            string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer, Pauses);
+            string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer);
 
             Assert.Contains("[toast] 亲，服务器正在维护哦！", output);
             Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
         }, second);
     }
 
-    // A phone's frames take real time: while the waiting cover shows, the player waits between frames
-    // (up to 3 s in all) for the server's replies, which a later frame hands on.
-    private const int PauseCount = 60;
-    private static readonly string WaitForServer = string.Concat(Enumerable.Repeat("frames 2\ncheck\n", PauseCount));
-    private static readonly Action[] Pauses = Enumerable.Repeat<Action>(() =>
-    {
-        if (WaitForPanel.Instance.gameObject.activeSelf) Thread.Sleep(50);
-    }, PauseCount).ToArray();
+    // While a request is under way a frame lasts its real 1/45 s: 150 frames outlast the 3 s timeout.
+    private const string WaitForServer = "frames 150\n";
 
-    /// <summary>Points the game's serverUrl at the rank server whose port the test wrote into the save folder.</summary>
+    /// <summary>Points the game's serverUrl at the rank server the test started.</summary>
     private static void UseRankServer()
     {
-        BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + File.ReadAllText(Path.Combine(Application.persistentDataPath, "port.txt"));
+        BuildSetting.Instance.serverUrl = Environment.GetEnvironmentVariable("RANK_SERVER_URL");
     }
 
     /// <summary>A returning player's start with one set of chapter conditions: the step the home screen opens.</summary>

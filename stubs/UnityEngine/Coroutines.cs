@@ -21,9 +21,17 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>Work that runs beside the frames; a coroutine that yields it resumes once it is done.</summary>
+    public abstract class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get { return IsDone(); } }
+
+        internal abstract bool IsDone();
+    }
+
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, EndOfFrame, Coroutine, Done }
+        internal enum Wait { Frame, Seconds, EndOfFrame, Coroutine, Operation, Done }
 
         internal readonly MonoBehaviour owner;
         internal readonly string methodName;
@@ -34,6 +42,8 @@ namespace UnityEngine
         internal int resumeFrame;
         /// <summary>Scaled time from which a Seconds wait may resume.</summary>
         internal double resumeTime;
+        /// <summary>What an Operation wait waits for.</summary>
+        internal AsyncOperation operation;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
@@ -91,6 +101,13 @@ namespace UnityEngine
                     if (other.IsDone) continue;
                     wait = Wait.Coroutine;
                     other.waiters.Add(this);
+                    return;
+                }
+                if (current is AsyncOperation op)
+                {
+                    if (op.isDone) continue;
+                    wait = Wait.Operation;
+                    operation = op;
                     return;
                 }
                 if (current is IEnumerator nested)

@@ -228,6 +228,7 @@ namespace UnityEngine
         internal static void RunFrame()
         {
             inFrame = true;
+            long frameStart = System.Diagnostics.Stopwatch.GetTimestamp();
             Time.Advance();
 
             List<MonoBehaviour> behaviours = LiveBehaviours();
@@ -259,6 +260,11 @@ namespace UnityEngine
 
             ProcessDestroys();
             inFrame = false;
+            // While a web request is under way, a frame lasts its real 1/45 s.
+            while (Networking.UnityWebRequest.AnyUnderway() && System.Diagnostics.Stopwatch.GetElapsedTime(frameStart).TotalSeconds < Time.FrameStep)
+            {
+                System.Threading.Thread.Sleep(1);
+            }
             if (pendingScene != null)
             {
                 string scene = pendingScene;
@@ -279,6 +285,7 @@ namespace UnityEngine
                     case Coroutine.Wait.Frame: ready = !endOfFrame && frame >= c.resumeFrame; break;
                     case Coroutine.Wait.Seconds: ready = !endOfFrame && frame >= c.resumeFrame && now >= c.resumeTime; break;
                     case Coroutine.Wait.EndOfFrame: ready = endOfFrame && frame >= c.resumeFrame; break;
+                    case Coroutine.Wait.Operation: ready = !endOfFrame && c.operation.isDone; break;
                     default: ready = false; break;
                 }
                 if (ready) c.Step();
