@@ -2,18 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Net.Http;
-using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
-/// 服务器请求: HTTP GET to the rank server named by BuildSetting.serverUrl. The reply text is handed
-/// back on the main thread in the next frame.
+/// HTTP GET requests to the rank server named by BuildSetting.serverUrl. A request runs beside the
+/// frames; its reply text is handed back on the main loop, in the first frame after it arrives.
 /// </summary>
 public class HttpTool : MonoSingletonBase<HttpTool>
 {
-    private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
-
     /// <summary>
     /// Sends serverUrl/api?key=value&amp;... and calls callback with the reply text, or with "" when
     /// the server can't be reached or answers with an error status.
@@ -31,20 +28,21 @@ public class HttpTool : MonoSingletonBase<HttpTool>
 
     IEnumerator IEGet(string url, Action<string> callback)
     {
-        Task<string> task = client.GetStringAsync(url);
-        yield return null;
+        using (UnityWebRequest request = UnityWebRequest.Get(url))
+        {
+            request.timeout = 3;
+            yield return request.SendWebRequest();
 
-        // 等待请求完成: frames here run as fast as the machine allows, so the next frame waits for
-        // the reply (at most the client's timeout), as a frame that waits on the network would.
-        string result = "";
-        try
-        {
-            result = task.GetAwaiter().GetResult();
+            string result = "";
+            if (request.result == UnityWebRequest.Result.Success)
+            {
+                result = request.downloadHandler.text;
+            }
+            else
+            {
+                Debug.Log("HttpTool: " + url + " failed: " + request.error);
+            }
+            callback(result);
         }
-        catch (Exception e)
-        {
-            Debug.Log("HttpTool: " + url + " failed: " + e.GetBaseException().Message);
-        }
-        callback(result);
     }
 }

@@ -153,10 +153,10 @@ public class GuideRankTests
             BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + FreePort();
             // Seven characters: the longest name allowed.
             string output = Game.Play("frames 90\nclick MainPage.RankOnClick\nframes 10\n" +
-                "type NickNamePanel.nickName abcdefg\nclick NickNamePanel.SureOnClick\nframes 5\nscreen\nframes 60\nscreen\n");
+                "type NickNamePanel.nickName abcdefg\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n");
 
             Assert.Contains("[toast] 亲，服务器正在维护哦！", output);
-            Assert.Equal(2, Regex.Matches(output, "== NickNamePanel").Count);
+            Assert.Contains("== NickNamePanel", output);
             // The name is kept locally before the server answers.
             Assert.Equal("abcdefg", PlayerData.Instance.NickName);
             Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
@@ -164,34 +164,69 @@ public class GuideRankTests
     }
 
     [Fact]
-    public void ANicknameSentToTheRankServerIsStoredAndListed()
+    public void TwoPlayersSeeEachOtherInTheSeasonListByScore()
     {
-        Isolated.Run(() =>
+        int port = FreePort();
+        string first = Isolated.NewSaveDir(), second = Isolated.NewSaveDir();
+        Environment.SetEnvironmentVariable("RANK_SERVER_URL", "http://127.0.0.1:" + port);
+        using (Process server = StartRankServer(port))
         {
-            Game.Returning();
-            int port = FreePort();
-            using (Process server = StartRankServer(port))
+            try
             {
-                try
+                // The first player has no nickname yet: the rank screen asks for one.
+                Isolated.Run(() =>
                 {
-                    BuildSetting.Instance.serverUrl = "http://127.0.0.1:" + port;
+                    Game.Returning();
+                    UseRankServer();
+                    PlayerData.Instance.ScoreRecord = 300;
                     string output = Game.Play("frames 90\nclick MainPage.RankOnClick\nframes 10\n" +
-                        "type NickNamePanel.nickName abc\nclick NickNamePanel.SureOnClick\nframes 5\nscreen\nframes 60\nscreen\n");
+                        "type NickNamePanel.nickName abc\nclick NickNamePanel.SureOnClick\n" + WaitForServer + "screen\n");
 
                     Assert.DoesNotContain("[toast]", output);
                     Assert.Equal("abc", PlayerData.Instance.NickName);
-                    // Within the frames after the click, the ranking the server answers from what it stored.
-                    Assert.Contains("topTxt: 1. abc 0", output);
+                    Assert.Contains("topTxt: 1. abc 300", output);
                     Assert.Contains("myRankTxt: 我的排名：1", output);
-                    Assert.Single(Regex.Matches(output, "== NickNamePanel"));
-                }
-                finally
+                    Assert.DoesNotContain("== NickNamePanel", output);
+                }, first);
+                Isolated.Run(() =>
                 {
-                    server.Kill();
-                    server.WaitForExit(5000);
-                }
+                    Game.Returning();
+                    UseRankServer();
+                    PlayerData.Instance.ScoreRecord = 500;
+                    PlayerData.Instance.NickName = "bob";
+                    string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer + "screen\n");
+
+                    Assert.Contains("seasonTxt: 1. bob 500\\n2. abc 300", output);
+                    Assert.Matches("\"season\":\\[.*\"bob\".*\"abc\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "SeasonJsonData")));
+                    Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
+                }, second);
             }
-        });
+            finally
+            {
+                server.Kill();
+                server.WaitForExit(5000);
+            }
+        }
+        // The server is gone: the rank screen shows the toast and the cover goes away.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            UseRankServer();
+            PlayerData.Instance.NickName = "bob";
+            string output = Game.Play("frames 90\nclick MainPage.RankOnClick\n" + WaitForServer);
+
+            Assert.Contains("[toast] 亲，服务器正在维护哦！", output);
+            Assert.False(WaitForPanel.Instance.gameObject.activeSelf);
+        }, second);
+    }
+
+    // While a request is under way a frame lasts its real 1/45 s: 150 frames outlast the 3 s timeout.
+    private const string WaitForServer = "frames 150\n";
+
+    /// <summary>Points the game's serverUrl at the rank server the test started.</summary>
+    private static void UseRankServer()
+    {
+        BuildSetting.Instance.serverUrl = Environment.GetEnvironmentVariable("RANK_SERVER_URL");
     }
 
     /// <summary>A returning player's start with one set of chapter conditions: the step the home screen opens.</summary>
@@ -243,7 +278,7 @@ public class GuideRankTests
     private static Process StartRankServer(int port, [CallerFilePath] string testFile = "")
     {
         string project = Path.Combine(Path.GetDirectoryName(testFile), "..", "stubs", "RankServer", "RankServer.csproj");
-        string outDir = Path.Combine(Path.GetTempPath(), "game-tests", "rank-server");
+        string outDir = Path.Combine(AppContext.BaseDirectory, "rank-server");
         using (Process build = Process.Start("dotnet", "build \"" + project + "\" -nologo -v:q -o \"" + outDir + "\""))
         {
             Assert.True(build.WaitForExit(180000), "the rank server's build timed out");
