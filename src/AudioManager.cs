@@ -1,32 +1,95 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
-/// 音频管理. Nothing is audible here: it keeps only the music volume, which the settings toggles
-/// set; playing, stopping and pausing have nothing to do.
+/// Plays the background music and the sound effects, each on an AudioSource of its own on this
+/// object. Clips load from Resources as Audio/Music/&lt;MusicName&gt; and Audio/Sound/&lt;SoundName&gt;.
 /// </summary>
 public class AudioManager : MonoSingletonBase<AudioManager>
 {
+    // 火焰、倒塌、飞行的声音循环播放，直到 StopSound
+    private static readonly SoundName[] loopSounds = { SoundName.Fire, SoundName.SceneDestroy, SoundName.Fly };
+
+    private AudioSource musicSource;
+    private Dictionary<SoundName, AudioSource> soundSources = new Dictionary<SoundName, AudioSource>();
+    private int musicVolume;
+
     /// <summary>
-    /// 0 to 100. The settings toggles set 100 or 0.
+    /// 0 to 100. The settings toggles set 100 or 0: at 0 the music stops, and raising it plays the
+    /// current music again.
     /// </summary>
-    public int MusicVolume { get; set; }
+    public int MusicVolume
+    {
+        get
+        {
+            return musicVolume;
+        }
+        set
+        {
+            musicVolume = value;
+            musicSource.volume = value / 100f;
+            if (!IsMusicOn())
+            {
+                musicSource.Stop();
+            }
+            else if (musicSource.clip != null && !musicSource.isPlaying)
+            {
+                musicSource.Play();
+            }
+        }
+    }
 
     private void Awake()
     {
+        musicSource = gameObject.AddComponent<AudioSource>();
+        musicSource.loop = true;
         MusicVolume = SingletonBase<PlayerSettingData>.Instance.MusicState ? 100 : 0;
     }
 
     /// <summary>
-    /// Replaces the current background music.
+    /// Replaces the current background music. With the music off the clip is only kept, for the
+    /// toggle to play it.
     /// </summary>
     public void PlayMusic(MusicName musicName)
     {
+        AudioClip clip = Resources.Load<AudioClip>("Audio/Music/" + musicName);
+        // 同一首正在放，不从头再放
+        if (musicSource.clip == clip && musicSource.isPlaying)
+        {
+            return;
+        }
+        musicSource.clip = clip;
+        if (IsMusicOn())
+        {
+            musicSource.Play();
+        }
     }
 
     public void StopMusic()
     {
+        musicSource.Stop();
+        musicSource.clip = null;
     }
 
+    /// <summary>
+    /// Plays the sound once, or on a loop for the looping ones; nothing when the sound is off.
+    /// </summary>
     public void PlaySound(SoundName soundName)
     {
+        if (!SingletonBase<PlayerSettingData>.Instance.SoundState)
+        {
+            return;
+        }
+        AudioSource source;
+        if (!soundSources.TryGetValue(soundName, out source))
+        {
+            source = gameObject.AddComponent<AudioSource>();
+            source.clip = Resources.Load<AudioClip>("Audio/Sound/" + soundName);
+            source.loop = Array.IndexOf(loopSounds, soundName) >= 0;
+            soundSources.Add(soundName, source);
+        }
+        source.Play();
     }
 
     /// <summary>
@@ -34,12 +97,40 @@ public class AudioManager : MonoSingletonBase<AudioManager>
     /// </summary>
     public void StopSound(SoundName soundName)
     {
+        AudioSource source;
+        if (soundSources.TryGetValue(soundName, out source))
+        {
+            source.Stop();
+        }
     }
 
     /// <summary>
-    /// Music and sounds go on when GameController unpauses them on return from the background.
+    /// Going to the background pauses the music and every sound; GameController unpauses them on
+    /// the return.
     /// </summary>
+    private void OnApplicationPause(bool isPause)
+    {
+        if (isPause)
+        {
+            musicSource.Pause();
+            foreach (AudioSource source in soundSources.Values)
+            {
+                source.Pause();
+            }
+        }
+    }
+
     public void UnPauseAll()
     {
+        musicSource.UnPause();
+        foreach (AudioSource source in soundSources.Values)
+        {
+            source.UnPause();
+        }
+    }
+
+    private bool IsMusicOn()
+    {
+        return SingletonBase<PlayerSettingData>.Instance.MusicState && musicVolume > 0;
     }
 }

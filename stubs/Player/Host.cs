@@ -323,6 +323,13 @@ namespace Player
         /// <summary>Each active panel (==) and page (--) in hierarchy order, with the texts of its active text components.</summary>
         private static void PrintScreen()
         {
+            // First the looping audio that plays: the music a person hears, or none.
+            List<string> playing = new List<string>();
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            {
+                if (source.enabled && source.isPlaying && source.loop && source.volume > 0) playing.Add(source.clip.name);
+            }
+            Console.WriteLine("~ playing: " + (playing.Count == 0 ? "none" : string.Join(", ", playing)));
             foreach (GameObject go in PlayerLoop.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
