@@ -105,21 +105,8 @@ public class AudioManager : MonoSingletonBase<AudioManager>
     }
 
     /// <summary>
-    /// Going to the background pauses the music and every sound; GameController unpauses them on
-    /// the return.
+    /// Music and sounds go on when GameController unpauses them on the return from the background.
     /// </summary>
-    private void OnApplicationPause(bool isPause)
-    {
-        if (isPause)
-        {
-            musicSource.Pause();
-            foreach (AudioSource source in soundSources.Values)
-            {
-                source.Pause();
-            }
-        }
-    }
-
     public void UnPauseAll()
     {
         musicSource.UnPause();

@@ -47,12 +47,15 @@ public class AudioTests
                 + "screen\nclick SettingPanel.CloseOnClick\nframes 30\nquit\n");
 
             Assert.Equal(new[] { "none" }, Playing(output));
+            Assert.Contains("musicText: 关", output);
+            Assert.Contains("soundText: 开", output);
         }, dir);
         Isolated.Run(() =>
         {
             string output = Game.Play("frames 90\nscreen\nclick TopPage.SettingOnClick\nframes 30\nclick SettingPanel.musicToggle\nframes 30\nscreen\n");
 
             Assert.Equal(new[] { "none", "Audio/Music/UIBackground" }, Playing(output));
+            Assert.Contains("musicText: 开", output);
         }, dir);
     }
 

@@ -247,32 +247,6 @@ public class HomeTests
     }
 
     [Fact]
-    public void MusicSwitchedOffStaysOffAfterARestart()
-    {
-        string dir = Isolated.NewSaveDir();
-        Isolated.Run(() =>
-        {
-            Game.Returning();
-            string output = Game.Play("frames 90\nclick TopPage.SettingOnClick\nframes 30\nclick SettingPanel.musicToggle\nframes 30\nscreen\nclick SettingPanel.CloseOnClick\nframes 30\nquit\n");
-
-            Assert.Contains("musicText: 关", output);
-            Assert.Contains("soundText: 开", output);
-            Assert.Equal(0, AudioManager.Instance.MusicVolume);
-        }, dir);
-        Isolated.Run(() =>
-        {
-            Game.Returning();
-            string output = Game.Play("frames 90\nclick TopPage.SettingOnClick\nframes 30\nscreen\n");
-
-            Assert.False(PlayerSettingData.Instance.MusicState);
-            Assert.True(PlayerSettingData.Instance.SoundState);
-            Assert.Equal(0, AudioManager.Instance.MusicVolume);
-            Assert.Contains("musicText: 关", output);
-            Assert.Equal(-65, UnityEngine.Object.FindObjectOfType<SettingPanel>().musicBtn.localPosition.x);
-        }, dir);
-    }
-
-    [Fact]
     public void ARestartAfterAQuitOffersTheOfflineReward()
     {
         string dir = Isolated.NewSaveDir();

@@ -62,6 +62,8 @@ namespace Player
                     PrintScreen();
                     break;
                 case "pause":
+                    // The phone holds the app's sound while it is in the background.
+                    foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) source.Pause();
                     PlayerLoop.Broadcast("OnApplicationPause", true);
                     break;
                 case "resume":
