@@ -221,6 +221,7 @@ public class ADReward2Panel: BasePanel
     public override void OnCloseClick()
     {
         base.OnCloseClick();
+        MonoSingletonBase<GameController>.Instance.Resume();
         CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.TWOtoONEpanel_Close, "State", "close");
     }
 
@@ -228,7 +229,7 @@ public class ADReward2Panel: BasePanel
     {
         base.Hide();
         MonoSingletonBase<AdManager>.Instance.ShowAD(ADSpot.ADReward2PanelEnd, null);
-        // Resume is skipped here with free toy on, since another path handles it.
+        // With free toy on, Resume is left to the path that closed the panel.
         if (!BuildSetting.Instance.isOpenFreeToy)
         {
             MonoSingletonBase<GameController>.Instance.Resume();

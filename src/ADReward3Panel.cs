@@ -490,6 +490,7 @@ public class ADReward3Panel:BasePanel
     public override void OnCloseClick()
     {
         base.OnCloseClick();
+        MonoSingletonBase<GameController>.Instance.Resume();
         CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.THREEtoONEpanel_Close, "State", "close");
     }
 

@@ -62,6 +62,18 @@ public class GateProp : PropBase
                 "SkyGameCount", SingletonBase<PlayerData>.Instance.SkyGameCount.ToString(),
                 "SectionID", CreateSectionManager.Instance.createSectionId.ToString(),
                 "Type", SingletonBase<GameData>.Instance.SkyTreasureType.ToString()});
+
+            // 天空城的宝箱：宝箱栏满时弹出看广告直接打开，关闭后继续跑
+            int treasureId = (int)SingletonBase<GameData>.Instance.SkyTreasureType;
+            if (MonoSingletonBase<TreasureMgr>.Instance.AddTreasure(treasureId) < 0)
+            {
+                MaxTreasurePanel.Instance.InitData(treasureId);
+                UIManager.Instance.ShowPanel(PanelType.MaxTreasurePanel, MonoSingletonBase<GameController>.Instance.Resume);
+            }
+            else
+            {
+                GameUIPanel.Instance.PlayTipsAnim(PopTipsType.Treasure, treasureId);
+            }
         }
         else
         {

@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// 离线奖励: on the first return to the home screen after a start, offers the reward for the
-/// time since the last quit. OfflinePanel works out the amounts and caps the time at 4 hours.
+/// On the first return to the home screen after a start, offers the reward for the time away
+/// since the last quit. OfflinePanel works out the amounts and caps the time at 4 hours.
 /// </summary>
 public class OfflineRewardMgr : MonoSingletonBase<OfflineRewardMgr>
 {
@@ -18,6 +18,12 @@ public class OfflineRewardMgr : MonoSingletonBase<OfflineRewardMgr>
             return;
         }
         isChecked = true;
+
+        // 存档还没写过：这次启动才建的存档，没有离开的时间
+        if (FileTool.ReadFile(nameof(PlayerData) + ".bytes") == null)
+        {
+            return;
+        }
 
         TimeSpan timeSpan = DateTime.Now - SingletonBase<PlayerData>.Instance.LastQuitTime;
         if ((int)timeSpan.TotalMinutes > 0)

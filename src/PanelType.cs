@@ -44,4 +44,5 @@ public enum PanelType
     CashReward2Panel,
     CashLuckyRewardPanel,
     GoCashTurnTablePanel,
+    MaxTreasurePanel,
 }

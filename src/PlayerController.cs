@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -20,13 +19,13 @@ public class PlayerController : MonoBehaviour
         }
     }
 
-    [NonSerialized] public PlayerMoveController playerMoveController;
-    [NonSerialized] public PlayerParticleControl playerParticle;
-    [NonSerialized] public Transform selfTran;
+    [HideInInspector] public PlayerMoveController playerMoveController;
+    [HideInInspector] public PlayerParticleControl playerParticle;
+    [HideInInspector] public Transform selfTran;
 
-    public PlayerInputControllor playerInputController { get; set; }
-    public PlayerLaneController playerLaneController { get; set; }
-    public PlayerPropControl playerPropController { get; set; }
+    [HideInInspector] public PlayerInputControllor playerInputController;
+    [HideInInspector] public PlayerLaneController playerLaneController;
+    [HideInInspector] public PlayerPropControl playerPropController;
 
     [Header("开跑时的位置")]
     public Vector3 startPos = Vector3.zero;
@@ -294,7 +293,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// 倒地：游戏停下。有免费复活次数时直接复活，否则打开复活界面（倒计时结束进结算）。
+    /// 倒地：游戏停下。有本局的免费复活次数时直接复活，用完后再用月卡当天的免费复活，
+    /// 都没有时打开复活界面（倒计时结束进结算）。
     /// </summary>
     public void FinalDead()
     {
@@ -307,6 +307,11 @@ public class PlayerController : MonoBehaviour
         if (SingletonBase<GameData>.Instance.FreeRebornCount > 0)
         {
             SingletonBase<GameData>.Instance.FreeRebornCount -= 1;
+            Reborn();
+            return;
+        }
+        if (SingletonBase<PlayerShopData>.Instance.FreeReborn())
+        {
             Reborn();
             return;
         }

@@ -14,7 +14,8 @@ public enum SceneType
     City4 = 3,
     City5 = 4,
     SkyCity = 5,
-    Jungle = 6,
+    /// <summary>丛林城（第二座城）：ADReward3Panel 只在这里给飞行</summary>
+    Jungle = City2,
     /// <summary>主界面场景；AddResourcesItem 中标记常驻的资源</summary>
     Normal = 7,
 }

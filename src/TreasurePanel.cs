@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 宝箱详情: the chest chosen in a home-screen slot, with the action its state allows: start the
-/// unlock timer, open it at once while the timer runs, or buy a chest for an empty slot. Each
+/// The details of the chest chosen in a home-screen slot, with the action its state allows: start
+/// the unlock timer, open it at once while the timer runs, or buy a chest for an empty slot. Each
 /// action has a jewel button and an ad button; TreasureMgr's flags say which one shows.
 /// </summary>
 public class TreasurePanel : BasePanel
@@ -44,7 +44,7 @@ public class TreasurePanel : BasePanel
         base.Show();
         treasureDataInfo = MonoSingletonBase<TreasureMgr>.Instance.GetSelectedTreasure();
         Refresh();
-        // 宝箱引导: the chapter goes on to its unlock step here.
+        // 宝箱引导：进入解锁这一步
         if (SingletonBase<PlayerGuideData>.Instance.IsUnlockTreasure)
         {
             MonoSingletonBase<GuidePanel>.Instance.Show(GuideStep.UnlockTreasure);

@@ -277,7 +277,7 @@ public class DataTests
             GameData data = SingletonBase<GameData>.Instance;
             HashSet<string> jungle = new HashSet<string>();
             HashSet<string> others = new HashSet<string>();
-            foreach (SceneType scene in new[] { SceneType.Jungle, SceneType.City, SceneType.City2, SceneType.SkyCity })
+            foreach (SceneType scene in new[] { SceneType.Jungle, SceneType.City, SceneType.City3, SceneType.SkyCity })
             {
                 for (int i = 0; i < 60; i++)
                 {

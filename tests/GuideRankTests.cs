@@ -16,7 +16,7 @@ public class GuideRankTests
 {
     // The guided first run: the welcome stop, the swipes of guide section 11111, the monster tip,
     // the death, the first settlement.
-    const string FirstRun =
+    internal const string FirstRun =
         "frames 120\nscreen\nframes 45\nscreen\n" +
         "click GuidePanel.OnFirstEnterStartGameClick\nframes 100\nswipe down\nframes 45\nscreen\nframes 45\nscreen\n" +
         "swipe up\nframes 45\nscreen\nframes 55\nswipe down\nframes 100\nswipe left\nframes 100\nswipe right\nframes 100\n" +

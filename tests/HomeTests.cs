@@ -307,6 +307,8 @@ public class HomeTests
             Game.Returning();
             PlayerData.Instance.ScoreRecord = 3000;
             PlayerData.Instance.MaxCityIndex = 1;
+            // A save from an earlier start, last quit five hours ago.
+            PlayerData.Instance.SaveData();
             PlayerData.Instance.LastQuitTime = DateTime.Now.AddMinutes(-300);
             string output = Game.Play("frames 90\nscreen\n");
 
@@ -320,6 +322,7 @@ public class HomeTests
         {
             Game.Returning();
             // The first dan earns nothing; the empty jewel item is hidden.
+            PlayerData.Instance.SaveData();
             PlayerData.Instance.LastQuitTime = DateTime.Now.AddMinutes(-60);
             string output = Game.Play("frames 90\nscreen\n");
 
