@@ -14,7 +14,7 @@ public class LightController : MonoSingletonBase<LightController>
         new Color(1f, 0.85f, 0.85f),    //City4
         new Color(0.85f, 1f, 0.9f),     //City5
         new Color(0.8f, 0.9f, 1f),      //SkyCity
-        new Color(0.9f, 1f, 0.85f),     //Jungle
+        new Color(0.9f, 1f, 0.85f),     //6: 无场景
         Color.white,                    //Normal
     };
 
