@@ -25,13 +25,18 @@ public class UIManager : MonoSingletonBase<UIManager>
     private Action passHideAction;
     private PanelType passPanelType = PanelType.None;
 
-    public PanelType CurPanelType { get; set; }
+    /// <summary>
+    /// The panel on top of the stack.
+    /// </summary>
+    [HideInInspector]
+    public PanelType CurPanelType;
 
     /// <summary>
     /// Whether the back key may close the current panel. Off during the first run's guide and
     /// while flying in space.
     /// </summary>
-    public bool isCanBack { get; set; }
+    [HideInInspector]
+    public bool isCanBack;
 
     /// <summary>
     /// Loads every panel from Resources/UI/Panel/&lt;PanelType&gt;, inits it (this sets the panels'
@@ -65,8 +70,8 @@ public class UIManager : MonoSingletonBase<UIManager>
     }
 
     /// <summary>
-    /// Opens the panel on top; onHide runs once when it hides (see BasePanel.Hide). A panel that is
-    /// already open moves to the top.
+    /// Opens the panel on top, in front of the others; onHide runs once when it hides (see
+    /// BasePanel.Hide). A panel that is already open moves to the top.
     /// </summary>
     public void ShowPanel(PanelType panelType, Action onHide = null)
     {
@@ -84,6 +89,8 @@ public class UIManager : MonoSingletonBase<UIManager>
         panelStack.Remove(panel);
         panelStack.Add(panel);
         CurPanelType = panelType;
+        // 最上层的面板排在最前，挡住下面面板的点击
+        panel.transform.SetAsLastSibling();
 
         // The stack is settled before Show, so a panel that opens another one while showing (as
         // HomePanel does with the offline reward) puts it above itself.

@@ -32,9 +32,12 @@ public class AdsShopTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            string watch = "click TipsPanel.OnAdClick\nframes 20\n";
-            string output = Game.Play("frames 90\nclick TopPage.EnergyOnClick\nframes 20\n" + watch + watch + watch + watch + "screen\n" + watch + "screen\n"
-                + "click PacketManager.PacketOnClick\nframes 5\nclick PacketManager.PacketOnClick\nframes 5\nclick PacketManager.PacketOnClick\n");
+            // Each reward shows over the tips panel, which closes when the reward is closed.
+            string reward = "frames 20\nclick RewardPanel.CloseOnClick\nframes 30\nclick GetRollChangePanel.OnCloseClick\nframes 30\n";
+            string watch = "click TopPage.EnergyOnClick\nframes 20\nscreen\nclick TipsPanel.OnAdClick\n" + reward;
+            string packet = "click PacketManager.PacketOnClick\n" + reward;
+            string output = Game.Play("frames 90\n" + watch + watch + watch + watch + watch + "click TopPage.EnergyOnClick\nframes 20\nscreen\n"
+                + "click TipsPanel.OnAdClick\nclick TipsPanel.OnCloseClick\nframes 20\n" + packet + packet + "click PacketManager.PacketOnClick\n");
             Assert.Contains("AdTipsTxt: 能量币x100", output);
             Assert.Contains("今日观看次数已达上限", output.Substring(output.LastIndexOf("== TipsPanel")));
             Assert.DoesNotContain("今日观看次数已达上限", output.Substring(0, output.LastIndexOf("== TipsPanel")));
@@ -42,6 +45,7 @@ public class AdsShopTests
             Assert.Equal(5, SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetEnergy);
             Assert.True(TipsPanel.Instance.noAdGo.activeSelf);
             Assert.False(TipsPanel.Instance.adGo.activeSelf);
+            Assert.Contains("[click] TipsPanel.OnAdClick is hidden", output);
 
             Assert.Equal(120, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Crystal));
             Assert.Contains("[click] not found: PacketManager.PacketOnClick", output);
@@ -94,8 +98,7 @@ public class AdsShopTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            ADInterface.videoFailsForTest = true;
-            string output = Game.Play("frames 90\nclick TopPage.JewelOnClick\nframes 20\nclick TipsPanel.OnAdClick\nframes 20\nscreen\n"
+            string output = Game.Play("ads close\nframes 90\nclick TopPage.JewelOnClick\nframes 20\nclick TipsPanel.OnAdClick\nframes 20\nscreen\n"
                 + "click MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.VideoGetClick\nframes 1\n" + JumpToTheCheckpoint
                 + "screen\nclick ADReward3Panel.OnVideoGet2Click\nframes 20\nscreen\n");
             Assert.Contains("[ad] video VideoGetJewel", output);

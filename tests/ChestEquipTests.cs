@@ -20,7 +20,7 @@ public class ChestEquipTests
             string output = Game.Play("frames 90\nclick MainPage.StartOnClick\nframes 90\n" +
                 "click ADReward2Panel.OnReward1Click 1\nframes 10\nclick RewardPanel.CloseOnClick\nframes 5\n" +
                 "click GameUIPanel.PauseOnClick\nframes 10\nclick PausePanel.HomeOnClick\nframes 300\nscreen\n" +
-                "click ScorePanel.HomeOnClick\nframes 60\nscreen\n" +
+                "click CashLuckyRewardPanel.OnCloseClick\nframes 30\nclick ScorePanel.HomeOnClick\nframes 60\nscreen\n" +
                 "click BoxItem.OnTreasureClick\nframes 30\nclick TreasurePanel.OnUnlockClick\nframes 10\nscreen\n" +
                 "click TreasurePanel.OnOpenClick\nframes 30\nclick GetRollChangePanel.OnCloseClick\nframes 200\n" +
                 "click OpenTreasurePanel.OnContinueCLick\nframes 100\nclick OpenTreasurePanel.OnContinueCLick\nframes 60\nscreen\n");
@@ -49,18 +49,18 @@ public class ChestEquipTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            // Without video ads the open-now button costs jewels.
-            BuildSetting.Instance.adEnable = false;
             PlayerData.Instance.AddPropNum(PropType.Jewel, 25);
             SetSlot(0, 1, TreasureState.RemianingTime, 0);
             SetSlot(1, 3, TreasureState.RemianingTime, 0);
-            string output = Game.Play("frames 90\nclick BoxItem.OnTreasureClick\nframes 30\nclick TreasurePanel.OnOpenClick\nframes 30\n" +
+            // No video ad to show: the open-now button shows its price in jewels.
+            string output = Game.Play("ads none\nframes 90\nclick BoxItem.OnTreasureClick\nframes 30\nclick TreasurePanel.OnOpenClick\nframes 30\n" +
                 "click BoxItem[1].OnTreasureClick\nframes 30\nclick TreasurePanel.OnOpenClick\nframes 30\nscreen\n" +
                 "click TipsPanel.OnCloseClick\nframes 10\nclick TreasurePanel.OnCloseClick\nframes 30\n" +
                 "click BoxItem.OnGetClick\nframes 30\n");
 
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("[event] Chest_Open_Money Name=普通宝箱", output);
+            Assert.Contains("OpenBtn/OpenCostTxt: 30", output);
             // The second chest costs 30, more than the 15 left: the tips offer jewels, nothing is paid.
             Assert.Contains("== TipsPanel", output);
             Assert.Contains("AdGo/AdTitleTxt: 是否观看广告获得奥特宝石?", output);
@@ -197,7 +197,7 @@ public class ChestEquipTests
             PlayerData.Instance.AddPropNum(PropType.Jewel, 29);
             string output = Game.Play("frames 90\nclick BottomPage.EquipPageOnClick\nframes 60\n" +
                 "click PlaneItem[1].UpgradeOnClick\nframes 30\nclick EquipUpgradePanel.UpgradeOnClick\nframes 30\nscreen\n" +
-                "click TipsPanel.OnAdClick\nframes 30\nclick RewardPanel.CloseOnClick\nframes 30\n" +
+                "click TipsPanel.OnAdClick\nframes 30\nclick RewardPanel.CloseOnClick\nframes 30\nclick GetRollChangePanel.OnCloseClick\nframes 30\n" +
                 "click EquipUpgradePanel.UpgradeOnClick\nframes 90\nscreen\n");
 
             Assert.DoesNotContain("Exception", output);

@@ -21,7 +21,7 @@ public class GuideRankTests
         "click GuidePanel.OnFirstEnterStartGameClick\nframes 100\nswipe down\nframes 45\nscreen\nframes 45\nscreen\n" +
         "swipe up\nframes 45\nscreen\nframes 55\nswipe down\nframes 100\nswipe left\nframes 100\nswipe right\nframes 100\n" +
         "swipe right\nframes 100\nswipe left\nframes 100\nswipe up\nframes 100\nclick GuidePanel.OnHitMonsterTipClick\nframes 100\n" +
-        "swipe down\nframes 100\nswipe up\nframes 100\nswipe down\nframes 700\n" +
+        "swipe down\nframes 100\nswipe up\nframes 100\nswipe down\nframes 1000\n" +
         "click GuidePanel.OnFirstEnterScorClick\nframes 30\nscreen\n";
 
     [Fact]

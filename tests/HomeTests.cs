@@ -59,10 +59,13 @@ public class HomeTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            Game.Play("frames 90\n");
-            // Only one city unlocked: no arrow at all.
+            string output = Game.Play("frames 90\nclick MainPage.RightOnClick\nclick MainPage.LeftOnClick\nframes 30\n");
+            // Only one city unlocked: no arrow at all, so neither can be pressed.
             Assert.False(MainPage.Instance.btnLeft.activeSelf);
             Assert.False(MainPage.Instance.btnRight.activeSelf);
+            Assert.Contains("[click] MainPage.RightOnClick is hidden", output);
+            Assert.Contains("[click] MainPage.LeftOnClick is hidden", output);
+            Assert.Equal(0, PlayerData.Instance.CurCityIndex);
         });
     }
 
@@ -185,7 +188,7 @@ public class HomeTests
         {
             Game.Returning();
             PlayerData.Instance.MaxCityIndex = 1;
-            string output = Game.Play("frames 90\nclick BottomPage.RolePageOnClick\nframes 60\nclick RolePage.Role3OnClick\nframes 30\nscreen\ncheck\nclick RolePage.Role2OnClick\nframes 30\n", () =>
+            string output = Game.Play("frames 90\nclick BottomPage.RolePageOnClick\nframes 60\nclick RolePage.Role3OnClick\nframes 30\nscreen\nclick RolePage.SelectOnClick\ncheck\nclick RolePage.Role2OnClick\nframes 30\n", () =>
             {
                 // Hero 3 needs the third city.
                 Assert.True(RolePage.Instance.btnLock.activeSelf);
@@ -193,6 +196,7 @@ public class HomeTests
             });
 
             Assert.Contains("tipText: 修复冰雪城解锁火焰超人", output);
+            Assert.Contains("[click] RolePage.SelectOnClick is hidden", output);
             // Hero 2 is unlocked by the second city.
             Assert.False(RolePage.Instance.btnLock.activeSelf);
             Assert.True(RolePage.Instance.btnSelect.activeSelf);

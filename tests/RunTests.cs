@@ -283,7 +283,7 @@ public class RunTests
     private static void AssertMultiplied(int runEnergy, int times)
     {
         Returning();
-        Game.Play(Start + "frames 30\ncheck\n" + EndByPause + "click ScorePanel.OnMultBtnClick\nframes 5\n",
+        Game.Play(Start + "frames 30\ncheck\n" + EndByPause + "click CashLuckyRewardPanel.OnCloseClick\nframes 30\nclick ScorePanel.OnMultBtnClick\nframes 5\n",
             () => GameData.Instance.EnergyCount = runEnergy);
         Assert.Equal(times + "倍奖励", ScorePanel.Instance.multRewardTxt.text);
         Assert.Equal(runEnergy * times, PlayerData.Instance.GetPropNum(PropType.Energy));

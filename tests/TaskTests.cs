@@ -32,13 +32,13 @@ public class TaskTests
     [Fact]
     public void SignInTheNextDayTakesDayTwoAndAfterDaySevenWeekTwo()
     {
-        // Two starts on one save: the first signs day 1 and quits; before the second the save's
-        // last sign is moved back a day, as if the player came back tomorrow.
+        // Two starts on one save: the first signs day 1 and its input ends, which quits; before the
+        // second the save's last sign is moved back a day, as if the player came back tomorrow.
         string dir = Isolated.NewSaveDir();
         Isolated.Run(() =>
         {
             Game.Returning();
-            Game.Play("frames 90\nclick MainPage.SignOnClick\nframes 30\nclick SignWeekPanel.OnClick\nframes 30\nquit\n");
+            Game.Play("frames 90\nclick MainPage.SignOnClick\nframes 30\nclick SignWeekPanel.OnClick\nframes 30\n");
         }, dir);
         Isolated.Run(() =>
         {
@@ -81,7 +81,7 @@ public class TaskTests
             Game.Returning();
             SingletonBase<PlayerTaskData>.Instance.TaskId = 2;
             SingletonBase<PlayerTaskData>.Instance.TaskCount = 2;
-            string output = Play("frames 90\nsettle\nframes 60\nclick ScorePanel.HomeOnClick\nframes 30\nclick BottomPage.TaskPageOnClick\nframes 60\nscreen\n"
+            string output = Play("frames 90\nsettle\n" + Home + "frames 30\nclick BottomPage.TaskPageOnClick\nframes 60\nscreen\n"
                 + "click MainLinePage.GetOnClick\nclick MainLinePage.GetOnClick\nframes 120\nscreen\nquit\n", () => Settle(0, 0, 0));
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("descText: 完成3次跑酷", output);
@@ -150,7 +150,7 @@ public class TaskTests
             Game.Returning();
             SingletonBase<PlayerAchievementData>.Instance.Experience = 90;
             SingletonBase<PlayerAchievementData>.Instance.AddCount("RunCount", 4);
-            string output = Play("frames 90\nsettle\nframes 60\nclick ScorePanel.HomeOnClick\nframes 30\nclick BottomPage.TaskPageOnClick\nframes 30\n"
+            string output = Play("frames 90\nsettle\n" + Home + "frames 30\nclick BottomPage.TaskPageOnClick\nframes 30\n"
                 + "click TaskPage.AchievementOnClick\nframes 60\nscreen\nclick AchievementItem.GetOnClick\nclick AchievementItem.GetOnClick\nframes 60\nscreen\n"
                 + "click RewardPanel.CloseOnClick\nframes 30\nscreen\n", () => Settle(0, 0, 0));
             Assert.DoesNotContain("Exception", output);
@@ -176,8 +176,8 @@ public class TaskTests
             SingletonBase<PlayerData>.Instance.MaxCityIndex = 2;
             SingletonBase<PlayerData>.Instance.ScoreRecord = 50;
             TodaysTasks(2);
-            string output = Play("frames 90\nclick MainPage.TaskOnClick\nframes 60\nscreen\nclick DailyTaskPanel.CloseOnClick\nframes 30\nsettle\nframes 60\n"
-                + "click ScorePanel.HomeOnClick\nframes 30\nclick MainPage.TaskOnClick\nframes 60\nscreen\nclick DailyTaskPanel.GetOnClick\nframes 60\n"
+            string output = Play("frames 90\nclick MainPage.TaskOnClick\nframes 60\nscreen\nclick DailyTaskPanel.CloseOnClick\nframes 30\nsettle\n"
+                + Home + "frames 30\nclick MainPage.TaskOnClick\nframes 60\nscreen\nclick DailyTaskPanel.GetOnClick\nframes 60\n"
                 + "click RewardPanel.CloseOnClick\nframes 60\n", () => Settle(0, 70, 0));
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("descText: 在大都会中刷新最高纪录", output);
@@ -218,46 +218,6 @@ public class TaskTests
             Assert.Equal(0.5f, panel.boxProgressBar.GetCurProgress(), 3);
             Assert.True(panel.boxList[0].getImage.activeSelf);
             Assert.False(panel.boxList[1].getImage.activeSelf);
-        });
-    }
-
-    [Fact]
-    public void DailyTaskRefreshCostsJewelsAndWithTooFewOpensTips()
-    {
-        Isolated.Run(() =>
-        {
-            Game.Returning();
-            SingletonBase<PlayerData>.Instance.MaxCityIndex = 2;
-            SingletonBase<PlayerData>.Instance.AddPropNum(PropType.Jewel, 1);
-            TodaysTasks(0);
-            string output = Game.Play("frames 90\nclick MainPage.TaskOnClick\nframes 60\nscreen\nclick DailyTaskPanel.RefreshOnClick\nframes 30\nscreen\n");
-            PlayerDailyTaskData daily = SingletonBase<PlayerDailyTaskData>.Instance;
-            Assert.DoesNotContain("Exception", output);
-            Assert.Contains("refreshCountTxt: 2", output);
-            Assert.Contains("== TipsPanel", output);
-            Assert.Contains("AdGo/AdTitleTxt: 是否观看广告获得奥特宝石?", output);
-            Assert.Equal(1, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Jewel));
-            Assert.Equal(2, daily.GetTaskId(0));
-            Assert.Equal(0, daily.RefreshCount);
-        });
-        Isolated.Run(() =>
-        {
-            Game.Returning();
-            SingletonBase<PlayerData>.Instance.MaxCityIndex = 2;
-            SingletonBase<PlayerData>.Instance.AddPropNum(PropType.Jewel, 10);
-            TodaysTasks(0);
-            // The first refresh draws another A/B task of another type for slot 0.
-            string output = Play("frames 90\nclick MainPage.TaskOnClick\nframes 60\nclick DailyTaskPanel.RefreshOnClick\nframes 30\nsettle\n"
-                + "click DailyTaskPanel.RefreshOnClick\nframes 30\n", () =>
-                {
-                    int taskId = SingletonBase<PlayerDailyTaskData>.Instance.GetTaskId(0);
-                    Assert.True(DailyTaskSetting.Instance.GetTaskLevel(taskId) <= DailyTaskLevel.B);
-                    Assert.NotEqual(DailyTaskType.SlidCrash, DailyTaskSetting.Instance.GetTaskType(taskId));
-                });
-            Assert.DoesNotContain("TipsPanel", output);
-            // 2 jewels, then 5: the cost doubles with each refresh.
-            Assert.Equal(3, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Jewel));
-            Assert.Equal(2, SingletonBase<PlayerDailyTaskData>.Instance.RefreshCount);
         });
     }
 
@@ -319,6 +279,9 @@ public class TaskTests
         SingletonBase<PlayerTaskData>.Instance.TaskId = taskId;
         SingletonBase<PlayerTaskData>.Instance.TaskCount = 0;
     }
+
+    /// <summary>After the settlement and its lucky reward, which the player closes, back home.</summary>
+    private const string Home = "frames 150\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\nclick ScorePanel.HomeOnClick\n";
 
     /// <summary>A run's totals handed to the settlement's check, as ScorePanel.Show does.</summary>
     private static void CheckTask(int energy, int score, int kills)

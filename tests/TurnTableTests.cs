@@ -80,8 +80,7 @@ public class TurnTableTests
         {
             Game.Returning();
             Cash.UselotteryCount = 2;
-            ADInterface.videoFailsForTest = true;
-            string output = Game.Play(OpenCash + "click CashTurnTablePanel.TurnClick\nframes 300\nscreen\n");
+            string output = Game.Play("ads close\n" + OpenCash + "click CashTurnTablePanel.TurnClick\nframes 300\nscreen\n");
             Assert.Contains("[ad] video VideoCashLottery", output);
             Assert.DoesNotContain("== CashReward1Panel", output);
             Assert.Equal(2, Cash.UselotteryCount);
@@ -210,8 +209,7 @@ public class TurnTableTests
         Isolated.Run(() =>
         {
             Game.Returning();
-            ADInterface.videoFailsForTest = true;
-            string output = Game.Play(OpenToy + "click FreeToyPanel.OnLotteryBtnClick\nframes 100\nscreen\n");
+            string output = Game.Play("ads close\n" + OpenToy + "click FreeToyPanel.OnLotteryBtnClick\nframes 100\nscreen\n");
             Assert.Contains("[ad] video VideoFreeToy", output);
             Assert.DoesNotContain("== RewardPanel", output);
             Assert.Equal(0, ToyProgress());

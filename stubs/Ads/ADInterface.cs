@@ -1,14 +1,22 @@
 // Stand-in for ADInterface, the game's bridge to the native ad SDKs (no ad network here): the SDK reports
-// ready one frame after Init, every spot has an ad, and a rewarded video is "watched to the end" one frame
-// after it is asked for (unless a test sets videoFailsForTest).
+// ready one frame after Init. How the videos go is the choice of the person at the phone (the host's "ads"
+// command): watched to the end (the default), closed before the end (reported not watched), or no ad to show
+// (no spot has an ad, and a video asked for anyway reports not watched); each is reported one frame later.
 using System;
 using System.Collections;
 using UnityEngine;
 
 public class ADInterface : MonoSingletonBase<ADInterface>
 {
-    /// <summary>TEST ONLY: when true, every rewarded video reports failure (not watched).</summary>
-    public static bool videoFailsForTest = false;
+    internal enum VideoOutcome
+    {
+        Watched,
+        Closed,
+        NoAd
+    }
+
+    /// <summary>How the next videos go, until the person chooses otherwise.</summary>
+    internal static VideoOutcome nextVideos = VideoOutcome.Watched;
 
     /// <summary>Starts the SDKs; they report ready to AdManager one frame later.</summary>
     public override void Init()
@@ -25,20 +33,21 @@ public class ADInterface : MonoSingletonBase<ADInterface>
     /// <summary>Whether the SDK has an ad for the spot.</summary>
     public bool IsADEnable(ADSpot adSpot)
     {
-        return true;
+        return nextVideos != VideoOutcome.NoAd;
     }
 
-    /// <summary>Shows a rewarded video; callback(true) once it was watched to the end, one frame later.</summary>
+    /// <summary>Shows a rewarded video; one frame later callback(true) if it was watched to the end, else callback(false).</summary>
     public void SendADVideoEvent(ADType adType, ADSpot adSpot, Action<bool> callback)
     {
-        Debug.Log("[ad] video " + adSpot);
-        StartCoroutine(IEVideoFinished(callback));
+        string how = nextVideos == VideoOutcome.Closed ? " (closed before the end)" : nextVideos == VideoOutcome.NoAd ? " (no ad to show)" : "";
+        Debug.Log("[ad] video " + adSpot + how);
+        StartCoroutine(IEVideoFinished(callback, nextVideos == VideoOutcome.Watched));
     }
 
-    IEnumerator IEVideoFinished(Action<bool> callback)
+    IEnumerator IEVideoFinished(Action<bool> callback, bool watched)
     {
         yield return null;
-        callback(!videoFailsForTest);
+        callback(watched);
     }
 
     /// <summary>Shows an interstitial ad; nothing reports back.</summary>

@@ -1,5 +1,7 @@
 // The host's commands (stands in for the Unity player and a person at the phone): loads "StartScene", then runs
-// frames and feeds input as the command lines say. See "The start" in shared/DESIGN.md.
+// frames and feeds input as the command lines say; the README's "Start the game" lists the commands. A finger
+// reaches only the buttons on the screen: those of the front panel (or of the guide while its mask shows) that
+// are shown and interactable.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +16,7 @@ namespace Player
     {
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        /// <summary>Loads the first scene and runs the commands until the end of the input or "quit".</summary>
+        /// <summary>Loads the first scene and runs the commands until "quit" or the end of the input, which quits too.</summary>
         public static void Run(TextReader commands)
         {
             SceneManager.LoadScene("StartScene");
@@ -35,6 +37,7 @@ namespace Player
                     Console.WriteLine("[error] " + line + ": " + e.GetType().Name + ": " + e.Message);
                 }
             }
+            PlayerLoop.Broadcast("OnApplicationQuit");
         }
 
         /// <summary>Runs one command; false when the host should stop reading.</summary>
@@ -57,6 +60,9 @@ namespace Player
                     break;
                 case "swipe":
                     Swipe(rest);
+                    break;
+                case "ads":
+                    Ads(rest);
                     break;
                 case "screen":
                     PrintScreen();
@@ -185,6 +191,14 @@ namespace Player
                     Console.WriteLine("[click] not found: " + spec + " (it takes " + ps.Length + " arguments)");
                     return;
                 }
+                // A method that buttons call is pressed through one of them: it must be shown and interactable.
+                List<UnityEngine.UI.Button> wired = WiredButtons(target, member, arg);
+                if (!CanTouch(target, spec, wired.Count > 0)) return;
+                if (wired.Count > 0 && !wired.Exists(IsPressable))
+                {
+                    Console.WriteLine("[click] " + spec + " is hidden");
+                    return;
+                }
                 Console.WriteLine("[click] " + spec + (arg != null ? " " + arg : ""));
                 Messages.Call(target, method, args);
                 return;
@@ -198,7 +212,8 @@ namespace Player
                 Console.WriteLine("[click] not found: " + spec + " (no public method, Button or Toggle of that name)");
                 return;
             }
-            if (!control.gameObject.activeInHierarchy)
+            if (!CanTouch(control, spec, true)) return;
+            if (!IsPressable(control))
             {
                 Console.WriteLine("[click] " + spec + " is hidden");
                 return;
@@ -214,6 +229,61 @@ namespace Player
                 object onClick = control.GetType().GetProperty("onClick")?.GetValue(control) ?? FindField(control.GetType(), "onClick")?.GetValue(control);
                 Invoke(() => onClick.GetType().GetMethod("Invoke", Type.EmptyTypes).Invoke(onClick, null));
             }
+        }
+
+        /// <summary>A control a finger can press: shown, and interactable when it is a Selectable.</summary>
+        private static bool IsPressable(Component control)
+        {
+            return control.gameObject.activeInHierarchy && !(control is UnityEngine.UI.Selectable s && !s.interactable);
+        }
+
+        /// <summary>
+        /// Whether a finger reaches the component, as the UI's raycaster lets it: it must be under the UI root, in the
+        /// front-most open panel; the guide is above the panels, and while its mask shows only the guide's step buttons
+        /// take touches. Prints why not.
+        /// </summary>
+        private static bool CanTouch(Component target, string spec, bool isButton)
+        {
+            UIManager ui = UnityEngine.Object.FindObjectOfType<UIManager>();
+            Transform view = target.transform;
+            while (view != null && (ui == null || view.parent != ui.transform)) view = view.parent;
+            if (view == null)
+            {
+                Console.WriteLine("[click] " + spec + " is out of reach (not on the screen's UI)");
+                return false;
+            }
+            GuidePanel guide = null;
+            Transform front = null;
+            foreach (Transform child in ui.transform)
+            {
+                if (guide == null) guide = child.GetComponent<GuidePanel>();
+                if (child.gameObject.activeInHierarchy && child.GetComponent<BasePanel>() != null) front = child;
+            }
+            bool masked = guide != null && guide.gameObject.activeInHierarchy && guide.BgImage.activeInHierarchy;
+            bool reached = guide != null && view == guide.transform ? isButton || !masked : !masked && view == front;
+            if (reached) return true;
+            Console.WriteLine("[click] " + spec + " is out of reach (under " + (masked ? guide.name : front != null ? front.name : "nothing") + ")");
+            return false;
+        }
+
+        /// <summary>The buttons, shown or not, whose onClick calls the method on this component (with this argument).</summary>
+        private static List<UnityEngine.UI.Button> WiredButtons(Component target, string method, string arg)
+        {
+            List<UnityEngine.UI.Button> wired = new List<UnityEngine.UI.Button>();
+            foreach (GameObject go in PlayerLoop.SceneObjects())
+            {
+                UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+                if (button == null) continue;
+                foreach (UnityEngine.Events.PersistentCall call in button.onClick.PersistentCalls)
+                {
+                    if (call.target == target && call.methodName == method && (arg == null || call.argument == null || Convert.ToString(call.argument, CultureInfo.InvariantCulture) == arg))
+                    {
+                        wired.Add(button);
+                        break;
+                    }
+                }
+            }
+            return wired;
         }
 
         /// <summary>The Button or Toggle a field holds: the control itself, or the one on the object it refers to.</summary>
@@ -274,6 +344,29 @@ namespace Player
             if (invoke != null) Invoke(() => invoke.Invoke(endEdit, new object[] { text }));
         }
 
+        // ---------------------------------------------------------------- ads
+
+        /// <summary>How the person lets the next videos go: watched to the end, closed before the end, or no ad to show.</summary>
+        private static void Ads(string how)
+        {
+            switch (how)
+            {
+                case "watch":
+                    ADInterface.nextVideos = ADInterface.VideoOutcome.Watched;
+                    break;
+                case "close":
+                    ADInterface.nextVideos = ADInterface.VideoOutcome.Closed;
+                    break;
+                case "none":
+                    ADInterface.nextVideos = ADInterface.VideoOutcome.NoAd;
+                    break;
+                default:
+                    Console.WriteLine("[error] ads watch|close|none, not: " + how);
+                    return;
+            }
+            Console.WriteLine("[ads] " + how);
+        }
+
         // ---------------------------------------------------------------- swipe
 
         /// <summary>A finger from the screen centre across 40% of the screen height, over 6 frames.</summary>
@@ -308,8 +401,8 @@ namespace Player
             {
                 for (Type t = c.GetType(); t != null; t = t.BaseType)
                 {
-                    // GuidePanel is a panel of its own kind, not a BasePanel.
-                    if (t.Name == "BasePanel" || t.Name == "BasePage" || t.Name == "GuidePanel")
+                    // GuidePanel and LoadingPanel are panels of their own kinds, not BasePanels.
+                    if (t.Name == "BasePanel" || t.Name == "BasePage" || t.Name == "GuidePanel" || t.Name == "LoadingPanel")
                     {
                         typeName = c.GetType().Name;
                         return t.Name == "BasePage" ? "--" : "==";

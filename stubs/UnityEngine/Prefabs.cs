@@ -1,6 +1,10 @@
 // Part of the UnityEngine stand-in (Unity can't run here): the prefabs that Resources.Load gives. A prefab is a
 // template hierarchy outside the scene, built from its description Resources/<path>.json when there is one, else a
-// GameObject named after the path carrying the MonoBehaviour of that name. See "Prefab loading" in the shared brief.
+// GameObject named after the path carrying the MonoBehaviour of that name. A description is an object tree:
+// "name", "active", "tag", "layer", "position", "rotation", "scale", "prefab" (another description to copy),
+// "components" ({"type", "fields"}) and "children". Field values are plain JSON, "@path" for an object below the
+// root, a plain path for another resource, and for a UnityEvent (a Button's "onClick") the list of calls the
+// editor wires: {"target": "@path", "method": "Type.Method", "argument": an int or a string, optional}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +12,7 @@ using System.Linq;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -153,6 +158,24 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An editor-wired call: the component of the method's type on the target object, the method, its argument.</summary>
+        private static PersistentCall PersistentCall(JObject d, GameObject root)
+        {
+            string method = (string)d["method"];
+            int dot = method.LastIndexOf('.');
+            Type type = FindType(method.Substring(0, dot));
+            GameObject go = (GameObject)Convert(d["target"], typeof(GameObject), null, root);
+            Component target = go == null || type == null ? null : go.GetComponent(type);
+            if (target == null) Debug.LogError("Prefab " + root.name + ": no " + method + " at " + d["target"]);
+            JToken argument = d["argument"];
+            return new PersistentCall
+            {
+                target = target,
+                methodName = method.Substring(dot + 1),
+                argument = argument == null ? null : argument.Type == JTokenType.Integer ? (object)(int)argument : (string)argument
+            };
+        }
+
         private static float F(JToken array, int i, float missing)
         {
             return i < ((JArray)array).Count ? (float)array[i] : missing;
@@ -175,6 +198,15 @@ namespace UnityEngine
                 if (type == typeof(GameObject)) return found.gameObject;
                 if (typeof(Transform).IsAssignableFrom(type)) return found;
                 return found.gameObject.GetComponent(type);
+            }
+            if (typeof(UnityEventBase).IsAssignableFrom(type) && token is JArray calls)
+            {
+                UnityEventBase unityEvent = (UnityEventBase)(existing ?? Activator.CreateInstance(type, true));
+                foreach (JObject call in calls)
+                {
+                    unityEvent.PersistentCalls.Add(PersistentCall(call, root));
+                }
+                return unityEvent;
             }
             if (token is JArray a)
             {

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI's controls (Unity can't run here): Selectable, Button, Toggle and
-// Slider keep their state and raise their UnityEvents as Unity does; the host's `click` command
-// presses them.
+// Slider keep their state and raise their UnityEvents as Unity does; a Button's onClick holds the
+// calls its prefab description wires; the host's `click` command presses them.
+using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -19,11 +20,12 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {

@@ -1,0 +1,33 @@
+using Xunit;
+
+/// <summary>
+/// The person at the phone touches only what the screen shows: the shown buttons of the panel in
+/// front, nothing under an open panel and nothing outside the UI.
+/// </summary>
+public class TouchTests
+{
+    [Fact]
+    public void AFingerReachesOnlyTheShownButtonsOfTheFrontPanel()
+    {
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            int empty = TreasureMgr.Instance.GetEmptyCount();
+            string output = Game.Play("frames 90\nclick PlayerController.Reborn\nclick TreasureMgr.AddTreasure 2\n"
+                + "click BottomPage.TaskPageOnClick\nframes 60\nclick MainLinePage.GetOnClick\n"
+                + "click TopPage.JewelOnClick\nframes 20\nclick TipsPanel.OnAdClick\nframes 20\nclick TipsPanel.OnAdClick\nclick BottomPage.MainPageOnClick\n");
+
+            Assert.Contains("[click] PlayerController.Reborn is out of reach (not on the screen's UI)", output);
+            Assert.Contains("[click] TreasureMgr.AddTreasure is out of reach (not on the screen's UI)", output);
+            Assert.Equal(empty, TreasureMgr.Instance.GetEmptyCount());
+            // The first quest is not done: its Get button is hidden.
+            Assert.Contains("[click] MainLinePage.GetOnClick is hidden", output);
+            Assert.Equal(1, PlayerTaskData.Instance.TaskId);
+            // The reward shows over the tips panel: nothing under it takes the touch.
+            Assert.Contains("[click] TipsPanel.OnAdClick is out of reach (under RewardPanel)", output);
+            Assert.Contains("[click] BottomPage.MainPageOnClick is out of reach (under RewardPanel)", output);
+            Assert.Equal(BuildSetting.Instance.adGetJewelCounts[0], PlayerData.Instance.GetPropNum(PropType.Jewel));
+            Assert.Equal(HomePageType.TaskPage, HomePanel.Instance.GetCurHomePageType());
+        });
+    }
+}
