@@ -30,7 +30,7 @@ public class AudioTests
             PlayerData.Instance.GameCount = 4;
             string output = Game.Play("frames 90\nclick MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.OnReward1Click 1\n"
                 + "frames 30\nclick RewardPanel.CloseOnClick\nframes 30\nscreen\nclick GameUIPanel.PauseOnClick\nframes 15\n"
-                + "click PausePanel.HomeOnClick\nframes 150\nscreen\nclick ScorePanel.HomeOnClick\nframes 60\nscreen\n");
+                + "click PausePanel.HomeOnClick\nframes 150\nscreen\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\nclick ScorePanel.HomeOnClick\nframes 60\nscreen\n");
 
             Assert.Equal(new[] { "Audio/Music/GameBackground1", "none", "Audio/Music/UIBackground" }, Playing(output));
         });
