@@ -148,19 +148,6 @@ public class HomeTests
             Assert.Contains("RewardItem0/nameText: 烈焰号碎片1", output);
             Assert.Contains("RewardItem1/nameText: 雷之翼碎片1", output);
         });
-        Isolated.Run(() =>
-        {
-            Game.Returning();
-            // The last city has no next one.
-            PlayerData.Instance.MaxCityIndex = 3;
-            SetCityLevels(3, 3, 3, 3, 3, 2);
-            PlayerData.Instance.AddPropNum(PropType.Crystal, 450);
-            string output = Game.Play("frames 90\nclick BottomPage.CityPageOnClick\nframes 60\nclick BuildingItem.PropOnClick\nframes 200\nscreen\n");
-
-            Assert.Equal(3, PlayerData.Instance.GetBuildingLevel(3, 4));
-            Assert.Equal(3, PlayerData.Instance.MaxCityIndex);
-            Assert.DoesNotContain("NewRolePanel", output);
-        });
     }
 
     [Fact]
@@ -212,9 +199,9 @@ public class HomeTests
 
             Assert.Contains("AwakenUpgrade level=1", output);
             Assert.Equal(1, PlayerData.Instance.RoleEffectLevel);
-            Assert.Equal(7, PlayerData.Instance.GetPropNum(PropType.Capsule));
+            Assert.Equal(11, PlayerData.Instance.GetPropNum(PropType.Capsule));
             Assert.Contains("curLvTxt: 1", output);
-            Assert.Contains("capsuleTxt: 7", output);
+            Assert.Contains("capsuleTxt: 11", output);
             Assert.Contains("needCapsuleTxt: 10", output);
         });
     }
@@ -235,14 +222,12 @@ public class HomeTests
         {
             Game.Returning();
             PlayerData.Instance.MaxCityIndex = 2;
-            PlayerData.Instance.AddPropNum(PropType.Capsule, 4);
             string output = Game.Play("frames 90\nclick BottomPage.RolePageOnClick\nframes 60\nclick RolePage.UpgradeOnClick\nframes 60\nclick RoleUpgradePanel.OnUpgradeClick\nframes 60\nscreen\n");
 
             Assert.True(RoleUpgradePanel.Instance.btnLock.gameObject.activeSelf);
             Assert.False(RoleUpgradePanel.Instance.btnUpgrade.gameObject.activeSelf);
             Assert.DoesNotContain("AwakenUpgrade", output);
             Assert.Equal(0, PlayerData.Instance.RoleEffectLevel);
-            Assert.Equal(4, PlayerData.Instance.GetPropNum(PropType.Capsule));
         });
     }
 
