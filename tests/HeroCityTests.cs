@@ -199,7 +199,7 @@ public class HeroCityTests
                         prop.InitData(22);
                         ways.Add((SceneType)way.GetValue(prop));
                     }
-                    while ((SceneType)way.GetValue(prop) != SceneType.City5)
+                    for (int i = 0; i < 100 && (SceneType)way.GetValue(prop) != SceneType.City5; i++)
                     {
                         prop.InitData(22);
                     }
