@@ -49,13 +49,15 @@ public class HeroCityTests
             Game.Returning();
             PlayerData.Instance.MaxCityIndex = 4;
             PlayerData.Instance.ScoreRecord = 1000;
+            // A save written by an earlier start, an hour ago.
+            PlayerData.Instance.SaveData();
             PlayerData.Instance.LastQuitTime = DateTime.Now.AddMinutes(-60);
             TreasureDataInfo slot = PlayerTreasureData.Instance.treasureDataParam.treasureDataParams[0];
             slot.itemId = 3;
             slot.state = TreasureState.Get;
             string output = Game.Play("frames 90\nscreen\nclick OfflinePanel.OnGetClick\nframes 30\nclick RewardPanel.CloseOnClick\nframes 30\n"
                 + "click TopPage.EnergyOnClick\nframes 30\nclick TipsPanel.OnAdClick\nframes 30\ncheck\nclick RewardPanel.CloseOnClick\nframes 30\n"
-                + "click BoxItem.OnGetClick\nframes 30\n", () =>
+                + "click GetRollChangePanel.OnCloseClick\nframes 30\nclick BoxItem.OnGetClick\nframes 30\n", () =>
             {
                 // 60 / 10 * 26 * 3.348 at the second dan, then the fifth city's 500 from the video.
                 Assert.Equal(522 + 500, PlayerData.Instance.GetPropNum(PropType.Energy));
