@@ -244,14 +244,14 @@ namespace Player
         /// front-most open panel; the guide is above the panels, and while its mask shows only the guide's step buttons
         /// take touches. Prints why not.
         /// </summary>
-        private static bool CanTouch(Component target, string spec, bool isButton)
+        private static bool CanTouch(Component target, string spec, bool isButton, string verb = "click")
         {
             UIManager ui = UnityEngine.Object.FindObjectOfType<UIManager>();
             Transform view = target.transform;
             while (view != null && (ui == null || view.parent != ui.transform)) view = view.parent;
             if (view == null)
             {
-                Console.WriteLine("[click] " + spec + " is out of reach (not on the screen's UI)");
+                Console.WriteLine("[" + verb + "] " + spec + " is out of reach (not on the screen's UI)");
                 return false;
             }
             GuidePanel guide = null;
@@ -264,7 +264,7 @@ namespace Player
             bool masked = guide != null && guide.gameObject.activeInHierarchy && guide.BgImage.activeInHierarchy;
             bool reached = guide != null && view == guide.transform ? isButton || !masked : !masked && view == front;
             if (reached) return true;
-            Console.WriteLine("[click] " + spec + " is out of reach (under " + (masked ? guide.name : front != null ? front.name : "nothing") + ")");
+            Console.WriteLine("[" + verb + "] " + spec + " is out of reach (under " + (masked ? guide.name : front != null ? front.name : "nothing") + ")");
             return false;
         }
 
@@ -335,6 +335,13 @@ namespace Player
             if (input == null || !(IsNamed(input.GetType(), "InputField") || IsNamed(input.GetType(), "TMP_InputField")))
             {
                 Console.WriteLine("[type] not found: " + parts[0] + " (no InputField of that name)");
+                return;
+            }
+            // A finger types only into a field it can reach, shown and interactable.
+            if (!CanTouch(input, parts[0], true, "type")) return;
+            if (!IsPressable(input))
+            {
+                Console.WriteLine("[type] " + parts[0] + " is hidden");
                 return;
             }
             Console.WriteLine("[type] " + parts[0] + " " + text);
