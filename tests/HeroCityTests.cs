@@ -25,7 +25,7 @@ public class HeroCityTests
         {
             Game.Returning();
             PlayerData.Instance.MaxCityIndex = 3;
-            SetCityLevels(3, 3, 3, 3, 3, 2);
+            HomeTests.SetCityLevels(3, 3, 3, 3, 3, 2);
             PlayerData.Instance.AddPropNum(PropType.Crystal, 450);
             string output = Game.Play("frames 90\nclick BottomPage.CityPageOnClick\nframes 60\nclick BuildingItem.PropOnClick\nframes 200\ncheck\n"
                 + "click NewRolePanel.OnCloseClick\nframes 60\nclick BottomPage.RolePageOnClick\nframes 60\nclick RolePage.Role5OnClick\nframes 30\n"
@@ -119,7 +119,7 @@ public class HeroCityTests
             Game.Returning();
             PlayerGuideData.Instance.IsRoleUpgrade = true;
             PlayerData.Instance.MaxCityIndex = 1;
-            SetCityLevels(1, 3, 3, 3, 3, 2);
+            HomeTests.SetCityLevels(1, 3, 3, 3, 3, 2);
             PlayerData.Instance.AddPropNum(PropType.Crystal, 150);
             string output = Game.Play("frames 90\nclick BottomPage.CityPageOnClick\nframes 60\nclick BuildingItem.PropOnClick\nframes 200\n"
                 + "click NewRolePanel.OnCloseClick\nframes 60\ncheck\nclick GuidePanel.RoleUpRewardTipClick\nframes 30\n"
@@ -228,18 +228,5 @@ public class HeroCityTests
             Assert.Equal(new HashSet<SceneType> { SceneType.City2, SceneType.City3, SceneType.City4, SceneType.City5 }, ways);
             Assert.Contains("[event] Level_Gate Level=City5", output);
         });
-    }
-
-    /// <summary>Building levels of one city, as a loaded save would hold them.</summary>
-    private static void SetCityLevels(int city, params int[] levels)
-    {
-        PlayerCityItem item = PlayerData.Instance.playerData.cityInfo.CityList[city];
-        item.buildingLevels.Clear();
-        item.buildingLevels.AddRange(levels);
-        item.totalLevel = 0;
-        foreach (int level in levels)
-        {
-            item.totalLevel += level;
-        }
     }
 }

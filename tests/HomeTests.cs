@@ -295,7 +295,7 @@ public class HomeTests
     }
 
     /// <summary>Building levels of one city, as a loaded save would hold them.</summary>
-    private static void SetCityLevels(int city, params int[] levels)
+    internal static void SetCityLevels(int city, params int[] levels)
     {
         PlayerCityItem item = PlayerData.Instance.playerData.cityInfo.CityList[city];
         item.buildingLevels.Clear();
