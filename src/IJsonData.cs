@@ -25,6 +25,14 @@ public class IJsonData<T> : SingletonBase<T> where T : class, new()
     }
 
     /// <summary>
+    /// Whether the save has a file yet: SaveData has written it, in this start or an earlier one.
+    /// </summary>
+    public bool IsSaved()
+    {
+        return File.Exists(filePath);
+    }
+
+    /// <summary>
     /// Writes the JSON text to the file InitData named.
     /// </summary>
     public void SaveData(string json)

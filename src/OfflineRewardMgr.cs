@@ -20,7 +20,7 @@ public class OfflineRewardMgr : MonoSingletonBase<OfflineRewardMgr>
         isChecked = true;
 
         // 存档还没写过：这次启动才建的存档，没有离开的时间
-        if (FileTool.ReadFile(nameof(PlayerData) + ".bytes") == null)
+        if (!SingletonBase<PlayerData>.Instance.IsSaved())
         {
             return;
         }
