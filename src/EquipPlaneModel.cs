@@ -92,11 +92,11 @@ public class EquipPlaneModel : MonoBehaviour
         Init();
         this.showType = showType;
         ShowCharacterConfigure configure = null;
-        // Only MainPage and EquipPage set configure. Any other type leaves it null for the lines
-        // below.
+        // EquipPage has its own placement; MainPage and every other type use the home placement.
         switch (showType)
         {
             case ShowType.MainPage:
+            default:
                 configure = PlayerPosData.Instance.homeConfig;
                 showOffsetPos = mainPageOffsetPos;
                 break;
