@@ -23,7 +23,7 @@ public class EquipPlaneAnimator : MonoBehaviour
 
     void OnDisable()
     {
-        anim = GetComponentInChildren<Animator>();
+        anim = GetComponentInChildren<Animator>(true);
         anim.cullingMode = AnimatorCullingMode.CullCompletely;
     }
 
