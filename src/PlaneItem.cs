@@ -53,8 +53,8 @@ public class PlaneItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call adds the three PlayerEquipData handlers again, so calling Refresh repeatedly makes
-    /// every change event run SetData once per earlier call.
+    /// The three PlayerEquipData handlers are removed before they are added, so Refresh keeps one
+    /// of each; OnDestroy removes them.
     /// </summary>
     public void Init(int index)
     {
@@ -65,6 +65,9 @@ public class PlaneItem : MonoBehaviour
         selectImage.SetActive(SingletonBase<PlayerEquipData>.Instance.PlaneId == planeId);
 
         SetData();
+        SingletonBase<PlayerEquipData>.Instance.PlaneClipChange -= PlaneDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.PlaneLevelChange -= PlaneDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.SelectPlaneIdChange -= SelectPlaneIdChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.PlaneClipChange += PlaneDataChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.PlaneLevelChange += PlaneDataChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.SelectPlaneIdChange += SelectPlaneIdChangeEvent;
@@ -72,6 +75,13 @@ public class PlaneItem : MonoBehaviour
         cg = GetComponent<CanvasGroup>();
         UITweenData = new UITweenData(transform);
 
+    }
+
+    private void OnDestroy()
+    {
+        SingletonBase<PlayerEquipData>.Instance.PlaneClipChange -= PlaneDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.PlaneLevelChange -= PlaneDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.SelectPlaneIdChange -= SelectPlaneIdChangeEvent;
     }
 
     public void EnterTween(float delay)

@@ -212,6 +212,8 @@ public class ChestEquipTests
             Assert.Equal(3, EquipUpgradePanel.Instance.starList.Count(s => s.activeSelf));
             PlaneItem card = UnityEngine.Object.FindObjectsOfType<PlaneItem>().First(p => p.nameText.text == "雷霆号");
             Assert.Equal(3, card.starList.Count(s => s.activeSelf));
+            // The jewel changes refreshed every card; each still listens once.
+            Assert.Single(PlayerEquipData.Instance.PlaneLevelChange.GetInvocationList(), d => d.Target == card);
         });
     }
 
