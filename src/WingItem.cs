@@ -55,8 +55,8 @@ public class WingItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call adds the three PlayerEquipData handlers again, so calling Refresh repeatedly makes
-    /// every change event run SetData once per earlier call.
+    /// The three PlayerEquipData handlers are removed before they are added, so Refresh keeps one
+    /// of each; OnDestroy removes them.
     /// </summary>
     public void Init(int index)
     {
@@ -67,12 +67,22 @@ public class WingItem : MonoBehaviour
         selectImage.SetActive(SingletonBase<PlayerEquipData>.Instance.WingId == wingId);
 
         SetData();
+        SingletonBase<PlayerEquipData>.Instance.WingClipChange -= WingDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.WingLevelChange -= WingDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.SelectWingIdChange -= SelectWingIdChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.WingClipChange += WingDataChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.WingLevelChange += WingDataChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.SelectWingIdChange += SelectWingIdChangeEvent;
 
         cg = GetComponent<CanvasGroup>();
         UITweenData = new UITweenData(transform);
+    }
+
+    private void OnDestroy()
+    {
+        SingletonBase<PlayerEquipData>.Instance.WingClipChange -= WingDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.WingLevelChange -= WingDataChangeEvent;
+        SingletonBase<PlayerEquipData>.Instance.SelectWingIdChange -= SelectWingIdChangeEvent;
     }
 
     public void EnterTween(float delay)
