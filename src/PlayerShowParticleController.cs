@@ -72,6 +72,9 @@ public class PlayerShowParticleController : MonoBehaviour
             return;
         }
 
+        // An effect still waiting for its hide timer is cleared first, while particleIndex still
+        // names it, so the timer below covers only the new effect.
+        HideParticle();
         // Stored before branching because HideParticle uses the same pair to choose its clear
         // routine.
         particleIndex = index;
@@ -145,8 +148,6 @@ public class PlayerShowParticleController : MonoBehaviour
     #region 角色
     private void TailuoShowParticle()
     {
-        // Each call spawns a new instance and overwrites the field without despawning any earlier
-        // one.
         tailuoParTran = pool.Spawn("FX_tailuo_zhanshi01");
         tailuoParTran.parent = tranControl.breast;
         tailuoParTran.localPosition = Vector3.zero;
@@ -247,8 +248,7 @@ public class PlayerShowParticleController : MonoBehaviour
 
     private void AisiShowParticle()
     {
-        // All three must be free; if any is still active the new request is skipped, and the
-        // pending timer will still hide the existing set.
+        // All three must be free; if any is still active the new request is skipped.
         if (aisiLeft != null || aisiRight != null || aisiFoot != null)
         {
             return;
