@@ -251,6 +251,7 @@ public class PlayerTransformControl : MonoBehaviour
     /// </summary>
     public void ShowEquipPageWing(int id, bool showLight=true)
     {
+        BindEffect();
 		wingId = id;
         wing1.gameObject.SetActive(false);
         wing2.gameObject.SetActive(false);
