@@ -44,6 +44,7 @@ public class MonthCard : GiftBase
 /// <summary>
 /// 礼包类
 /// </summary>
+[Serializable]
 public class GiftBase
 {
     public int id;
