@@ -97,6 +97,7 @@ public class CityUpMatPanel : BasePanel
             SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetJewel = 0;
             SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetEnergy= 0;
             SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetCrystal= 0;
+            SingletonBase<PlayerData>.Instance.playerData.adInfo.lastLoginTime = System.DateTime.Now;
         }
         int addMatNum = 0;
         int limitNum = BuildSetting.Instance.adGetResLimit;
