@@ -62,10 +62,11 @@ public class BuildingItem : MonoBehaviour
     {
         BuildingConfig config = CityUpgradeData.Instance.GetBuildingConfig(cityIndex, buildingIndex);
         int curLevel = PlayerData.Instance.GetBuildingLevel(cityIndex, buildingIndex);
-        // A maxed building hides itself and returns before any cost lookup.
+        // A maxed building hides itself and its red dot, and returns before any cost lookup.
         if (curLevel >= config.maxLevel)
         {
             gameObject.SetActive(false);
+            redDot.Show(false);
             return;
         }
 
