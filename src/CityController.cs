@@ -120,9 +120,11 @@ public class CityController : MonoSingletonBase<CityController>
         cloudTran.DOKill();
         cloudTran.localPosition = CityPosData.Instance.GetCloudPos(index);
         
-        // The cloud halves may be mid-offset when the sequence is killed, so they are snapped back
-        // to zero.
+        // The cloud halves may be mid-offset when the sequence is killed, so their moves are
+        // killed and they are snapped back to zero.
         sequence.Kill();
+        leftTran.DOKill();
+        rightTran.DOKill();
         leftTran.localPosition = Vector3.zero;
         rightTran.localPosition = Vector3.zero;
     }
