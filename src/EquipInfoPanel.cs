@@ -118,9 +118,8 @@ public class EquipInfoPanel : BasePanel
         titleEff.gameObject.SetActive(false);
         titleImg.transform.DOScale(titleImgData.oriLocalScale, 0.4f).SetDelay(time).SetEase(Ease.InOutCirc);
         titleImg.DOFade(1, 0.55f).SetDelay(time);
-        // This move has no delay, so it starts while the title is still transparent. The effect
-        // object is enabled only when the title lands.
-        titleImg.transform.DOLocalMoveY(titleImgData.oriLocalPos.y, 0.35f).SetEase(Ease.InQuad).OnComplete(() =>
+        // The effect object is enabled only when the title lands.
+        titleImg.transform.DOLocalMoveY(titleImgData.oriLocalPos.y, 0.35f).SetDelay(time).SetEase(Ease.InQuad).OnComplete(() =>
         {
             titleEff.gameObject.SetActive(true);
         });
