@@ -424,7 +424,7 @@ public class EquipPage : BasePage
                     equipEffectText1.text = GetPlaneEffectDesc();
                 }
             }
-            else if (SingletonBase<PlayerEquipData>.Instance.GetPlaneLevel(SingletonBase<PlayerEquipData>.Instance.SelectPlaneId) == -1)
+            else if (SingletonBase<PlayerEquipData>.Instance.GetWingLevel(SingletonBase<PlayerEquipData>.Instance.SelectWingId) == -1)
             {
                 equipEffectTitleTxt.text = "获得条件：";
                 equipEffectText1.text = string.Format("解锁{0}，拾取装备宝箱，打开宝箱获得碎片合成", SingletonBase<CityInfoData>.Instance.GetName(2));

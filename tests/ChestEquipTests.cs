@@ -217,6 +217,23 @@ public class ChestEquipTests
         });
     }
 
+    [Fact]
+    public void ALockedWingIsPreviewedWithItsUnlockHintWhenNoPlaneIsSelected()
+    {
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            string output = Game.Play("frames 90\nclick BottomPage.EquipPageOnClick\nframes 60\nclick EquipPage.WingOnClick\nframes 30\n" +
+                "click WingItem.SelectOnClick\nframes 30\n");
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(1, PlayerEquipData.Instance.SelectWingId);
+            Assert.Equal(0, PlayerEquipData.Instance.WingId);
+            Assert.Equal("获得条件：", EquipPage.Instance.equipEffectTitleTxt.text);
+            Assert.True(EquipPage.Instance.equipELContent.activeSelf);
+        });
+    }
+
     private static List<TreasureDataInfo> Slots()
     {
         return PlayerTreasureData.Instance.treasureDataParam.treasureDataParams;
