@@ -399,7 +399,8 @@ public class EquipPage : BasePage
             equipEffectText1.text = GetWingEffectDesc();
             equipEffectText2.text = "";
             linkEffectText.text = "未激活";
-
+            equipContent.gameObject.SetActive(!isEquipED);
+            equipELContent.gameObject.SetActive(isEquipED);
             return;
         }
         else
