@@ -640,7 +640,7 @@ public class EquipPage : BasePage
             }
             else if (SingletonBase<PlayerEquipData>.Instance.SelectPlaneId != 0 && SingletonBase<PlayerEquipData>.Instance.GetPlaneLevel(SingletonBase<PlayerEquipData>.Instance.SelectPlaneId) == -1)
             {
-                ShowPlaneTxt();
+                SetEquipContent();
             }
             else if (SingletonBase<PlayerEquipData>.Instance.SelectPlaneId != 0
                 && SingletonBase<PlayerEquipData>.Instance.SelectWingId != 0)
@@ -657,7 +657,7 @@ public class EquipPage : BasePage
             else if (SingletonBase<PlayerEquipData>.Instance.SelectWingId != 0
             && SingletonBase<PlayerEquipData>.Instance.GetWingLevel(SingletonBase<PlayerEquipData>.Instance.SelectWingId) == -1)
             {
-                ShowWingTxt();
+                SetEquipContent();
             }
             else if (SingletonBase<PlayerEquipData>.Instance.SelectPlaneId != 0
                 && SingletonBase<PlayerEquipData>.Instance.SelectWingId != 0)
