@@ -24,18 +24,19 @@ public class CashTurnTableMgr : MonoSingletonBase<CashTurnTableMgr>
         for (int i = 0; i < tempCashLotteries.Count; i++)
         {
             var per = GetFreeToyProgree(tempCashLotteries[i].propType);
-            if (per >= 0.4f)
+            if (per >= 0.8667f)
             {
-                tempCashLotteries[i].pb *= 1.0f / 3.0f;
+                tempCashLotteries[i].pb = 0;
             }
             else if (per >= 0.6f)
             {
                 tempCashLotteries[i].pb *= 2.0f / 3.0f;
             }
-            else if (per >= 0.8667f)
+            else if (per >= 0.4f)
             {
-                tempCashLotteries[i].pb = 0;
+                tempCashLotteries[i].pb *= 1.0f / 3.0f;
             }
+            poss[i] = tempCashLotteries[i].pb;
         }
         int id = ProbabilityMgr.GetRand(poss);
         CashRewardLottery res = tempCashLotteries[id];

@@ -53,7 +53,12 @@ public class TurnTableTests
             Game.Play("frames 30\n");
             List<CashRewardLottery> lottery = CashTurnTableSetting.Instance.cashRewardLottery;
             lottery[5].pb = 0;
-            float total = lottery.Sum(x => x.pb);
+            // Fragments collected (of 52) change the odds: from 40% a third stays, from 60% two thirds, from 86.67% none.
+            Cash.AddRewardProgressCount(lottery[1].propType, 21);
+            Cash.AddRewardProgressCount(lottery[2].propType, 32);
+            Cash.AddRewardProgressCount(lottery[3].propType, 46);
+            float[] pb = { lottery[0].pb, lottery[1].pb / 3, lottery[2].pb * 2 / 3, 0, lottery[4].pb, 0 };
+            float total = pb.Sum();
             var counts = new int[6];
             for (int i = 0; i < 6000; i++)
             {
@@ -64,11 +69,30 @@ public class TurnTableTests
                     counts[sector]++;
                 });
             }
+            Assert.Equal(0, counts[3]);
             Assert.Equal(0, counts[5]);
             for (int i = 0; i < 5; i++)
             {
-                Assert.InRange(counts[i] / 6000f, lottery[i].pb / total - 0.03f, lottery[i].pb / total + 0.03f);
+                Assert.InRange(counts[i] / 6000f, pb[i] / total - 0.03f, pb[i] / total + 0.03f);
             }
+        });
+    }
+
+    [Fact]
+    public void TheLuckyRewardAfterAVideoPassesOverNearlyFullRewards()
+    {
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            BuildSetting.Instance.isOpenFreeToy = false;
+            // Every reward but ComB is past 86.67% of its 52, so each of the five lucky rewards is ComB.
+            foreach (int id in new[] { 36, 37, 39, 40, 41 }) Cash.AddRewardProgressCount((PropType)id, 46);
+            string video = "click TopPage.JewelOnClick\nframes 20\nclick TipsPanel.OnAdClick\nframes 20\nclick RewardPanel.CloseOnClick\nframes 60\n"
+                + "click CashLuckyRewardPanel.OnCloseClick\nframes 30\n";
+            string output = Game.Play("frames 90\n" + string.Concat(Enumerable.Repeat(video, 5)));
+            Assert.Equal(5, Cash.WatchAdCount);
+            Assert.Equal(5, Cash.GetRewardProgressCount(PropType.ComB));
+            Assert.Equal(5 * 46 + 5, CashProgress());
         });
     }
 
