@@ -184,18 +184,19 @@ public class CashLuckyRewardPanel : BasePanel
         {
             //是否到Max
             float freeProgree = GetFreeToyProgree(cashRewardLotterys[i].propType);
-            if (freeProgree >= 0.4f)
+            if (freeProgree >= 0.8667f)
             {
-                cashRewardLotterys[i].pb *= 1 / 3f;
+                cashRewardLotterys[i].pb = 0;
             }
             else if (freeProgree >= 0.6f)
             {
                 cashRewardLotterys[i].pb *= 2 / 3f;
             }
-            else if (freeProgree >= 0.8667f)
+            else if (freeProgree >= 0.4f)
             {
-                cashRewardLotterys[i].pb = 0;
+                cashRewardLotterys[i].pb *= 1 / 3f;
             }
+            probabilityList[i] = cashRewardLotterys[i].pb;
         }
         int indexLottery = ProbabilityMgr.GetRand(probabilityList);
         var cashRewardLottery = cashRewardLotterys[indexLottery];
