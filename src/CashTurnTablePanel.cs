@@ -338,7 +338,7 @@
                 // Reports the 1-based number of the spin being tried.
                 CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Turntable_Click,"Count",(useCount+1).ToString());
             }
-            if (useCount > 11 || curCount <= 0)
+            if (useCount >= 11 || curCount <= 0)
             {
                 // Being past the cap takes priority over an empty count, and shows the tips panel
                 // without the ad option.

@@ -182,6 +182,17 @@ public class TurnTableTests
             Assert.True(CashTurnTimeOutTipsPanel.Instance.noAdGo.activeSelf);
             Assert.Equal(11, Cash.UselotteryCount);
         });
+        // The cap holds even with spins left over.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            Cash.UselotteryCount = 11;
+            Cash.LotteryTotalCount = 16;
+            string output = Game.Play(OpenCash + "click CashTurnTablePanel.TurnClick\nframes 300\nscreen\n");
+            Assert.Contains("== CashTurnTimeOutTipsPanel", output);
+            Assert.DoesNotContain("== CashReward1Panel", output);
+            Assert.Equal(11, Cash.UselotteryCount);
+        });
     }
 
     [Fact]
