@@ -117,7 +117,7 @@
             // The reset checks only run when the stored clean day lies in the past.
             if (nowTime > cleanDay)
             {
-                if (nowTime.Day != cleanDay.Day)
+                if (nowTime.Date != cleanDay.Date)
                 {
                     //执行每日清理
                     SingletonBase<PlayerCashTurnTableData>.Instance.DailyCleanData();
