@@ -48,7 +48,7 @@ public class CashLuckyRewardPanel : BasePanel
     /// </summary>
     public void InitData(Action callBack, bool needPause = true)
     {
-        isNeedPause = false;
+        isNeedPause = needPause;
         this.callBack = callBack;
         isInitData = true;
     }
@@ -56,6 +56,12 @@ public class CashLuckyRewardPanel : BasePanel
     {
         base.Hide();
         isInitData = false;
+        // The pause asked for in InitData holds for this opening only.
+        if (isNeedPause)
+        {
+            isNeedPause = false;
+            MonoSingletonBase<GameController>.Instance.Resume();
+        }
     }
 
     public override void Show()
