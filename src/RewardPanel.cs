@@ -28,6 +28,8 @@ public class RewardPanel : BasePanel
 
     Queue<RewardQueue> rewardQuenes = new Queue<RewardQueue>();
 
+    System.Action closeAction;
+
     public override void Init()
     {
         base.Init();
@@ -43,6 +45,7 @@ public class RewardPanel : BasePanel
     /// <param name="count">数量</param>
     public void Init(string iconName, string bgName, string propName, int count, System.Action closeAction = null)
     {
+        this.closeAction = closeAction;
         for (int a = 0; a < rewardList.Count; a++)
         {
             if (a == 0)
@@ -140,6 +143,9 @@ public class RewardPanel : BasePanel
         else
         {
             base.OnCloseClick();
+            // The close callback given to Init runs once, when the panel closes.
+            closeAction?.Invoke();
+            closeAction = null;
         }
     }
 
