@@ -68,6 +68,7 @@ public class TipsPanel : BasePanel
             SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetJewel = 0;
             SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetEnergy = 0;
             SingletonBase<PlayerData>.Instance.playerData.adInfo.VideoGetCrystal = 0;
+            SingletonBase<PlayerData>.Instance.playerData.adInfo.lastLoginTime = DateTime.Now;
         }
         int counts = 0;
         int ad_maxCounts = BuildSetting.Instance.adGetResLimit;
