@@ -77,8 +77,8 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                 }
             }
             
-            // When no piece is left to draw, the equipment slot is taken out of the draw entirely.
-            // If several slots qualify, the last one is removed.
+            // When no piece is left to draw, the equipment slot gets no weight, so it is never drawn
+            // and the other slots keep their places. If several slots qualify, only the last one.
             if (resultClipIdList.Count < 1)
             {
                 int index = -1;
@@ -91,8 +91,7 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                 }
                 if (index != -1)
                 {
-                    pbList.RemoveAt(index);
-                    tempAwards.RemoveAt(index);
+                    pbList[index] = 0;
                 }
             }
         }
