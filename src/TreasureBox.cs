@@ -32,6 +32,11 @@ public class TreasureBox : MonoBehaviour
 	{
 	}
 
+	private void OnDestroy()
+	{
+		MonoSingletonBase<TreasureMgr>.Instance.treasureStateChange -= new TreasureMgr.TreasureStateChange(this.Instance_TreasureStateChange);
+	}
+
 	private void Instance_TreasureStateChange()
 	{
 		for (int i = 0; i < this.boxItems.Count; i++)
