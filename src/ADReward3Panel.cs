@@ -514,5 +514,7 @@ public class ADReward3Panel:BasePanel
                     PlayerController.Instance.playerMoveController.StartFly(PlayerMoveController.FlyType.NormalFly, 1);
                 break;
         }
+        // Taken once: a later opening closed without a reward starts no flight.
+        delayPropType = default(PropType);
     }
 }
