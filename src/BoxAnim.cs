@@ -68,8 +68,8 @@ public class BoxAnim : MonoBehaviour
 		// Jumps 135 units in place over 0.4 s, then squashes to 1.06 x 0.58 scale, recovers, and
 		// holds for 0.5 s.
 		s.Join(boxImg.transform.DOLocalJump(boxImgData.oriLocalPos, 135f, 1, 0.4f).SetEase(Ease.OutCirc));
-		s.Append(boxImg.transform.DOScale(new Vector2(boxImgData.oriLocalScale.x * 1.06f, boxImgData.oriLocalScale.y * 0.58f), 0.26f)).SetEase(Ease.InOutQuart);
-		s.Append(boxImg.transform.DOScale(boxImgData.oriLocalScale, 0.17f)).SetEase(Ease.InOutQuart);
+		s.Append(boxImg.transform.DOScale(new Vector2(boxImgData.oriLocalScale.x * 1.06f, boxImgData.oriLocalScale.y * 0.58f), 0.26f).SetEase(Ease.InOutQuart));
+		s.Append(boxImg.transform.DOScale(boxImgData.oriLocalScale, 0.17f).SetEase(Ease.InOutQuart));
 		s.AppendInterval(0.5f);
 		s.OnComplete(() =>
 		{
