@@ -93,8 +93,7 @@ public class MaxTreasurePanel : BasePanel
         {
             List<int> awardCounts = ts.GetAwardCounts(cityIndex, propsType[i]);
 
-            // Random.value can return 1.0, and then the index equals Count.
-            int countIndex = (int)(Random.value * awardCounts.Count);
+            int countIndex = Random.Range(0, awardCounts.Count);
             int count = awardCounts[countIndex];
 
             if (propsType[i] == PropType.Equip_Clip)
