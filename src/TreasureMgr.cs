@@ -418,9 +418,8 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
         for (int i = 0; i < returnProps.Count; i++)
         {
             List<int> counts = setting.GetAwardCounts(cityId, returnProps[i]);
-            // Picks one count uniformly. Random.value can be 1, which would give an index equal to
-            // Count.
-            int randCount = (int)(UnityEngine.Random.value * counts.Count);
+            // Picks one count uniformly.
+            int randCount = UnityEngine.Random.Range(0, counts.Count);
             int count = counts[randCount];
             if (returnProps[i] == PropType.Equip_Clip)
             {
