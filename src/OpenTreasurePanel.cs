@@ -157,7 +157,7 @@ public class OpenTreasurePanel : BasePanel
 		string icon_name = SingletonBase<PropTypeData>.Instance.GetIconName((int)propType);
 
 		icon.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, icon_name);
-		bgImg.SetNativeSize();
+		icon.SetNativeSize();
 
 		string bg_name = "bg-daoju-lan";
 		string bgeff_name = "tx-djkg3";
