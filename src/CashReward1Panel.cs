@@ -135,6 +135,10 @@ public class CashReward1Panel : BasePanel
 
     public override void Hide()
     {
+        // The chase loops stop with the panel; Show starts them again.
+        DOTween.Kill("getrollchangepanel_lightSeq1");
+        DOTween.Kill("getrollchangepanel_lightSeq2");
+        DOTween.Kill("getrollchangepanel_lightSeq3");
         base.Hide();
         CashTurnTablePanel.Instance.Refresh();
     }
