@@ -128,6 +128,10 @@ public class CashReward2Panel : BasePanel
 
     public override void Hide()
     {
+        // The chase loops stop with the panel; Show starts them again.
+        DOTween.Kill("getrollchangepanel_lightSeq1");
+        DOTween.Kill("getrollchangepanel_lightSeq2");
+        DOTween.Kill("getrollchangepanel_lightSeq3");
         base.Hide();
         CashTurnTablePanel.Instance.Refresh();
     }
