@@ -167,6 +167,13 @@ public class FreeToyPanel : BasePanel
 
     public override void Hide()
     {
+        // The light loops stop with the panel; Show starts them again.
+        DOTween.Kill("FreeToyPanel_left_lightSeq1");
+        DOTween.Kill("FreeToyPanel_left_lightSeq2");
+        DOTween.Kill("FreeToyPanel_left_lightSeq3");
+        DOTween.Kill("FreeToyPanel_right_lightSeq1");
+        DOTween.Kill("FreeToyPanel_right_lightSeq2");
+        DOTween.Kill("FreeToyPanel_right_lightSeq3");
         base.Hide();
         if (callBack != null)
         {
