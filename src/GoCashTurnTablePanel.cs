@@ -44,6 +44,10 @@ public class GoCashTurnTablePanel : BasePanel
     }
     public override void Hide()
     {
+        // The chase loops stop with the panel; Show starts them again.
+        DOTween.Kill("getrollchangepanel_lightSeq1");
+        DOTween.Kill("getrollchangepanel_lightSeq2");
+        DOTween.Kill("getrollchangepanel_lightSeq3");
         base.Hide();
         isInitData = false;
     }
