@@ -48,7 +48,7 @@ public class CashLuckyRewardPanel : BasePanel
     /// </summary>
     public void InitData(Action callBack, bool needPause = true)
     {
-        isNeedPause = false;
+        isNeedPause = needPause;
         this.callBack = callBack;
         isInitData = true;
     }
@@ -56,6 +56,12 @@ public class CashLuckyRewardPanel : BasePanel
     {
         base.Hide();
         isInitData = false;
+        // The pause asked for in InitData holds for this opening only.
+        if (isNeedPause)
+        {
+            isNeedPause = false;
+            MonoSingletonBase<GameController>.Instance.Resume();
+        }
     }
 
     public override void Show()
@@ -184,18 +190,19 @@ public class CashLuckyRewardPanel : BasePanel
         {
             //是否到Max
             float freeProgree = GetFreeToyProgree(cashRewardLotterys[i].propType);
-            if (freeProgree >= 0.4f)
+            if (freeProgree >= 0.8667f)
             {
-                cashRewardLotterys[i].pb *= 1 / 3f;
+                cashRewardLotterys[i].pb = 0;
             }
             else if (freeProgree >= 0.6f)
             {
                 cashRewardLotterys[i].pb *= 2 / 3f;
             }
-            else if (freeProgree >= 0.8667f)
+            else if (freeProgree >= 0.4f)
             {
-                cashRewardLotterys[i].pb = 0;
+                cashRewardLotterys[i].pb *= 1 / 3f;
             }
+            probabilityList[i] = cashRewardLotterys[i].pb;
         }
         int indexLottery = ProbabilityMgr.GetRand(probabilityList);
         var cashRewardLottery = cashRewardLotterys[indexLottery];
