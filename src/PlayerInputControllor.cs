@@ -92,11 +92,10 @@ public class PlayerInputControllor : MonoBehaviour
             return this.GuidePlayerInput;
         }
 
-        // While locked this returns the last value stored in inputType, not Null, so callers may
-        // see the move that came just before the lock again.
+        // While locked this returns Null, so a move read just before the lock is not repeated.
         if (!this.isCanTouch)
         {
-            return inputType;
+            return type;
         }
 
         if (simulateInput)

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -28,6 +29,28 @@ public class TouchTests
             Assert.Contains("[click] BottomPage.MainPageOnClick is out of reach (under RewardPanel)", output);
             Assert.Equal(BuildSetting.Instance.adGetJewelCounts[0], PlayerData.Instance.GetPropNum(PropType.Jewel));
             Assert.Equal(HomePageType.TaskPage, HomePanel.Instance.GetCurHomePageType());
+        });
+    }
+
+    // A swipe read just before the sky door locks the input moves once; the lock then holds the
+    // player in the centre lane where the door puts them for the trip.
+    [Fact]
+    public void TheDoorsInputLockDoesNotRepeatTheLastSwipe()
+    {
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            string output = Game.Play("frames 90\nclick MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.OnCloseClick\ncheck\n"
+                + string.Concat(Enumerable.Repeat("frames 150\nclick ADReward3Panel.OnCloseClick\n", 17)) + "frames 95\nswipe left\nframes 30\ncheck\n",
+                () => GameData.Instance.FreeRebornCount = 99,
+                () =>
+                {
+                    Assert.Equal(SceneType.SkyCity, GameData.Instance.CurRunSceneType);
+                    Assert.False(PlayerController.Instance.playerInputController.isCanTouch);
+                    Assert.Equal(LaneType.Center, PlayerController.Instance.playerLaneController.curLaneType);
+                    Assert.Equal(0f, PlayerController.Instance.selfTran.position.x);
+                });
+            Assert.DoesNotContain("Exception", output);
         });
     }
 }
