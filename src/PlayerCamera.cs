@@ -156,11 +156,11 @@ public class PlayerCamera : MonoSingletonBase<PlayerCamera>
         else
         {
             // Speed factor peaks at half a lane from the target and falls off linearly either
-            // side. With laneWidth 2: gap 1 gives 1, gap 0 or 2 gives 0.5, and a gap of 3 or more
-            // (1.5 lanes) gives 0, so no sideways movement at all.
+            // side to 0.5 at a gap of 0 or one lane. Farther than one lane it stays at 0.5, so the
+            // camera still catches up after two quick lane changes.
             speedPrecent = Mathf.Abs(selfTran.position.x - targetPos.x) / playerLaneController.laneWidth - 0.5f;
             speedPrecent = 1 - Mathf.Abs(speedPrecent);
-            speedPrecent = Mathf.Clamp01(speedPrecent);
+            speedPrecent = Mathf.Clamp(speedPrecent, 0.5f, 1f);
         }
         changeX = 0;
         if (selfTran.position.x < targetPos.x)

@@ -158,6 +158,21 @@ public class RunTests
     }
 
     [Fact]
+    public void TheCameraCatchesUpAfterTwoQuickLaneChanges()
+    {
+        Isolated.Run(() =>
+        {
+            Returning();
+            string output = Game.Play(Start + "frames 20\nswipe left\nframes 40\nswipe right\nswipe right\nframes 60\ncheck\n", () =>
+            {
+                Assert.Equal(1.8f, X());
+                Assert.Equal(1.8f, (float)Math.Round(PlayerCamera.Instance.transform.position.x, 1));
+            });
+            Assert.DoesNotContain("Exception", output);
+        });
+    }
+
+    [Fact]
     public void AFreeReviveIsSpentOnAFrontHitInsteadOfTheReviveScreen()
     {
         Isolated.Run(() =>
