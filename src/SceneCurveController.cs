@@ -62,6 +62,7 @@ public class SceneCurveController : MonoSingletonBase<SceneCurveController>
     //弯曲到主游戏
     public void ChangeToStright(bool isAnim = true)
     {
+        DOTween.Kill("ChangeCurve");
         curSceneType = SceneType.Null;
         if (isAnim)
         {
@@ -80,6 +81,7 @@ public class SceneCurveController : MonoSingletonBase<SceneCurveController>
     }
     void ChangeToCurve(CurveConfigure conf, bool isAnim = true)
     {
+        DOTween.Kill("ChangeCurve");
         // The curve is switched on at once, but with animation the shader only sees the flag
         // through Update.
         turnOnCurve = true;

@@ -79,7 +79,8 @@ public class RunTests
             float paused = 0;
             string output = Game.Play(Start + "frames 60\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\nframes 60\ncheck\n"
                 + "click PausePanel.CloseOnClick\nframes 60\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
-                + "click PausePanel.HomeOnClick\nframes 30\nscreen\n",
+                + "click PausePanel.HomeOnClick\nframes 30\nscreen\nframes 65\nclick CashLuckyRewardPanel.OnCloseClick\nframes 5\n"
+                + "click ScorePanel.HomeOnClick\nframes 150\ncheck\n",
                 () =>
                 {
                     Assert.True(GameData.Instance.IsPause);
@@ -95,6 +96,12 @@ public class RunTests
                 {
                     Assert.False(GameData.Instance.IsPause);
                     Assert.True(GameData.Instance.ScoreCount > paused + 5);
+                },
+                () =>
+                {
+                    // Home within the 3 s that the run's curve takes to flatten keeps the home curve.
+                    Assert.Equal(SceneCurveData.Instance.homeCurveConfig.curveOffset, SceneCurveController.Instance.curveOffset);
+                    Assert.True(SceneCurveController.Instance.turnOnCurve);
                 });
 
             Assert.DoesNotContain("Exception", output);
