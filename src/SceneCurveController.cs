@@ -20,7 +20,7 @@ public class SceneCurveController : MonoSingletonBase<SceneCurveController>
     private void Update()
     {
         // Shader globals are pushed only while a tween runs. Pause or delayed death stops the
-        // pushes, but the tween keeps advancing curveOffset.
+        // pushes, but the tween keeps advancing curveOffset and pushes its end value on completion.
         if (!isCurveChange || SingletonBase<GameData>.Instance.IsPause || PlayerController.Instance.playerMoveController.isDelayDead)
         {
             return;
@@ -70,7 +70,7 @@ public class SceneCurveController : MonoSingletonBase<SceneCurveController>
             // The curve stays on while it flattens over 3 s. It is only switched off once the
             // offset reaches zero.
             turnOnCurve = true;
-            DOTween.To(() => { return curveOffset; }, x => { curveOffset = x; }, Vector4.zero, 3f).OnComplete(() => { isCurveChange = false; turnOnCurve = false; }).SetId("ChangeCurve");
+            DOTween.To(() => { return curveOffset; }, x => { curveOffset = x; }, Vector4.zero, 3f).OnComplete(() => { isCurveChange = false; turnOnCurve = false; SetCurveData(); }).SetId("ChangeCurve");
         }
         else
         {
@@ -88,7 +88,7 @@ public class SceneCurveController : MonoSingletonBase<SceneCurveController>
         if (isAnim)
         {
             isCurveChange = true;
-            DOTween.To(() => { return curveOffset; }, x => { curveOffset = x; }, conf.curveOffset, conf.changeTime).OnComplete(() => { isCurveChange = false; }).SetId("ChangeCurve");
+            DOTween.To(() => { return curveOffset; }, x => { curveOffset = x; }, conf.curveOffset, conf.changeTime).OnComplete(() => { isCurveChange = false; SetCurveData(); }).SetId("ChangeCurve");
         }
         else
         {

@@ -29,7 +29,7 @@ public class RunTests
             string output = Game.Play("frames 90\nclick MainPage.StartOnClick\ncheck\nframes 60\nclick MainPage.StartOnClick\n"
                 + "click ADReward2Panel.OnReward1Click 1\nframes 30\nclick RewardPanel.CloseOnClick\n"
                 + "frames 150\ncheck\nframes 80\ncheck\nframes 160\nclick RebornPanel.OnCostRebornClick\nframes 15\ncheck\n"
-                + "click TipsPanel.OnCloseClick\nframes 15\ncheck\nframes 400\nscreen\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\n"
+                + "click TipsPanel.OnCloseClick\nframes 15\ncheck\nframes 400\ncheck\nscreen\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\n"
                 + "click ScorePanel.HomeOnClick\nframes 60\nscreen\n",
                 () =>
                 {
@@ -56,6 +56,12 @@ public class RunTests
                     // Closing the tips gives the countdown its 6 s again.
                     Assert.Equal(PanelType.RebornPanel, UIManager.Instance.CurPanelType);
                     Assert.Equal("5", UnityEngine.Object.FindObjectOfType<RebornPanel>().countDownTxt.text);
+                },
+                () =>
+                {
+                    // Behind the score screen the run's curve has flattened, though the death's fall stops the pushes.
+                    Assert.Equal(0f, Shader.GetGlobalFloat("_TurnOnCurve"));
+                    Assert.Equal(Vector4.zero, Shader.GetGlobalVector("_UVOffset"));
                 });
 
             Assert.DoesNotContain("Exception", output);

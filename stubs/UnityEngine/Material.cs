@@ -77,5 +77,17 @@ namespace UnityEngine
         {
             globalVectors[name] = value;
         }
+
+        public static float GetGlobalFloat(string name)
+        {
+            float value;
+            return globalFloats.TryGetValue(name, out value) ? value : 0f;
+        }
+
+        public static Vector4 GetGlobalVector(string name)
+        {
+            Vector4 value;
+            return globalVectors.TryGetValue(name, out value) ? value : Vector4.zero;
+        }
     }
 }
