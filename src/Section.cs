@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using PathologicalGames;
 using VacuumShaders.CurvedWorld;
 
@@ -387,7 +388,7 @@ public class Section : MonoBehaviour
             {
                 string[] parameterStr = itemInfoStr[2].Split('*');   //各个坐标分量之间的分割
                                                                      //str1是相对物体的坐标信息
-                itemInfo.position = new Vector3(float.Parse(parameterStr[0]), float.Parse(parameterStr[1]), float.Parse(parameterStr[2]));
+                itemInfo.position = new Vector3(float.Parse(parameterStr[0], CultureInfo.InvariantCulture), float.Parse(parameterStr[1], CultureInfo.InvariantCulture), float.Parse(parameterStr[2], CultureInfo.InvariantCulture));
             }
 
 
@@ -399,7 +400,7 @@ public class Section : MonoBehaviour
             {
                 string[] parameterStr2 = itemInfoStr[3].Split('*');   //各个坐标分量之间的分割
                                                                       //欧拉角信息
-                itemInfo.eulerAngles = new Vector3(float.Parse(parameterStr2[0]), float.Parse(parameterStr2[1]), float.Parse(parameterStr2[2]));
+                itemInfo.eulerAngles = new Vector3(float.Parse(parameterStr2[0], CultureInfo.InvariantCulture), float.Parse(parameterStr2[1], CultureInfo.InvariantCulture), float.Parse(parameterStr2[2], CultureInfo.InvariantCulture));
             }
 
 
@@ -411,7 +412,7 @@ public class Section : MonoBehaviour
             {
                 string[] parameterStr3 = itemInfoStr[4].Split('*');   //各个坐标分量之间的分割
                                                                       //旋转缩放
-                itemInfo.scale = new Vector3(float.Parse(parameterStr3[0]), float.Parse(parameterStr3[1]), float.Parse(parameterStr3[2]));
+                itemInfo.scale = new Vector3(float.Parse(parameterStr3[0], CultureInfo.InvariantCulture), float.Parse(parameterStr3[1], CultureInfo.InvariantCulture), float.Parse(parameterStr3[2], CultureInfo.InvariantCulture));
             }
 
             if (itemInfoStr.Length >= 6)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -182,6 +183,27 @@ public class RunTests
                 Assert.Equal(1.8f, (float)Math.Round(PlayerCamera.Instance.transform.position.x, 1));
             });
             Assert.DoesNotContain("Exception", output);
+        });
+    }
+
+    [Fact]
+    public void OnAPhoneWithCommaDecimalsTheTrackStillStandsInItsThreeLanes()
+    {
+        Isolated.Run(() =>
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Returning();
+                // The section table writes 1.8 for the side lanes, with a dot.
+                Game.Play(Start + "frames 20\ncheck\n", () =>
+                    Assert.All(UnityEngine.Object.FindObjectsOfType<ItemBase>(), item => Assert.InRange(Math.Abs(item.transform.position.x), 0f, 1.81f)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         });
     }
 
