@@ -120,7 +120,8 @@ public class Section : MonoBehaviour
                 {
                     if (itemInfo.itemId == "6")
                     {
-                        StartCoroutine(IECreateGroupPrefab((GroupBase) itemBase));
+                        //协程挂在群组上：Section 建完最后的物体后即被回收销毁，群组仍要逐帧建完
+                        itemBase.StartCoroutine(IECreateGroupPrefab((GroupBase) itemBase));
                     }
                 }
 
