@@ -244,6 +244,10 @@ public class CreateSectionManager : MonoBehaviour
         {
             ss = guideSectionStruct;
         }
+        if (ss == null)
+        {
+            return;
+        }
 
         ss.isFlySection = false;
         CreateSection(ss, new Vector3(0, 0, 23.8f));
@@ -257,6 +261,10 @@ public class CreateSectionManager : MonoBehaviour
     public void CreateNextSection(Vector3 pos)
     {
         SectionStruct ss = GetSectionByPriority();
+        if (ss == null)
+        {
+            return;
+        }
         ss.isFlySection = false;
 
         CreateSection(ss, pos);
@@ -321,7 +329,8 @@ public class CreateSectionManager : MonoBehaviour
     /// <summary>
     /// Least-used choice: sort by priority, pick randomly among the lowest ties, then bump the
     /// pick. SectionStruct is a class, so the bump changes the pooled entry. With priorities
-    /// {0,0,1} one zero is taken, and the next call must take the other.
+    /// {0,0,1} one zero is taken, and the next call must take the other. Null when no group
+    /// matches; the callers then create no section.
     /// </summary>
     private SectionStruct GetSectionByPriority()
     {
@@ -329,6 +338,7 @@ public class CreateSectionManager : MonoBehaviour
         if (list == null || list.Count < 1)
         {
             print("SectionStructList数据为空！");
+            return null;
         }
 
         list.Sort(CompareSection);
