@@ -27,8 +27,8 @@ public class GateProp : PropBase
             MonoSingletonBase<AdManager>.Instance.ShowAD(ADSpot.SceneFinishSky, null, false);
         }
         MonoSingletonBase<SpaceController>.Instance.Show(sceneType);
-        // City5 switches to single-lane input. Other scenes only change the camera and leave the
-        // input model as it is.
+        // City5 switches to single-lane input. Other scenes go back to multi-lane input and the run
+        // camera.
         if (sceneType == SceneType.City5)
         {
             PlayerController.Instance.playerInputController.SetInputModel(PlayerInputControllor.InputLaneModel.SingleLane);
@@ -37,6 +37,7 @@ public class GateProp : PropBase
         }
         else
         {
+            PlayerController.Instance.playerInputController.SetInputModel(PlayerInputControllor.InputLaneModel.MultiLane);
             MonoSingletonBase<PlayerCamera>.Instance.SetCameraType(PlayerCamera.CameraType.Run);
         }
         // Road sections other than the current one are cleared, measured from this gate's z.
