@@ -243,7 +243,7 @@ public class RobotPlayer : MonoBehaviour
                     switch (m_laneController.curLaneType)
                     {
                         case LaneType.Left:
-                            if (canGoLaneState[(int)LaneType.Left] == 0)
+                            if (canGoLaneState[(int)LaneType.Center] == 1)
                             {
                                 m_playerInput.SimulatePlayerInput = PlayerInputType.Right;
                             }
@@ -264,7 +264,7 @@ public class RobotPlayer : MonoBehaviour
                             }
                             break;
                         case LaneType.Right:
-                            if (canGoLaneState[(int)LaneType.Right] == 0)
+                            if (canGoLaneState[(int)LaneType.Center] == 1)
                             {
                                 m_playerInput.SimulatePlayerInput = PlayerInputType.Left;
                             }
