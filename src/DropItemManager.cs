@@ -29,6 +29,8 @@ public class DropItemManager : SingletonBase<DropItemManager>
         itemPool = PathologicalGames.PoolManager.Pools["ItemPool"];
         itemIdList.Clear();
         itemRateList.Clear();
+        propIdList.Clear();
+        propRateList.Clear();
 
         //初始化普通掉落物
         int rowCount = RewardData.Instance.GetDataRow();
@@ -83,7 +85,7 @@ public class DropItemManager : SingletonBase<DropItemManager>
             if (i >= rateList.Count)
                 curRands += 0;
             else
-                curRands += rateList[i] * 100;
+                curRands += Mathf.RoundToInt(rateList[i] * 100);
             if (rand <= curRands)
             {
                 return i;
