@@ -362,7 +362,10 @@ public class GameController : MonoSingletonBase<GameController>
     public void CheckFPS()
     {
         // A coroutine started by its string name can only be stopped by that name. Restarting
-        // keeps repeated resumes from stacking checks.
+        // keeps repeated resumes from stacking checks. The sample window starts again, so the
+        // time spent in background is not taken for a slow frame rate.
+        i_Frames = 0;
+        f_LastInterval = Time.realtimeSinceStartup;
         StopCoroutine("IECheckFPS");
         StartCoroutine("IECheckFPS");
     }
