@@ -60,9 +60,9 @@ public class PacketManager : MonoBehaviour
         {
             return;
         }
-        Vector3 normal = Vector3.one;
+        Vector3 normal = Vector3.zero;
         // Only one edge is handled per frame, and x is checked before y. A corner overshoot in y
-        // is corrected on the next frame.
+        // is corrected on the next frame. A packet resting on an edge keeps its direction.
         if (pos.x < -boardX)
         {
             pos.x = -boardX;
