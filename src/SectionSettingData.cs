@@ -22,7 +22,7 @@ public class SectionSettingData : ScriptableObject
     //刷新数据
     public void RefreshData()
     {
-        _instance = Resources.Load<SectionSettingData>("Section Setting Data");
+        _instance = Resources.Load<SectionSettingData>("Config/Section Setting Data");
     }
     [Header("速度等级1的路段组数量")]
     public int Speed1SectionCount = 1;
