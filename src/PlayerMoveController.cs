@@ -779,6 +779,8 @@ public class PlayerMoveController : MonoBehaviour
         CreateSectionManager.Instance.isEndFlyTime = false;
         CreateSectionManager.Instance.CreateFlySection(new Vector3(0, flyHeight, selfTran.position.z + 50));
         DOTween.Kill("FlyShine");
+        isFlyEndTips = false;
+        flyMaterial.SetFloat("_AddWhite", 0);
     }
 
     //等待一定时间再显示飞行时的粒子效果
