@@ -49,7 +49,8 @@ public class TurnDoorManager : SingletonBase<TurnDoorManager>
         SceneType sType = SceneType.City;
 
         bool enableEquipUpgrade = !PlayerGuideData.Instance.IsEquipUpgrade;
-        // The first sky visit while the equip upgrade is still pending always gives EquipBox.
+        // IsEquipUpgrade stays true while the equipment guide is pending, so the sky city comes
+        // only after that guide; its first visit always gives EquipBox.
         if (enableEquipUpgrade && PlayerData.Instance.SkyGameCount == 0)
         {
             sType = SceneType.SkyCity;
