@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using PathologicalGames;
 using VacuumShaders.CurvedWorld;
 
@@ -119,7 +120,8 @@ public class Section : MonoBehaviour
                 {
                     if (itemInfo.itemId == "6")
                     {
-                        StartCoroutine(IECreateGroupPrefab((GroupBase) itemBase));
+                        //协程挂在群组上：Section 建完最后的物体后即被回收销毁，群组仍要逐帧建完
+                        itemBase.StartCoroutine(IECreateGroupPrefab((GroupBase) itemBase));
                     }
                 }
 
@@ -387,7 +389,7 @@ public class Section : MonoBehaviour
             {
                 string[] parameterStr = itemInfoStr[2].Split('*');   //各个坐标分量之间的分割
                                                                      //str1是相对物体的坐标信息
-                itemInfo.position = new Vector3(float.Parse(parameterStr[0]), float.Parse(parameterStr[1]), float.Parse(parameterStr[2]));
+                itemInfo.position = new Vector3(float.Parse(parameterStr[0], CultureInfo.InvariantCulture), float.Parse(parameterStr[1], CultureInfo.InvariantCulture), float.Parse(parameterStr[2], CultureInfo.InvariantCulture));
             }
 
 
@@ -399,7 +401,7 @@ public class Section : MonoBehaviour
             {
                 string[] parameterStr2 = itemInfoStr[3].Split('*');   //各个坐标分量之间的分割
                                                                       //欧拉角信息
-                itemInfo.eulerAngles = new Vector3(float.Parse(parameterStr2[0]), float.Parse(parameterStr2[1]), float.Parse(parameterStr2[2]));
+                itemInfo.eulerAngles = new Vector3(float.Parse(parameterStr2[0], CultureInfo.InvariantCulture), float.Parse(parameterStr2[1], CultureInfo.InvariantCulture), float.Parse(parameterStr2[2], CultureInfo.InvariantCulture));
             }
 
 
@@ -411,7 +413,7 @@ public class Section : MonoBehaviour
             {
                 string[] parameterStr3 = itemInfoStr[4].Split('*');   //各个坐标分量之间的分割
                                                                       //旋转缩放
-                itemInfo.scale = new Vector3(float.Parse(parameterStr3[0]), float.Parse(parameterStr3[1]), float.Parse(parameterStr3[2]));
+                itemInfo.scale = new Vector3(float.Parse(parameterStr3[0], CultureInfo.InvariantCulture), float.Parse(parameterStr3[1], CultureInfo.InvariantCulture), float.Parse(parameterStr3[2], CultureInfo.InvariantCulture));
             }
 
             if (itemInfoStr.Length >= 6)

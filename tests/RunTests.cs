@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +30,7 @@ public class RunTests
             string output = Game.Play("frames 90\nclick MainPage.StartOnClick\ncheck\nframes 60\nclick MainPage.StartOnClick\n"
                 + "click ADReward2Panel.OnReward1Click 1\nframes 30\nclick RewardPanel.CloseOnClick\n"
                 + "frames 150\ncheck\nframes 80\ncheck\nframes 160\nclick RebornPanel.OnCostRebornClick\nframes 15\ncheck\n"
-                + "click TipsPanel.OnCloseClick\nframes 15\ncheck\nframes 400\nscreen\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\n"
+                + "click TipsPanel.OnCloseClick\nframes 15\ncheck\nframes 400\ncheck\nscreen\nclick CashLuckyRewardPanel.OnCloseClick\nframes 30\n"
                 + "click ScorePanel.HomeOnClick\nframes 60\nscreen\n",
                 () =>
                 {
@@ -56,6 +57,12 @@ public class RunTests
                     // Closing the tips gives the countdown its 6 s again.
                     Assert.Equal(PanelType.RebornPanel, UIManager.Instance.CurPanelType);
                     Assert.Equal("5", UnityEngine.Object.FindObjectOfType<RebornPanel>().countDownTxt.text);
+                },
+                () =>
+                {
+                    // Behind the score screen the run's curve has flattened, though the death's fall stops the pushes.
+                    Assert.Equal(0f, Shader.GetGlobalFloat("_TurnOnCurve"));
+                    Assert.Equal(Vector4.zero, Shader.GetGlobalVector("_UVOffset"));
                 });
 
             Assert.DoesNotContain("Exception", output);
@@ -79,7 +86,8 @@ public class RunTests
             float paused = 0;
             string output = Game.Play(Start + "frames 60\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\nframes 60\ncheck\n"
                 + "click PausePanel.CloseOnClick\nframes 60\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
-                + "click PausePanel.HomeOnClick\nframes 30\nscreen\n",
+                + "click PausePanel.HomeOnClick\nframes 30\nscreen\nframes 65\nclick CashLuckyRewardPanel.OnCloseClick\nframes 5\n"
+                + "click ScorePanel.HomeOnClick\nframes 150\ncheck\n",
                 () =>
                 {
                     Assert.True(GameData.Instance.IsPause);
@@ -95,6 +103,12 @@ public class RunTests
                 {
                     Assert.False(GameData.Instance.IsPause);
                     Assert.True(GameData.Instance.ScoreCount > paused + 5);
+                },
+                () =>
+                {
+                    // Home within the 3 s that the run's curve takes to flatten keeps the home curve.
+                    Assert.Equal(SceneCurveData.Instance.homeCurveConfig.curveOffset, SceneCurveController.Instance.curveOffset);
+                    Assert.True(SceneCurveController.Instance.turnOnCurve);
                 });
 
             Assert.DoesNotContain("Exception", output);
@@ -154,6 +168,42 @@ public class RunTests
 
             Assert.DoesNotContain("Exception", output);
             Assert.DoesNotContain("RebornPanelStart", output);
+        });
+    }
+
+    [Fact]
+    public void TheCameraCatchesUpAfterTwoQuickLaneChanges()
+    {
+        Isolated.Run(() =>
+        {
+            Returning();
+            string output = Game.Play(Start + "frames 20\nswipe left\nframes 40\nswipe right\nswipe right\nframes 60\ncheck\n", () =>
+            {
+                Assert.Equal(1.8f, X());
+                Assert.Equal(1.8f, (float)Math.Round(PlayerCamera.Instance.transform.position.x, 1));
+            });
+            Assert.DoesNotContain("Exception", output);
+        });
+    }
+
+    [Fact]
+    public void OnAPhoneWithCommaDecimalsTheTrackStillStandsInItsThreeLanes()
+    {
+        Isolated.Run(() =>
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Returning();
+                // The section table writes 1.8 for the side lanes, with a dot.
+                Game.Play(Start + "frames 20\ncheck\n", () =>
+                    Assert.All(UnityEngine.Object.FindObjectsOfType<ItemBase>(), item => Assert.InRange(Math.Abs(item.transform.position.x), 0f, 1.81f)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         });
     }
 
