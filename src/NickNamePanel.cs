@@ -104,7 +104,7 @@ public class NickNamePanel : BasePanel
         }
         Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(result);
 
-        int error = (int)data["error"];
+        int error = System.Convert.ToInt32(data["error"]);
 
         if (error == 0)
         {

@@ -111,7 +111,7 @@ public class RankPanel : BasePanel
     /// </summary>
     bool IsSuccess(string result)
     {
-        if (!string.IsNullOrEmpty(result) && (int)((Dictionary<string, object>)Json.Deserialize(result))["error"] == 0)
+        if (!string.IsNullOrEmpty(result) && System.Convert.ToInt32(((Dictionary<string, object>)Json.Deserialize(result))["error"]) == 0)
         {
             return true;
         }

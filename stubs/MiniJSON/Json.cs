@@ -11,7 +11,7 @@ namespace MiniJSON
     {
         /// <summary>
         /// Parses JSON into Dictionary&lt;string, object&gt;, List&lt;object&gt;, string, bool, double,
-        /// int for whole numbers (long beyond the int range) or null; null when the text isn't JSON.
+        /// long for whole numbers (as MiniJSON) or null; null when the text isn't JSON.
         /// </summary>
         public static object Deserialize(string json)
         {
@@ -50,9 +50,7 @@ namespace MiniJSON
                     }
                     return list;
                 case JTokenType.Integer:
-                    object number = ((JValue)token).Value;
-                    if (number is long l && l >= int.MinValue && l <= int.MaxValue) return (int)l;
-                    return number;
+                    return ((JValue)token).Value;
                 case JTokenType.Float:
                     return token.Value<double>();
                 case JTokenType.Boolean:
