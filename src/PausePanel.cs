@@ -207,7 +207,7 @@ public class PausePanel : BasePanel
     public void ContinueOnClick()
     {
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
-        UIManager.Instance.HidePanel(PanelType.HomePanel);
+        OnCloseClick();
     }
 
     public void HomeOnClick()

@@ -79,6 +79,7 @@ public class RunTests
             float paused = 0;
             string output = Game.Play(Start + "frames 60\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\nframes 60\ncheck\n"
                 + "click PausePanel.CloseOnClick\nframes 60\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
+                + "click PausePanel.ContinueOnClick\nframes 15\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
                 + "click PausePanel.HomeOnClick\nframes 30\nscreen\n",
                 () =>
                 {
@@ -95,6 +96,12 @@ public class RunTests
                 {
                     Assert.False(GameData.Instance.IsPause);
                     Assert.True(GameData.Instance.ScoreCount > paused + 5);
+                },
+                () =>
+                {
+                    // Continue closes the pause menu as Close does.
+                    Assert.False(GameData.Instance.IsPause);
+                    Assert.Equal(PanelType.GameUIPanel, UIManager.Instance.CurPanelType);
                 });
 
             Assert.DoesNotContain("Exception", output);
