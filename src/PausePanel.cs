@@ -135,8 +135,8 @@ public class PausePanel : BasePanel
         // A TaskIndex past 2 means all three tasks are done.
         bool isAllTaskFinish = SingletonBase<PlayerDailyTaskData>.Instance.TaskIndex > 2;
 
-        // Daily tasks unlock from the third city on.
-        if (SingletonBase<PlayerData>.Instance.MaxCityIndex + 1 < 3)
+        // Daily tasks unlock from the third city on; once all three are done, only the message shows.
+        if (SingletonBase<PlayerData>.Instance.MaxCityIndex + 1 < 3 || isAllTaskFinish)
         {
             noDailyTaskGo.SetActive(true);
             if (isAllTaskFinish)

@@ -192,6 +192,17 @@ public class TaskTests
             Assert.True(panel.finishGo.activeSelf);
             Assert.False(panel.btnGet.activeSelf);
         });
+        // The pause menu of a run then says so too, instead of showing a task.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerData>.Instance.MaxCityIndex = 2;
+            TodaysTasks(3);
+            string output = Game.Play("frames 90\nclick MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.OnCloseClick\nframes 15\n"
+                + "click GameUIPanel.PauseOnClick\nframes 15\nscreen\n");
+            Assert.Contains("tipsTaskTxt: 已完成所有每日任务", output);
+            Assert.False(GameObject.Find("PausePanel").GetComponent<PausePanel>().dailyTaskGo.activeSelf);
+        });
     }
 
     [Fact]
