@@ -137,6 +137,7 @@ public class GameUIPanel : BasePanel {
         if (isPlayingTipsAnim) {
             return;
         }
+        isPlayingTipsAnim = true;
 
         float delayTime = 0;
         // Resets the title's scale, because the previous banner squashed its Y scale to 0.
@@ -528,6 +529,7 @@ public class GameUIPanel : BasePanel {
 
         flyImg.gameObject.SetActive(false);
         isShowHighScoreTips = false;
+        isShowTaskTips = false;
         isTaskFinish = SingletonBase<TaskCheckManager>.Instance.CheckTaskFinish();
         bg_Y_L2.color = new Color(255, 255, 255, 0);
         bg_Y_L1.color = new Color(255, 255, 255, 0);

@@ -100,6 +100,36 @@ public class TaskTests
     }
 
     [Fact]
+    public void AQuestMetDuringARunShowsItsBannerInEachRunButNotOverAnother()
+    {
+        // Quest 5 "单局获得500积分" is met right after the record is beaten: the record's banner
+        // plays and the quest's does not start over it. In the next run quest 19 gets its banner.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerData>.Instance.GameCount = 4;
+            SingletonBase<PlayerData>.Instance.ScoreRecord = 400;
+            SetTask(5);
+            const string run = "frames 90\nclick MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.OnCloseClick\nframes 15\ncheck\nframes 20\ncheck\n";
+            string output = Game.Play(run + "click GameUIPanel.PauseOnClick\nframes 15\nclick PausePanel.HomeOnClick\n" + Home + "frames 30\ncheck\n" + run,
+                () => SingletonBase<GameData>.Instance.ScoreCount = 600,
+                () =>
+                {
+                    Assert.True(GameUIPanel.Instance.HighScoreGo.alpha > 0);
+                    Assert.Equal(0, GameUIPanel.Instance.TaskGo.alpha);
+                },
+                () =>
+                {
+                    SetTask(19);
+                    SingletonBase<PlayerData>.Instance.ScoreRecord = 100000;
+                },
+                () => SingletonBase<GameData>.Instance.ScoreCount = 2500,
+                () => Assert.True(GameUIPanel.Instance.TaskGo.alpha > 0));
+            Assert.DoesNotContain("Exception", output);
+        });
+    }
+
+    [Fact]
     public void MainLineProgressFollowsEachTaskTypeAtTheSettlement()
     {
         Isolated.Run(() =>
