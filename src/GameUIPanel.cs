@@ -471,11 +471,10 @@ public class GameUIPanel : BasePanel {
 
         if (!propCountDownList.Contains(fillAmount.transform)) {
             propCountDownList.Add(fillAmount.transform);
-            // The slot is fixed when a bar is first added: the first bar is at x = 120, the second
-            // at 340, the third at 560. Bars already shown keep their slot when an earlier one is
-            // removed.
-            fillAmount.transform.localPosition = new Vector3(120 + (propCountDownList.Count - 1) * 220, 0, 0);
         }
+        // Each bar takes the slot of its place in the list: the first at x = 120, the second at
+        // 340, the third at 560. When an earlier bar is removed, the later ones move up.
+        fillAmount.transform.localPosition = new Vector3(120 + propCountDownList.IndexOf(fillAmount.transform) * 220, 0, 0);
         // 填充比例控制
         fillAmount.SetFillAmount(1 - ratio);
 

@@ -125,6 +125,31 @@ public class RunTests
     }
 
     [Fact]
+    public void APowerUpBarTakesTheFreeSlotWhenAnEarlierOneEnds()
+    {
+        Isolated.Run(() =>
+        {
+            Returning();
+            PlayerPropControl props = null;
+            // The offer's magnet runs; double coins start, the magnet ends, double score starts.
+            string output = Game.Play(Start + "frames 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\n",
+                () =>
+                {
+                    props = PlayerController.Instance.playerPropController;
+                    props.StartDoubleCoin(false);
+                },
+                () => props.EndMagnet(),
+                () => props.StartDoubleScore(),
+                () =>
+                {
+                    Assert.Equal(120, GameUIPanel.Instance.doublecoinFillAmount.transform.localPosition.x);
+                    Assert.Equal(340, GameUIPanel.Instance.doublescoreFillAmount.transform.localPosition.x);
+                });
+            Assert.DoesNotContain("Exception", output);
+        });
+    }
+
+    [Fact]
     public void SwipesChangeLaneWithinThreeLanesBounceOffASideAndJumpAndRollPastObstacles()
     {
         Isolated.Run(() =>
