@@ -282,9 +282,9 @@ public class GameUIPanel : BasePanel {
     }
 
     public void ShowFlyImg() {
-        // The image is placed by world position but moved by local position, so the entry point
-        // and the targets use different spaces.
-        flyImgData.transform.position = new Vector2(flyImgData.GetOriPos().x - 1100, flyImgData.GetOriPos().y - 200);
+        // The image enters 1100 left of and 200 below its rest point, in the same local space as
+        // its targets.
+        flyImgData.transform.localPosition = new Vector2(flyImgData.GetOriPos().x - 1100, flyImgData.GetOriPos().y - 200);
         flyImgData.transform.localScale = flyImgData.GetOriScale();
         flyImg.gameObject.SetActive(true);
         Sequence sequence = DOTween.Sequence();
