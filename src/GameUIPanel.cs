@@ -642,7 +642,7 @@ public class GameUIPanel : BasePanel {
             popCGData.transform.localPosition = new Vector2(num2 + Random.Range(-30, 30), popCGData.oriLocalPos.y + Random.Range(-30, 30));
             popCGData.transform.eulerAngles = new Vector3(popCGData.transform.eulerAngles.x, popCGData.transform.eulerAngles.y, num3);
             popImg.sprite = MonoSingletonBase<AtlasManager>.Instance
-               .GetSprite(AtlasType.UIAtlas, PopImgs[UnityEngine.Random.Range(1, PopImgs.Count)]);
+               .GetSprite(AtlasType.UIAtlas, PopImgs[UnityEngine.Random.Range(0, PopImgs.Count)]);
             popImg.SetNativeSize();
 
             popImgCG.alpha = 0;
