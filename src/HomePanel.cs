@@ -79,8 +79,9 @@ public class HomePanel : BasePanel
     public override void Hide()
     {
         base.Hide();
-        // The reset makes the next ShowPage call show the page even if it is the same type as
-        // before.
+        // The shown page is hidden, and the reset makes the next ShowPage call show the page even
+        // if it is the same type as before.
+        pageList[pageIndex].Hide();
         pageIndex = -1;
     }
 
