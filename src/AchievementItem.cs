@@ -229,7 +229,7 @@ public class AchievementItem : MonoBehaviour
                 seq.AppendCallback(() =>
                 {
                     SetData();
-                    if (curLevel + 1 < targetCountArr.Length)
+                    if (curLevel < targetCountArr.Length)
                     {
                         int to = TransformIndex;
                         AchievementPage.Instance.MoveItemToBottom(to);

@@ -193,6 +193,20 @@ public class TaskTests
             Assert.Equal(1, SingletonBase<PlayerAchievementData>.Instance.GetLevel("RunCount"));
             Assert.Equal(100 + 500, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Energy));
         });
+        // 50 runs claim the fourth level; the fifth, 100 runs, is still ahead: the row stays and
+        // moves to the bottom of the list.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerAchievementData>.Instance.AddCount("RunCount", 50);
+            SingletonBase<PlayerAchievementData>.Instance.AddLevel("RunCount", 3);
+            string output = Game.Play("frames 90\nclick BottomPage.TaskPageOnClick\nframes 30\nclick TaskPage.AchievementOnClick\nframes 60\n"
+                + "click AchievementItem.GetOnClick\nframes 60\nclick RewardPanel.CloseOnClick\nframes 60\nscreen\n");
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("progressText: 50/100", output);
+            Transform content = AchievementPage.Instance.itemContent;
+            Assert.Equal("跑酷达人", content.GetChild(content.childCount - 1).GetComponent<AchievementItem>().titleText1.text);
+        });
     }
 
     [Fact]
