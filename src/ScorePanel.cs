@@ -392,8 +392,8 @@ public class ScorePanel : BasePanel
             }
         }
         // Input stays off while the new dan panel, then the treasure panel, then the turntable are
-        // opened in a chain. Clearing isNewDan lets SliderTween open the treasure panel again on
-        // later calls.
+        // opened in a chain. isNewDan keeps SliderTween from opening the treasure panel as well
+        // until this screen hides.
         if (isNewDan && !SingletonBase<PlayerGuideData>.Instance.IsMainPageStart)
         {
             //禁止交互
@@ -402,7 +402,6 @@ public class ScorePanel : BasePanel
             newDanSequence.AppendInterval(2.2f);
             newDanSequence.AppendCallback(() =>
             {
-                isNewDan = false;
                 if (gameObject.activeInHierarchy)
                 {
                     UIManager.Instance.ShowPanel(PanelType.NewDanPanel, () =>
@@ -696,6 +695,7 @@ public class ScorePanel : BasePanel
     public override void Hide()
     {
         base.Hide();
+        isNewDan = false;
         if (showUIModel != null)
         {
             // The role model loaded in Show is released when the panel hides.

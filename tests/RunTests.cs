@@ -261,6 +261,22 @@ public class RunTests
             Assert.Equal(15, PlayerData.Instance.HitMonster);
             Assert.Equal(empty, TreasureMgr.Instance.GetEmptyCount());
         });
+        Isolated.Run(() =>
+        {
+            // A chest and a new dan: the chest's panel opens once, after the new dan panel, however
+            // quickly the player closes them.
+            Returning();
+            PlayerData.Instance.HitMonster = 30;
+            string output = Game.Play(Start + "frames 30\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\nclick PausePanel.HomeOnClick\nframes 105\n"
+                + "click NewDanPanel.OnCloseClick\nframes 5\nclick NewTreasurePanel.OnCloseClick\nframes 60\ncheck\n",
+                () =>
+                {
+                    GameData.Instance.HitMonster = 45;
+                    GameData.Instance.ScoreCount = 1500;
+                },
+                () => Assert.Equal(PanelType.CashLuckyRewardPanel, UIManager.Instance.CurPanelType));
+            Assert.DoesNotContain("Exception", output);
+        });
     }
 
     [Fact]
