@@ -73,11 +73,11 @@ public class TaskCheckManager : SingletonBase<TaskCheckManager>
 				}
 				break;
 			case TaskType.CityUpgrade:
-				SingletonBase<PlayerTaskData>.Instance.TaskCount = SingletonBase<PlayerData>.Instance.playerData.cityInfo.CityList[logicId[0]].totalLevel;
+				SingletonBase<PlayerTaskData>.Instance.TaskCount = SingletonBase<PlayerData>.Instance.playerData.cityInfo.CityList[logicId[0] - 1].totalLevel;
 				break;
 			case TaskType.CityMaxUpgrade:
-				// MaxCityIndex is 0-based and logicId is 1-based. Example: logicId 3 needs
-				// MaxCityIndex 2 or more.
+				// MaxCityIndex is 0-based and logicId is 1-based. Example: logicId 3 (the third city
+				// fully repaired) needs MaxCityIndex 3 or more, the fourth city unlocked.
 				if (SingletonBase<PlayerData>.Instance.MaxCityIndex + 1 > logicId[0])
 				{
 					SingletonBase<PlayerTaskData>.Instance.TaskCount = 1;

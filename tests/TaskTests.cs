@@ -165,6 +165,11 @@ public class TaskTests
             SetTask(25);
             CheckTask(0, 400, 0);
             Assert.Equal(0, task.TaskCount);
+            // CityUpgrade counts the upgrades of the city its 1-based logic id names: 16 is the second.
+            SingletonBase<PlayerData>.Instance.UpgradeBuilding(1, 0);
+            SetTask(16);
+            SingletonBase<TaskCheckManager>.Instance.CheckCurTask();
+            Assert.Equal(1, task.TaskCount);
             // Each run also counts towards the run achievement.
             Assert.Equal(10, SingletonBase<PlayerAchievementData>.Instance.GetCount("RunCount"));
         });
