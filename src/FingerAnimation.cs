@@ -42,6 +42,7 @@ public class FingerAnimation : MonoBehaviour
     
     public void Hide()
     {
+        CancelInvoke("AnimEffect");
         gameObject.SetActive(false);
     }
 }
