@@ -19,6 +19,11 @@ public class TweenRedDot : MonoBehaviour
         MonoSingletonBase<GuidePanel>.Instance.onGuideStepChange += Instance_OnGuideStepChange;
     }
 
+    private void OnDestroy()
+    {
+        MonoSingletonBase<GuidePanel>.Instance.onGuideStepChange -= Instance_OnGuideStepChange;
+    }
+
     private void Instance_OnGuideStepChange(GuideStep guideStep)
     {
         // Only EnterTaskPage stops the wobble; every other step restarts it.
