@@ -74,11 +74,11 @@ public class TweenRedDot : MonoBehaviour
         // running.
         if (SingletonBase<PlayerGuideData>.Instance.IsTaskPageGet) return;
         var sequence = DOTween.Sequence();
-        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, 24), 0.052f)).SetEase(Ease.OutQuad);
-        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, -27), 0.16f)).SetEase(Ease.InQuad);
-        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, 14), 0.19f)).SetEase(Ease.OutQuad);
-        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, -13), 0.17f)).SetEase(Ease.InQuad);
-        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, 0), 0.11f)).SetEase(Ease.InQuad);
+        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, 24), 0.052f).SetEase(Ease.OutQuad));
+        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, -27), 0.16f).SetEase(Ease.InQuad));
+        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, 14), 0.19f).SetEase(Ease.OutQuad));
+        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, -13), 0.17f).SetEase(Ease.InQuad));
+        sequence.Append(transform.DOLocalRotate(new Vector3(0, 0, 0), 0.11f).SetEase(Ease.InQuad));
         sequence.SetDelay(delay);
         sequence.SetId("SequenceAnimation" + GetInstanceID());
     }
