@@ -89,5 +89,6 @@ public class LoopTxt : MonoBehaviour
 
     private void OnDisable()
     {
+        DOTween.Kill("loopTxt");
     }
 }

@@ -63,4 +63,9 @@ public class LoopTxtCommon : MonoBehaviour
         seq.SetLoops(Int32.MaxValue);
 
     }
+
+    private void OnDisable()
+    {
+        DOTween.Kill("LoopTxtCommon");
+    }
 }
