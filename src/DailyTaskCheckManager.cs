@@ -153,6 +153,7 @@ public class DailyTaskCheckManager : SingletonBase<DailyTaskCheckManager>
             type = DailyTaskSetting.Instance.GetTaskType(info.taskId);
             info.targetCount = DailyTaskSetting.Instance.GetTargetCount(info.taskId);
         }
+        CheckTargetCitry(type, ref info);
 
         SingletonBase<PlayerDailyTaskData>.Instance.SetTaskInfo(curIndex, info);
     }
