@@ -169,17 +169,16 @@ public class TaskPage : BasePage
             case TaskPageType.MainLine:
                 mainLineImgData.transform.DOScale(mainLineImgData.oriLocalScale, 0.1f);
                 achImgData.transform.DOScale((achImgData.oriLocalScale * 0.93f), 0.1f);
-                // Each switch builds new Material copies from the shared assets, so the shared
-                // materials themselves are never changed.
-                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontOrangeMat);
-                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontBlueMat);
+                // Each switch assigns the shared font materials; nothing here changes them.
+                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontOrangeMat;
+                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontBlueMat;
                 CollectInfoEvent.PageStart("MainLinePage");
                 break;
             case TaskPageType.Achievement:
                 mainLineImgData.transform.DOScale((mainLineImgData.oriLocalScale * 0.93f), 0.1f);
                 achImgData.transform.DOScale(achImgData.oriLocalScale, 0.1f);
-                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontBlueMat);
-                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontOrangeMat);
+                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontBlueMat;
+                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontOrangeMat;
                 achievementGO.GetComponent<AchievementPage>().ShowTween(0);
                 CollectInfoEvent.PageStart("AchievementPage");
                 break;
