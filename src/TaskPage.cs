@@ -104,10 +104,14 @@ public class TaskPage : BasePage
 
     /// <summary>
     /// Ends the achievement page timing before ShowPage starts the main-line timing, so the
-    /// analytics start and end calls stay paired.
+    /// analytics start and end calls stay paired; a tap on the tab already shown does nothing.
     /// </summary>
     public void MainLineOnClick()
     {
+        if (curPageType == TaskPageType.MainLine)
+        {
+            return;
+        }
         CollectInfoEvent.PageEnd("AchievementPage");
 
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
@@ -117,6 +121,10 @@ public class TaskPage : BasePage
 
     public void AchievementOnClick()
     {
+        if (curPageType == TaskPageType.Achievement)
+        {
+            return;
+        }
         CollectInfoEvent.PageEnd("MainLinePage");
 
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
