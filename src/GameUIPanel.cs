@@ -137,6 +137,7 @@ public class GameUIPanel : BasePanel {
         if (isPlayingTipsAnim) {
             return;
         }
+        isPlayingTipsAnim = true;
 
         float delayTime = 0;
         // Resets the title's scale, because the previous banner squashed its Y scale to 0.
@@ -281,9 +282,9 @@ public class GameUIPanel : BasePanel {
     }
 
     public void ShowFlyImg() {
-        // The image is placed by world position but moved by local position, so the entry point
-        // and the targets use different spaces.
-        flyImgData.transform.position = new Vector2(flyImgData.GetOriPos().x - 1100, flyImgData.GetOriPos().y - 200);
+        // The image enters 1100 left of and 200 below its rest point, in the same local space as
+        // its targets.
+        flyImgData.transform.localPosition = new Vector2(flyImgData.GetOriPos().x - 1100, flyImgData.GetOriPos().y - 200);
         flyImgData.transform.localScale = flyImgData.GetOriScale();
         flyImg.gameObject.SetActive(true);
         Sequence sequence = DOTween.Sequence();
@@ -470,11 +471,10 @@ public class GameUIPanel : BasePanel {
 
         if (!propCountDownList.Contains(fillAmount.transform)) {
             propCountDownList.Add(fillAmount.transform);
-            // The slot is fixed when a bar is first added: the first bar is at x = 120, the second
-            // at 340, the third at 560. Bars already shown keep their slot when an earlier one is
-            // removed.
-            fillAmount.transform.localPosition = new Vector3(120 + (propCountDownList.Count - 1) * 220, 0, 0);
         }
+        // Each bar takes the slot of its place in the list: the first at x = 120, the second at
+        // 340, the third at 560. When an earlier bar is removed, the later ones move up.
+        fillAmount.transform.localPosition = new Vector3(120 + propCountDownList.IndexOf(fillAmount.transform) * 220, 0, 0);
         // 填充比例控制
         fillAmount.SetFillAmount(1 - ratio);
 
@@ -528,6 +528,7 @@ public class GameUIPanel : BasePanel {
 
         flyImg.gameObject.SetActive(false);
         isShowHighScoreTips = false;
+        isShowTaskTips = false;
         isTaskFinish = SingletonBase<TaskCheckManager>.Instance.CheckTaskFinish();
         bg_Y_L2.color = new Color(255, 255, 255, 0);
         bg_Y_L1.color = new Color(255, 255, 255, 0);
@@ -641,7 +642,7 @@ public class GameUIPanel : BasePanel {
             popCGData.transform.localPosition = new Vector2(num2 + Random.Range(-30, 30), popCGData.oriLocalPos.y + Random.Range(-30, 30));
             popCGData.transform.eulerAngles = new Vector3(popCGData.transform.eulerAngles.x, popCGData.transform.eulerAngles.y, num3);
             popImg.sprite = MonoSingletonBase<AtlasManager>.Instance
-               .GetSprite(AtlasType.UIAtlas, PopImgs[UnityEngine.Random.Range(1, PopImgs.Count)]);
+               .GetSprite(AtlasType.UIAtlas, PopImgs[UnityEngine.Random.Range(0, PopImgs.Count)]);
             popImg.SetNativeSize();
 
             popImgCG.alpha = 0;

@@ -104,10 +104,14 @@ public class TaskPage : BasePage
 
     /// <summary>
     /// Ends the achievement page timing before ShowPage starts the main-line timing, so the
-    /// analytics start and end calls stay paired.
+    /// analytics start and end calls stay paired; a tap on the tab already shown does nothing.
     /// </summary>
     public void MainLineOnClick()
     {
+        if (curPageType == TaskPageType.MainLine)
+        {
+            return;
+        }
         CollectInfoEvent.PageEnd("AchievementPage");
 
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
@@ -117,6 +121,10 @@ public class TaskPage : BasePage
 
     public void AchievementOnClick()
     {
+        if (curPageType == TaskPageType.Achievement)
+        {
+            return;
+        }
         CollectInfoEvent.PageEnd("MainLinePage");
 
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
@@ -169,17 +177,16 @@ public class TaskPage : BasePage
             case TaskPageType.MainLine:
                 mainLineImgData.transform.DOScale(mainLineImgData.oriLocalScale, 0.1f);
                 achImgData.transform.DOScale((achImgData.oriLocalScale * 0.93f), 0.1f);
-                // Each switch builds new Material copies from the shared assets, so the shared
-                // materials themselves are never changed.
-                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontOrangeMat);
-                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontBlueMat);
+                // Each switch assigns the shared font materials; nothing here changes them.
+                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontOrangeMat;
+                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontBlueMat;
                 CollectInfoEvent.PageStart("MainLinePage");
                 break;
             case TaskPageType.Achievement:
                 mainLineImgData.transform.DOScale((mainLineImgData.oriLocalScale * 0.93f), 0.1f);
                 achImgData.transform.DOScale(achImgData.oriLocalScale, 0.1f);
-                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontBlueMat);
-                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = new Material(fontOrangeMat);
+                mainLineImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontBlueMat;
+                achImgData.transform.Find("TitleText").GetComponent<TextMeshProUGUI>().fontMaterial = fontOrangeMat;
                 achievementGO.GetComponent<AchievementPage>().ShowTween(0);
                 CollectInfoEvent.PageStart("AchievementPage");
                 break;

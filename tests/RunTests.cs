@@ -86,6 +86,7 @@ public class RunTests
             float paused = 0;
             string output = Game.Play(Start + "frames 60\nclick GameUIPanel.PauseOnClick\nframes 15\ncheck\nframes 60\ncheck\n"
                 + "click PausePanel.CloseOnClick\nframes 60\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
+                + "click PausePanel.ContinueOnClick\nframes 15\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\n"
                 + "click PausePanel.HomeOnClick\nframes 30\nscreen\nframes 65\nclick CashLuckyRewardPanel.OnCloseClick\nframes 5\n"
                 + "click ScorePanel.HomeOnClick\nframes 150\ncheck\n",
                 () =>
@@ -103,6 +104,12 @@ public class RunTests
                 {
                     Assert.False(GameData.Instance.IsPause);
                     Assert.True(GameData.Instance.ScoreCount > paused + 5);
+                },
+                () =>
+                {
+                    // Continue closes the pause menu as Close does.
+                    Assert.False(GameData.Instance.IsPause);
+                    Assert.Equal(PanelType.GameUIPanel, UIManager.Instance.CurPanelType);
                 },
                 () =>
                 {
@@ -128,6 +135,31 @@ public class RunTests
                 Assert.Equal(PanelType.GameUIPanel, UIManager.Instance.CurPanelType);
             });
             Assert.DoesNotContain("PausePanelStart", output);
+        });
+    }
+
+    [Fact]
+    public void APowerUpBarTakesTheFreeSlotWhenAnEarlierOneEnds()
+    {
+        Isolated.Run(() =>
+        {
+            Returning();
+            PlayerPropControl props = null;
+            // The offer's magnet runs; double coins start, the magnet ends, double score starts.
+            string output = Game.Play(Start + "frames 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\n",
+                () =>
+                {
+                    props = PlayerController.Instance.playerPropController;
+                    props.StartDoubleCoin(false);
+                },
+                () => props.EndMagnet(),
+                () => props.StartDoubleScore(),
+                () =>
+                {
+                    Assert.Equal(120, GameUIPanel.Instance.doublecoinFillAmount.transform.localPosition.x);
+                    Assert.Equal(340, GameUIPanel.Instance.doublescoreFillAmount.transform.localPosition.x);
+                });
+            Assert.DoesNotContain("Exception", output);
         });
     }
 
@@ -278,6 +310,22 @@ public class RunTests
 
             Assert.Equal(15, PlayerData.Instance.HitMonster);
             Assert.Equal(empty, TreasureMgr.Instance.GetEmptyCount());
+        });
+        Isolated.Run(() =>
+        {
+            // A chest and a new dan: the chest's panel opens once, after the new dan panel, however
+            // quickly the player closes them.
+            Returning();
+            PlayerData.Instance.HitMonster = 30;
+            string output = Game.Play(Start + "frames 30\ncheck\nclick GameUIPanel.PauseOnClick\nframes 15\nclick PausePanel.HomeOnClick\nframes 105\n"
+                + "click NewDanPanel.OnCloseClick\nframes 5\nclick NewTreasurePanel.OnCloseClick\nframes 60\ncheck\n",
+                () =>
+                {
+                    GameData.Instance.HitMonster = 45;
+                    GameData.Instance.ScoreCount = 1500;
+                },
+                () => Assert.Equal(PanelType.CashLuckyRewardPanel, UIManager.Instance.CurPanelType));
+            Assert.DoesNotContain("Exception", output);
         });
     }
 

@@ -100,6 +100,36 @@ public class TaskTests
     }
 
     [Fact]
+    public void AQuestMetDuringARunShowsItsBannerInEachRunButNotOverAnother()
+    {
+        // Quest 5 "单局获得500积分" is met right after the record is beaten: the record's banner
+        // plays and the quest's does not start over it. In the next run quest 19 gets its banner.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerData>.Instance.GameCount = 4;
+            SingletonBase<PlayerData>.Instance.ScoreRecord = 400;
+            SetTask(5);
+            const string run = "frames 90\nclick MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.OnCloseClick\nframes 15\ncheck\nframes 20\ncheck\n";
+            string output = Game.Play(run + "click GameUIPanel.PauseOnClick\nframes 15\nclick PausePanel.HomeOnClick\n" + Home + "frames 30\ncheck\n" + run,
+                () => SingletonBase<GameData>.Instance.ScoreCount = 600,
+                () =>
+                {
+                    Assert.True(GameUIPanel.Instance.HighScoreGo.alpha > 0);
+                    Assert.Equal(0, GameUIPanel.Instance.TaskGo.alpha);
+                },
+                () =>
+                {
+                    SetTask(19);
+                    SingletonBase<PlayerData>.Instance.ScoreRecord = 100000;
+                },
+                () => SingletonBase<GameData>.Instance.ScoreCount = 2500,
+                () => Assert.True(GameUIPanel.Instance.TaskGo.alpha > 0));
+            Assert.DoesNotContain("Exception", output);
+        });
+    }
+
+    [Fact]
     public void MainLineProgressFollowsEachTaskTypeAtTheSettlement()
     {
         Isolated.Run(() =>
@@ -135,6 +165,11 @@ public class TaskTests
             SetTask(25);
             CheckTask(0, 400, 0);
             Assert.Equal(0, task.TaskCount);
+            // CityUpgrade counts the upgrades of the city its 1-based logic id names: 16 is the second.
+            SingletonBase<PlayerData>.Instance.UpgradeBuilding(1, 0);
+            SetTask(16);
+            SingletonBase<TaskCheckManager>.Instance.CheckCurTask();
+            Assert.Equal(1, task.TaskCount);
             // Each run also counts towards the run achievement.
             Assert.Equal(10, SingletonBase<PlayerAchievementData>.Instance.GetCount("RunCount"));
         });
@@ -162,6 +197,20 @@ public class TaskTests
             Assert.Contains("RewardItem0/countText: 500", output);
             Assert.Equal(1, SingletonBase<PlayerAchievementData>.Instance.GetLevel("RunCount"));
             Assert.Equal(100 + 500, SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Energy));
+        });
+        // 50 runs claim the fourth level; the fifth, 100 runs, is still ahead: the row stays and
+        // moves to the bottom of the list.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerAchievementData>.Instance.AddCount("RunCount", 50);
+            SingletonBase<PlayerAchievementData>.Instance.AddLevel("RunCount", 3);
+            string output = Game.Play("frames 90\nclick BottomPage.TaskPageOnClick\nframes 30\nclick TaskPage.AchievementOnClick\nframes 60\n"
+                + "click AchievementItem.GetOnClick\nframes 60\nclick RewardPanel.CloseOnClick\nframes 60\nscreen\n");
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("progressText: 50/100", output);
+            Transform content = AchievementPage.Instance.itemContent;
+            Assert.Equal("跑酷达人", content.GetChild(content.childCount - 1).GetComponent<AchievementItem>().titleText1.text);
         });
     }
 
@@ -191,6 +240,17 @@ public class TaskTests
             DailyTaskPanel panel = GameObject.Find("DailyTaskPanel").GetComponent<DailyTaskPanel>();
             Assert.True(panel.finishGo.activeSelf);
             Assert.False(panel.btnGet.activeSelf);
+        });
+        // The pause menu of a run then says so too, instead of showing a task.
+        Isolated.Run(() =>
+        {
+            Game.Returning();
+            SingletonBase<PlayerData>.Instance.MaxCityIndex = 2;
+            TodaysTasks(3);
+            string output = Game.Play("frames 90\nclick MainPage.StartOnClick\nframes 60\nclick ADReward2Panel.OnCloseClick\nframes 15\n"
+                + "click GameUIPanel.PauseOnClick\nframes 15\nscreen\n");
+            Assert.Contains("tipsTaskTxt: 已完成所有每日任务", output);
+            Assert.False(GameObject.Find("PausePanel").GetComponent<PausePanel>().dailyTaskGo.activeSelf);
         });
     }
 
