@@ -145,8 +145,9 @@ public class RunTests
         {
             Returning();
             PlayerPropControl props = null;
-            // The offer's magnet runs; double coins start, the magnet ends, double score starts.
-            string output = Game.Play(Start + "frames 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\n",
+            // The offer's magnet runs; double coins start, the magnet ends, double score starts;
+            // a short shield flashes in its last three seconds.
+            string output = Game.Play(Start + "frames 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\nframes 10\ncheck\nframes 60\ncheck\n",
                 () =>
                 {
                     props = PlayerController.Instance.playerPropController;
@@ -158,7 +159,10 @@ public class RunTests
                 {
                     Assert.Equal(120, GameUIPanel.Instance.doublecoinFillAmount.transform.localPosition.x);
                     Assert.Equal(340, GameUIPanel.Instance.doublescoreFillAmount.transform.localPosition.x);
-                });
+                    GameData.Instance.totalProtextShieldTime = 0;
+                    props.StartProtectShield(3.5f);
+                },
+                () => Assert.True(props.transform.Find("tx_hudun_01").GetComponent<Renderer>().material.GetFloat("_Brightness") >= 1));
             Assert.DoesNotContain("Exception", output);
         });
     }
