@@ -5,7 +5,7 @@ using Xunit;
 
 public class AdsShopTests
 {
-    // Job 7: a currency button opens the tips panel; a watched video adds the amount of the highest city.
+    // A currency button opens the tips panel; a watched video adds the amount of the highest city.
     [Fact]
     public void AVideoFromTheTopBarAddsTheCityAmount()
     {
@@ -23,7 +23,7 @@ public class AdsShopTests
         });
     }
 
-    // Job 7's limits: five energy videos a day, then noAdGo until the next day's start; the floating packet
+    // The currency videos' limits: five energy videos a day, then noAdGo until the next day's start; the floating packet
     // gives 60 + 10 × city twice, then hides.
     [Fact]
     public void CurrencyVideosStopAtTheirLimits()
@@ -64,7 +64,7 @@ public class AdsShopTests
         }, dir);
     }
 
-    // Job 5: a run opens the pick-of-two offer (Magnet first every fifth game), then each checkpoint opens the
+    // A run opens the pick-of-two offer (Magnet first every fifth game), then each checkpoint opens the
     // pick-of-three, whose second slot adds ADReward3Config's amount for the city.
     [Fact]
     public void ARunOffersRewardsAtTheStartAndAtACheckpoint()
@@ -118,7 +118,7 @@ public class AdsShopTests
         });
     }
 
-    // Job 16 through the start: the shop shows the month card and every gift; buying sends unpaid orders and grants nothing.
+    // Through the start, the shop shows the month card and every gift; buying sends unpaid orders and grants nothing.
     [Fact]
     public void TheShopSellsButAnUnpaidOrderGrantsNothing()
     {
@@ -144,7 +144,7 @@ public class AdsShopTests
         });
     }
 
-    // Job 16, completed by the test itself: the gift's awards and effect arrive and the card runs 30 days;
+    // With the order completed by the test itself, the gift's awards and effect arrive and the card runs 30 days;
     // on the next start (a day after the last claim) the card's claim pays once and its button hides.
     [Fact]
     public void ACompletedOrderGrantsTheGiftAndTheMonthCard()

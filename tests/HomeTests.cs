@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The home screen's jobs through the start: reaching it, choosing the city, building, heroes,
+/// What the home screen offers, through the start: reaching it, choosing the city, building, heroes,
 /// awakening, settings and the offline reward, with the rules they rest on.
 /// </summary>
 public class HomeTests

@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// What a run offers and grants beyond its coins (jobs 3, 5, 12, 16, 18): the declined offers, the
+/// What a run offers and grants beyond its coins: the declined offers, the
 /// jungle city's checkpoint, the sky city's chest, the month card's revive, and no offline reward
 /// on the start that made the save.
 /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The run through the start (jobs 3 and 4): start, steer, collect, die, revive, pause and settle,
+/// The run through the start: start, steer, collect, die, revive, pause and settle,
 /// with the rules they rest on. The first section (City section 1) lies from z 23.8: centre coins
 /// at z 27.8-39.8, a low obstacle across the centre at 47.8, a wall on the left at 67.8, a high
 /// obstacle on the right at 79.8.

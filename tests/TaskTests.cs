@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 8-11: weekly sign-in, main-line quests, achievements and daily tasks. A run's end is the
+/// Weekly sign-in, main-line quests, achievements and daily tasks. A run's end is the
 /// settlement panel (ScorePanel.Show: GameData.CheckTask) shown with the run's totals.
 /// </summary>
 public class TaskTests

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19 (cash turntable), 20 (free toy lottery) and 23 (the in-run prop turntable).
+// The cash turntable, the free toy lottery and the in-run prop turntable.
 public class TurnTableTests
 {
     const string OpenCash = "frames 90\nclick MainPage.OnCashTurnTableClick\nframes 30\n";
