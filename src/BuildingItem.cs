@@ -85,7 +85,7 @@ public class BuildingItem : MonoBehaviour
         }
 
         buildingId = Util.GetBuildingId(cityIndex, buildingIndex, curLevel);
-        propType = (PropType)BuildingData.Instance.GetCostType(buildingId);
+        propType = BuildingData.Instance.GetCostType(buildingId);
         costCount = BuildingData.Instance.GetCostCount(buildingId);
         string iconName = PropTypeData.Instance.GetIconName((int)propType);
         iconImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, iconName);

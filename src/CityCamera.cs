@@ -66,7 +66,7 @@ public class CityCamera : MonoSingletonBase<CityCamera>
                 break;
         }
         transform.position = config.showPos;
-        cityCamera.fieldOfView = (float)config.showFieldOfView;
+        cityCamera.fieldOfView = config.showFieldOfView;
         cityCamera.farClipPlane = farClipPlane;
     }
 }
