@@ -118,7 +118,7 @@ public class NewRolePanel : BasePanel
             case 2:
                 SingletonBase<PlayerData>.Instance.AddPropNum(PropType.Plane_Clip_3_1, 1);
                 SingletonBase<PlayerData>.Instance.AddPropNum(PropType.Wing_Clip_2_1, 1);
-                RewardPanel.Instance.InitData(new int[] { 11, 20 }, new int[] { 1, 1 });
+                RewardPanel.Instance.InitData(new int[] { (int)PropType.Plane_Clip_3_1, (int)PropType.Wing_Clip_2_1 }, new int[] { 1, 1 });
                 UIManager.Instance.ShowPanel(PanelType.RewardPanel, () =>
                 {
                     // Here the guide waits for the reward panel's callback, while case 3 shows its
@@ -132,7 +132,7 @@ public class NewRolePanel : BasePanel
                 break;
             case 3:
                 SingletonBase<PlayerData>.Instance.AddPropNum(PropType.Capsule, 1);
-                RewardPanel.Instance.InitData(4, 1);
+                RewardPanel.Instance.InitData((int)PropType.Capsule, 1);
                 UIManager.Instance.ShowPanel(PanelType.RewardPanel);
                 if (SingletonBase<PlayerGuideData>.Instance.IsRoleUpgrade)
                 {
