@@ -212,12 +212,12 @@ public class AddResourcesItem : MonoBehaviour
                 return false;
             }
             // Unlike AddNewPrefabPool, this leaves cullDespawned at the PrefabPool default.
-            PrefabPool amoreTyPool = new PrefabPool(prefab);
-            amoreTyPool.preloadAmount = 1;
+            PrefabPool prefabPool = new PrefabPool(prefab);
+            prefabPool.preloadAmount = 1;
 
-            pool.CreatePrefabPool(amoreTyPool);
+            pool.CreatePrefabPool(prefabPool);
             // The pool is created and also listed in _perPrefabPoolOptions.
-            pool._perPrefabPoolOptions.Add(amoreTyPool);
+            pool._perPrefabPoolOptions.Add(prefabPool);
             return true;
         }
         else
@@ -243,10 +243,10 @@ public class AddResourcesItem : MonoBehaviour
             Debug.LogError(prefabName + " is Not exist in resources");
             return;
         }
-        PrefabPool amoreTyPool = new PrefabPool(prefab);
-        amoreTyPool.preloadAmount = 1;
-        amoreTyPool.cullDespawned = true;
-        pool.CreatePrefabPool(amoreTyPool);
-        pool._perPrefabPoolOptions.Add(amoreTyPool);
+        PrefabPool prefabPool = new PrefabPool(prefab);
+        prefabPool.preloadAmount = 1;
+        prefabPool.cullDespawned = true;
+        pool.CreatePrefabPool(prefabPool);
+        pool._perPrefabPoolOptions.Add(prefabPool);
     }
 }
