@@ -14,10 +14,10 @@ public class AnimatorManager : MonoBehaviour
     private bool isShowModel;
     private float rollTimer;
 
-    public void Init(bool flag)
+    public void Init(bool isShowModel)
     {
         animator = GetComponentInChildren<Animator>();
-        isShowModel = flag;
+        this.isShowModel = isShowModel;
         rollTimer = 0;
     }
 
