@@ -213,15 +213,15 @@ public class CityPage : BasePage
     {
         int resultIndex = -1;
         int minCost = int.MaxValue;
-        int tmp;
+        int cost;
         for (int i = 0; i < 5; i++)
         {
             if (buildingItemList[i].gameObject.activeInHierarchy)
             {
-                tmp = buildingItemList[i].GetUpgradeCost();
-                if (minCost > tmp)
+                cost = buildingItemList[i].GetUpgradeCost();
+                if (minCost > cost)
                 {
-                    minCost = tmp;
+                    minCost = cost;
                     resultIndex = i;
                 }
             }
@@ -298,54 +298,54 @@ public class CityPage : BasePage
         ScoreCG.transform.localScale = new Vector2(scoreTweenData.oriLocalScale.x, scoreTweenData.oriLocalScale.y);
         ScoreCG.DOFade(1, 0.25f).SetDelay(delay);
 
-        Sequence seq = DOTween.Sequence();
-        seq.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y + 20, 0.28f).SetEase(Ease.InQuad));
-        seq.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y, 0.14f).SetEase(Ease.InQuad));
-        seq.SetDelay(delay);
+        Sequence bounceSeq = DOTween.Sequence();
+        bounceSeq.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y + 20, 0.28f).SetEase(Ease.InQuad));
+        bounceSeq.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y, 0.14f).SetEase(Ease.InQuad));
+        bounceSeq.SetDelay(delay);
 
         // Each later step starts from the accumulated delay: bounce at 0.1 s, pulse at 0.8 s,
         // arrow and text at 0.9 s, fade-out at 2.8 s.
         delay += 0.7f;
-        Sequence seq2 = DOTween.Sequence();
-        seq2.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale * 0.9f, 0.13f).SetEase(Ease.OutQuad));
-        seq2.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale * 1.15f, 0.25f).SetEase(Ease.InOutCirc));
-        seq2.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale, 0.13f).SetEase(Ease.InQuad));
-        seq2.SetDelay(delay);
+        Sequence pulseSeq = DOTween.Sequence();
+        pulseSeq.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale * 0.9f, 0.13f).SetEase(Ease.OutQuad));
+        pulseSeq.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale * 1.15f, 0.25f).SetEase(Ease.InOutCirc));
+        pulseSeq.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale, 0.13f).SetEase(Ease.InQuad));
+        pulseSeq.SetDelay(delay);
 
 
         delay += 0.1f;
         ScoreArrow.transform.localScale = new Vector2(arrowTweenData.oriLocalScale.x, arrowTweenData.oriLocalScale.y);
-        Sequence seq3 = DOTween.Sequence();
-        seq3.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale * 1.28f, 0.3f).SetEase(Ease.InOutBack));
-        seq3.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale, 0.21f).SetEase(Ease.InOutBack));
-        seq3.SetDelay(delay);
+        Sequence arrowSeq = DOTween.Sequence();
+        arrowSeq.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale * 1.28f, 0.3f).SetEase(Ease.InOutBack));
+        arrowSeq.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale, 0.21f).SetEase(Ease.InOutBack));
+        arrowSeq.SetDelay(delay);
 
-        Sequence seq4 = DOTween.Sequence();
+        Sequence textSeq = DOTween.Sequence();
         //第一次放大
-        seq4.Append(scoreMultTxtData.transform.DOScale(scoreMultTxtData.oriLocalScale * 1.8f, 0.32f).SetEase(Ease.InOutBack))
+        textSeq.Append(scoreMultTxtData.transform.DOScale(scoreMultTxtData.oriLocalScale * 1.8f, 0.32f).SetEase(Ease.InOutBack))
 
             //分数动画时切换文字
             .OnStepComplete(() => { scoreMultipleText.text = "x" + scoreMult; });
 
         //缩小
-        seq4.Append(scoreMultTxtData.transform.DOScale(scoreMultTxtData.oriLocalScale, 0.19f).SetEase(Ease.InOutBack));
+        textSeq.Append(scoreMultTxtData.transform.DOScale(scoreMultTxtData.oriLocalScale, 0.19f).SetEase(Ease.InOutBack));
 
-        seq4.SetDelay(delay);
+        textSeq.SetDelay(delay);
 
         //音效
-        seq4.AppendCallback(() => { AudioManager.Instance.PlaySound(SoundName.BuildUpgrade); });
+        textSeq.AppendCallback(() => { AudioManager.Instance.PlaySound(SoundName.BuildUpgrade); });
 
 
         delay += 1.9f;
 
         ScoreCG.DOFade(0, 0.3f).SetEase(Ease.OutQuad).SetDelay(delay);
 
-        Sequence seq6 = DOTween.Sequence();
-        seq6.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale * 1.1f, 0.13f).SetEase(Ease.OutQuad));
+        Sequence shrinkSeq = DOTween.Sequence();
+        shrinkSeq.Append(ScoreCG.transform.DOScale(scoreTweenData.oriLocalScale * 1.1f, 0.13f).SetEase(Ease.OutQuad));
         // Scale ends at zero, which is why ScoreMultipleTween resets scale and position before
         // every run.
-        seq6.Append(ScoreCG.transform.DOScale(Vector2.zero, 0.25f).SetEase(Ease.InOutCirc));
-        seq6.SetDelay(delay).OnComplete(() =>
+        shrinkSeq.Append(ScoreCG.transform.DOScale(Vector2.zero, 0.25f).SetEase(Ease.InOutCirc));
+        shrinkSeq.SetDelay(delay).OnComplete(() =>
         {
             if (!upTweening)
             {
