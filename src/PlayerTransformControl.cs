@@ -367,8 +367,7 @@ public class PlayerTransformControl : MonoBehaviour
         //角色翅膀材质 
         for (int wingId = 1; wingId <= 3; wingId++)
         {
-            var materSys = GetSkinnedMeshRenderer(wingId).sharedMaterials;
-            List<Material> materials = new List<Material>(materSys);
+            List<Material> materials = new List<Material>(GetSkinnedMeshRenderer(wingId).sharedMaterials);
             wingDefaultMaterialList.Add(materials);
 
             List<int> levels = new List<int>();
@@ -409,7 +408,7 @@ public class PlayerTransformControl : MonoBehaviour
         {
             return;
         }
-        var lockList = SingletonBase<PlayerEquipData>.Instance.GetWingClipList(wingId);
+        var clipList = SingletonBase<PlayerEquipData>.Instance.GetWingClipList(wingId);
         SkinnedMeshRenderer wingSkinMR = GetSkinnedMeshRenderer(wingId);
         List<Material> newMater=new List<Material>();
 
@@ -418,7 +417,7 @@ public class PlayerTransformControl : MonoBehaviour
         for (int i = 0; i < defaultLevelList.Count; i++)
         {
             //等级包含在解锁等级中
-            bool contain = lockList.Contains(defaultLevelList[i]);
+            bool contain = clipList.Contains(defaultLevelList[i]);
             // This material stays in place whether locked or not; only its _EnableSky flag changes
             // (0 when unlocked, 1 when locked). This edits the shared asset.
             if (defaultMatList[i].name == "aote_chibang1_1")
