@@ -135,8 +135,8 @@ public class RoleUpgradeItem : MonoBehaviour
         seq.Append(iconTweenData.transform.DOLocalMoveY(iconTweenData.GetOriPos().y + 25, .1f).SetEase(Ease.OutQuad));
         seq.Append(iconTweenData.transform.DOLocalMoveY(iconTweenData.GetOriPos().y - 50, .21f).SetEase(Ease.OutQuad).OnComplete(() =>
         {
-            int cityIndex1 = SingletonBase<PlayerData>.Instance.MaxCityIndex + 1;
-            if (id <= SingletonBase<PlayerData>.Instance.RoleEffectLevel && lineEff != null && cityIndex1 >= SingletonBase<RoleEffectData>.Instance.GetCityLevel(id + 1))
+            int cityIndex = SingletonBase<PlayerData>.Instance.MaxCityIndex + 1;
+            if (id <= SingletonBase<PlayerData>.Instance.RoleEffectLevel && lineEff != null && cityIndex >= SingletonBase<RoleEffectData>.Instance.GetCityLevel(id + 1))
             {
                 lineEff.SetActive(true);
             }
