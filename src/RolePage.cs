@@ -239,15 +239,15 @@ public class RolePage : BasePage
             itemList[i].Refresh();
         }
 
-        var transform = bottomGoData.transform.GetComponent<RectTransform>();
+        var bottomRt = bottomGoData.transform.GetComponent<RectTransform>();
 
         // Below the third city the block stays where Refresh placed it.
         if (SingletonBase<PlayerData>.Instance.MaxCityIndex + 1 >= 3)
         {
             var seq = DOTween.Sequence();
-            seq.Append(transform.DOAnchorPosY(bottomGoData.GetOriAnchorPos().y - 600, 0.3f));
+            seq.Append(bottomRt.DOAnchorPosY(bottomGoData.GetOriAnchorPos().y - 600, 0.3f));
             // arr.Length must be 1..3 to index bottomGoPosY.
-            seq.Append(transform.DOAnchorPosY(bottomGoPosY[arr.Length - 1], 0.4f).SetEase(Ease.InOutBack));
+            seq.Append(bottomRt.DOAnchorPosY(bottomGoPosY[arr.Length - 1], 0.4f).SetEase(Ease.InOutBack));
             seq.SetId("BottomGoMoveSeq");
         }
     }
