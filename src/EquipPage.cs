@@ -321,7 +321,7 @@ public class EquipPage : BasePage
     {
         equipEffectTitleTxt.text = "装备效果：";
         linkEffectTitleTxt.text = "羁绊效果：";
-        bool isEquipED = false;
+        bool showUnlockHint = false;
         // A selected id of 0 means nothing of that kind is selected. A level of -1 from
         // GetPlaneLevel/GetWingLevel means the selected item has not been collected.
         if (SingletonBase<PlayerEquipData>.Instance.SelectPlaneId == 0
@@ -331,11 +331,11 @@ public class EquipPage : BasePage
             equipEffectText1.gameObject.SetActive(true);
             equipEffectText1.text = string.Format("解锁{0}，拾取装备宝箱，打开宝箱获得碎片合成", SingletonBase<CityInfoData>.Instance.GetName(2));
             equipELInfoTxt.text = "升级<color=#fff95a>大都会</color>达到<color=#fff95a>3</color>次，解锁宝箱秘境，从宝箱秘境中拾取装备宝箱获得碎片合成";
-            isEquipED = true;
+            showUnlockHint = true;
             equipEffectText2.gameObject.SetActive(false);
             linkEffectText.text = "未激活";
-            equipContent.gameObject.SetActive(!isEquipED);
-            equipELContent.gameObject.SetActive(isEquipED);
+            equipContent.gameObject.SetActive(!showUnlockHint);
+            equipELContent.gameObject.SetActive(showUnlockHint);
             return;
         }
         else if (SingletonBase<PlayerEquipData>.Instance.SelectPlaneId != 0
@@ -351,7 +351,7 @@ public class EquipPage : BasePage
                 if (curPageType == EquipPageType.Plane)
                 {
                     ShowPlaneTxt();
-                    isEquipED = true;
+                    showUnlockHint = true;
                 }
             }
             else
@@ -366,7 +366,7 @@ public class EquipPage : BasePage
                 if (curPageType == EquipPageType.Wing)
                 {
                     ShowWingTxt();
-                    isEquipED = true;
+                    showUnlockHint = true;
                 }
             }
             else
@@ -388,8 +388,8 @@ public class EquipPage : BasePage
             {
                 linkEffectText.text = "未激活";
             }
-            equipContent.gameObject.SetActive(!isEquipED);
-            equipELContent.gameObject.SetActive(isEquipED);
+            equipContent.gameObject.SetActive(!showUnlockHint);
+            equipELContent.gameObject.SetActive(showUnlockHint);
             return;
         }
         else if (SingletonBase<PlayerEquipData>.Instance.SelectPlaneId == 0
@@ -399,8 +399,8 @@ public class EquipPage : BasePage
             equipEffectText1.text = GetWingEffectDesc();
             equipEffectText2.text = "";
             linkEffectText.text = "未激活";
-            equipContent.gameObject.SetActive(!isEquipED);
-            equipELContent.gameObject.SetActive(isEquipED);
+            equipContent.gameObject.SetActive(!showUnlockHint);
+            equipELContent.gameObject.SetActive(showUnlockHint);
             return;
         }
         else
@@ -418,7 +418,7 @@ public class EquipPage : BasePage
                     equipEffectTitleTxt.text = "获得条件：";
                     equipEffectText1.text = string.Format("解锁{0}，拾取装备宝箱，打开宝箱获得碎片合成", SingletonBase<CityInfoData>.Instance.GetName(2));
                     ShowPlaneTxt();
-                    isEquipED = true;
+                    showUnlockHint = true;
                 }
                 else
                 {
@@ -429,7 +429,7 @@ public class EquipPage : BasePage
             {
                 equipEffectTitleTxt.text = "获得条件：";
                 equipEffectText1.text = string.Format("解锁{0}，拾取装备宝箱，打开宝箱获得碎片合成", SingletonBase<CityInfoData>.Instance.GetName(2));
-                isEquipED = true;
+                showUnlockHint = true;
             }
             else
             {
@@ -461,8 +461,8 @@ public class EquipPage : BasePage
                     ShowWingTxt();
                 }
             }
-            equipContent.gameObject.SetActive(!isEquipED);
-            equipELContent.gameObject.SetActive(isEquipED);
+            equipContent.gameObject.SetActive(!showUnlockHint);
+            equipELContent.gameObject.SetActive(showUnlockHint);
         }
     }
     private void ShowWingTxt()
