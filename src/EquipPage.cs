@@ -104,7 +104,7 @@ public class EquipPage : BasePage
         InitPlaneContent();
         InitWingContent();
         SetEquipContent();
-        // These handlers are added on every Init call and are never removed in the code shown.
+        // These handlers are added on every Init call and are never removed.
         // Calling Init more than once would add further duplicate handlers.
         SingletonBase<PlayerEquipData>.Instance.PlaneLevelChange += PlaneLevelChangeEvent;
         SingletonBase<PlayerEquipData>.Instance.WingLevelChange += WingLevelChangeEvent;
