@@ -404,8 +404,7 @@ public class CreateSectionManager : MonoBehaviour
 
         // The empty roads start at posZ - 3.8 and are 43.8 apart. Three of them end at -3.8 + 3 ×
         // 43.8 = 127.6, which is where the section begins.
-        float delt = 127.6f;
-        float posSection = delt;
+        float posSection = 127.6f;
         CreateNextSection(posOfEmptyRoad + new Vector3(0, 0, posSection));
     }
 
@@ -583,7 +582,7 @@ public class CreateSectionManager : MonoBehaviour
             {
                 continue;
             }
-            if (groupBase.itemList[i].id == 1)
+            if (groupBase.itemList[i].id == (int)PropType.Coin)
             {
                 ((CoinProp)groupBase.itemList[i]).SetDoubleCoin(true);
                 yield return new WaitForEndOfFrame();
@@ -636,11 +635,11 @@ public class CreateSectionManager : MonoBehaviour
             Debug.Log("Road is Null");
             return;
         }
-        SceneType t = roadBase.startSceneType;
+        SceneType startSceneType = roadBase.startSceneType;
 
         // Only City5 holds items back. Example: with an id 62 item at z = 50 ahead of the player,
         // that item and everything past z = 50 stay.
-        if (t == SceneType.City5)
+        if (startSceneType == SceneType.City5)
         {
             for (int j = 0; j < itemCount; j++)
             {
@@ -657,7 +656,7 @@ public class CreateSectionManager : MonoBehaviour
         {
             if (itemList[i].transform.position.z - playerPosZ < distance)
             {
-                if (t == SceneType.City5 && (itemList[i].id == 62 || itemList[i].transform.position.z > posZUntilCoin))
+                if (startSceneType == SceneType.City5 && (itemList[i].id == 62 || itemList[i].transform.position.z > posZUntilCoin))
                 {
                     continue;
                 }
@@ -701,7 +700,7 @@ public class CreateSectionManager : MonoBehaviour
             {
                 SetGroupDoubleCoin(itemList[i]);
             }
-            else if (itemList[i].id == 1)
+            else if (itemList[i].id == (int)PropType.Coin)
             {
                 ((CoinProp)itemList[i]).SetDoubleCoin(true);
             }
