@@ -49,12 +49,12 @@ public class DropItemManager : SingletonBase<DropItemManager>
 
         //初始化道具掉落物
         {
-            int rowProp = RandomPropData.Instance.GetDataRow();
-            for(int prop = 1; prop <= rowProp; prop++)
+            int propRowCount = RandomPropData.Instance.GetDataRow();
+            for(int propRow = 1; propRow <= propRowCount; propRow++)
             {
-                int propID = RandomPropData.Instance.GetItemId(prop);
+                int propID = RandomPropData.Instance.GetItemId(propRow);
                 propIdList.Add(propID);
-                float propRate = RandomPropData.Instance.GetItemRate(prop);
+                float propRate = RandomPropData.Instance.GetItemRate(propRow);
                 propRateList.Add(propRate);
                 propSumValue += Mathf.RoundToInt(propRate * 100);
             }
@@ -75,7 +75,7 @@ public class DropItemManager : SingletonBase<DropItemManager>
         if (rateList == null || rateList.Count == 0)
             return -1;
 
-        float curRands = 0;
+        float runningTotal = 0;
         // rand lies in 1..sumValue. The first index whose running total reaches rand wins: rates
         // 0.2 and 0.3 give a sum of 50, so 1–20 picks index 0 and 21–50 picks index 1.
         int rand = Random.Range(1, sumValue + 1);
@@ -83,10 +83,10 @@ public class DropItemManager : SingletonBase<DropItemManager>
         {
             // Ids beyond the rate list add zero weight, so they can never be picked.
             if (i >= rateList.Count)
-                curRands += 0;
+                runningTotal += 0;
             else
-                curRands += Mathf.RoundToInt(rateList[i] * 100);
-            if (rand <= curRands)
+                runningTotal += Mathf.RoundToInt(rateList[i] * 100);
+            if (rand <= runningTotal)
             {
                 return i;
             }
