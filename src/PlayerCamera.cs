@@ -92,7 +92,7 @@ public class PlayerCamera : MonoSingletonBase<PlayerCamera>
         ShowCameraConfigure data = CameraPosData.Instance.gameCamConfig;
         selfTran.position = data.showPos;
         selfTran.localRotation = Quaternion.Euler(data.showRotation);
-        playerCamera.fieldOfView = (float)data.showFieldOfView;
+        playerCamera.fieldOfView = data.showFieldOfView;
     }
 
     public void Hide()
@@ -112,10 +112,9 @@ public class PlayerCamera : MonoSingletonBase<PlayerCamera>
     //设置摄像机拍摄远近
     public void SetFarClipPlane(DeviceQualityLevel level)
     {
-        int index = (int)level;
         // The enum value is the array index, so farClipPlaneArr needs an entry for every level,
         // including Null used in Init.
-        playerCamera.farClipPlane = SectionSettingData.Instance.farClipPlaneArr[index];
+        playerCamera.farClipPlane = SectionSettingData.Instance.farClipPlaneArr[(int)level];
     }
 
     /// <summary>
