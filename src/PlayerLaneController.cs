@@ -47,21 +47,21 @@ public class PlayerLaneController : MonoBehaviour
 
     public LaneType SetTurnLeft()
     {
-        var temp = (int) curLaneType;
+        var laneIndex = (int) curLaneType;
         // Returns Null and leaves curLaneType as it is when already at the leftmost index or when
         // the target lane is disabled.
-        if (temp <= 0)
+        if (laneIndex <= 0)
         {
             return LaneType.Null;
         }
         else
         {
-            if (!laneEnable[temp - 1])
+            if (!laneEnable[laneIndex - 1])
             {
                 return LaneType.Null;
             }
 
-            curLaneType = (LaneType) (temp - 1);
+            curLaneType = (LaneType) (laneIndex - 1);
 
             return curLaneType;
         }
@@ -69,20 +69,20 @@ public class PlayerLaneController : MonoBehaviour
 
     public LaneType SetTurnRight()
     {
-        var temp = (int) curLaneType;
+        var laneIndex = (int) curLaneType;
         // Mirror of SetTurnLeft: the rightmost index or a disabled lane gives Null with no change.
-        if (temp >= lanePosArray.Length - 1)
+        if (laneIndex >= lanePosArray.Length - 1)
         {
             return LaneType.Null;
         }
         else
         {
-            if (!laneEnable[temp + 1])
+            if (!laneEnable[laneIndex + 1])
             {
                 return LaneType.Null;
             }
 
-            curLaneType = (LaneType) (temp + 1);
+            curLaneType = (LaneType) (laneIndex + 1);
         }
 
         return curLaneType;
@@ -90,8 +90,8 @@ public class PlayerLaneController : MonoBehaviour
 
     public float GetLanePos(LaneType laneType)
     {
-        var temp = (int) laneType;
-        if (temp < 0 || temp > lanePosArray.Length - 1)
+        var laneIndex = (int) laneType;
+        if (laneIndex < 0 || laneIndex > lanePosArray.Length - 1)
         {
             Debug.Log("out of range laneType" + laneType.ToString());
             // float.MaxValue marks an invalid lane; callers that use the result as a position
@@ -99,7 +99,7 @@ public class PlayerLaneController : MonoBehaviour
             return float.MaxValue;
         }
 
-        return lanePosArray[temp];
+        return lanePosArray[laneIndex];
     }
 
     public Vector3 GetPlayerPosByLane(Transform playerTran, LaneType lane)
