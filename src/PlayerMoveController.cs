@@ -482,9 +482,9 @@ public class PlayerMoveController : MonoBehaviour
         // ScoreMultiple.
         if (Time.frameCount % 3 == 0)
         {
-            float deltaX = transform.position.z - playerLastZ;
-            SingletonBase<GameData>.Instance.RunDistance += deltaX;
-            float addScore = deltaX * SingletonBase<GameData>.Instance.ScoreMultiple;
+            float deltaZ = transform.position.z - playerLastZ;
+            SingletonBase<GameData>.Instance.RunDistance += deltaZ;
+            float addScore = deltaZ * SingletonBase<GameData>.Instance.ScoreMultiple;
             SingletonBase<GameData>.Instance.ScoreCount += addScore;
             playerLastZ = transform.position.z;
         }
@@ -565,8 +565,7 @@ public class PlayerMoveController : MonoBehaviour
         RaycastHit hit;
         // The 1.9 reach is just past the 1.8 step-height cutoff used during jumps, so
         // lastGroundedY tracks the ground within that range.
-        float value = 1.9f;
-        if (Physics.Raycast(new Ray(selfTran.position, -Vector3.up), out hit, value, mask))
+        if (Physics.Raycast(new Ray(selfTran.position, -Vector3.up), out hit, 1.9f, mask))
         {
             lastGroundedY = hit.point.y;
         }
