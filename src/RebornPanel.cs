@@ -174,10 +174,10 @@ public class RebornPanel : BasePanel
         int loginTime = Mathf.Min(SingletonBase<PlayerData>.Instance.playerData.rebornInfo.loginTime, maxLoginDay);
         int cost = Mathf.RoundToInt(Mathf.Pow(maxLoginDay, SingletonBase<PlayerData>.Instance.playerData.rebornInfo.costRebornTime));
         int totalCost = loginTime * cost;
-        int havaRep = SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Jewel);
+        int jewelCount = SingletonBase<PlayerData>.Instance.GetPropNum(PropType.Jewel);
         // Not enough gems: the tips panel opens instead, and its callback either revives or
         // restarts the full countdown.
-        if (totalCost > havaRep)
+        if (totalCost > jewelCount)
         {
             // Uses += on a shared callback, so each shortfall tap adds one more handler to
             // TipsPanel.
@@ -210,8 +210,8 @@ public class RebornPanel : BasePanel
         SingletonBase<PlayerData>.Instance.ReducePropNum(PropType.Jewel, totalCost);
         SingletonBase<PlayerData>.Instance.playerData.rebornInfo.costRebornTime += 1;
         PlayerController.Instance.Reborn();
-        RoadBase curRoad2 = CreateSectionManager.Instance.GetCurRoad();
-        CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Level_Reborn_Money, new string[4] { "Level", (SingletonBase<PlayerData>.Instance.CurCityIndex + 1).ToString(), "SectionID", curRoad2.sectionId.ToString() });
+        RoadBase curRoad = CreateSectionManager.Instance.GetCurRoad();
+        CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Level_Reborn_Money, new string[4] { "Level", (SingletonBase<PlayerData>.Instance.CurCityIndex + 1).ToString(), "SectionID", curRoad.sectionId.ToString() });
         base.OnCloseClick();
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
     }
