@@ -242,8 +242,8 @@ public class Section : MonoBehaviour
     /// <returns></returns>
     private Transform GenerateItemGroupByID(string ID)
     {
-        GameObject newTran = new GameObject();
-        newTran.name = "ItemGruopGO:" + ID;
+        GameObject newGo = new GameObject();
+        newGo.name = "ItemGruopGO:" + ID;
 
         int groupId = int.Parse(ID);
         if (!itemCacheTable.Contains(groupId))
@@ -256,7 +256,7 @@ public class Section : MonoBehaviour
         itemGroup = CloneItemList(itemGroup);
         itemInfoList = itemGroup;
 
-        return newTran.transform;
+        return newGo.transform;
     }
 
     /// <summary>
@@ -266,8 +266,8 @@ public class Section : MonoBehaviour
     /// <returns></returns>
     private Transform GenerateRoadGroupObjectByID(string ID)
     {
-        GameObject newTran = new GameObject();
-        newTran.name = "RoadGroup:" + ID;
+        GameObject newGo = new GameObject();
+        newGo.name = "RoadGroup:" + ID;
 
         int roadGroupId = int.Parse(ID);
         if (!roadCacheTable.Contains(roadGroupId))
@@ -275,12 +275,12 @@ public class Section : MonoBehaviour
             string content = SingletonBase<RoadGroupData>.Instance.GetContent(roadGroupId);
             roadCacheTable.Add(roadGroupId, ExplainContentStr(content));
         }
-        List<ItemContentStru> itemGroup = (List<ItemContentStru>)roadCacheTable[roadGroupId];
+        List<ItemContentStru> roadGroup = (List<ItemContentStru>)roadCacheTable[roadGroupId];
         //因为 群组可能移动，若直接复制，一样会改变群组中的缓存数据
-        itemGroup = CloneItemList(itemGroup);
+        roadGroup = CloneItemList(roadGroup);
         //添加Road所在的道具群组
-        roadInfoList = itemGroup;
-        return newTran.transform;
+        roadInfoList = roadGroup;
+        return newGo.transform;
     }
 
     /// <summary>
@@ -387,9 +387,9 @@ public class Section : MonoBehaviour
             }
             else
             {
-                string[] parameterStr = itemInfoStr[2].Split('*');   //各个坐标分量之间的分割
+                string[] posStr = itemInfoStr[2].Split('*');   //各个坐标分量之间的分割
                                                                      //str1是相对物体的坐标信息
-                itemInfo.position = new Vector3(float.Parse(parameterStr[0], CultureInfo.InvariantCulture), float.Parse(parameterStr[1], CultureInfo.InvariantCulture), float.Parse(parameterStr[2], CultureInfo.InvariantCulture));
+                itemInfo.position = new Vector3(float.Parse(posStr[0], CultureInfo.InvariantCulture), float.Parse(posStr[1], CultureInfo.InvariantCulture), float.Parse(posStr[2], CultureInfo.InvariantCulture));
             }
 
 
@@ -399,9 +399,9 @@ public class Section : MonoBehaviour
             }
             else
             {
-                string[] parameterStr2 = itemInfoStr[3].Split('*');   //各个坐标分量之间的分割
+                string[] angleStr = itemInfoStr[3].Split('*');   //各个坐标分量之间的分割
                                                                       //欧拉角信息
-                itemInfo.eulerAngles = new Vector3(float.Parse(parameterStr2[0], CultureInfo.InvariantCulture), float.Parse(parameterStr2[1], CultureInfo.InvariantCulture), float.Parse(parameterStr2[2], CultureInfo.InvariantCulture));
+                itemInfo.eulerAngles = new Vector3(float.Parse(angleStr[0], CultureInfo.InvariantCulture), float.Parse(angleStr[1], CultureInfo.InvariantCulture), float.Parse(angleStr[2], CultureInfo.InvariantCulture));
             }
 
 
@@ -411,9 +411,9 @@ public class Section : MonoBehaviour
             }
             else
             {
-                string[] parameterStr3 = itemInfoStr[4].Split('*');   //各个坐标分量之间的分割
+                string[] scaleStr = itemInfoStr[4].Split('*');   //各个坐标分量之间的分割
                                                                       //旋转缩放
-                itemInfo.scale = new Vector3(float.Parse(parameterStr3[0], CultureInfo.InvariantCulture), float.Parse(parameterStr3[1], CultureInfo.InvariantCulture), float.Parse(parameterStr3[2], CultureInfo.InvariantCulture));
+                itemInfo.scale = new Vector3(float.Parse(scaleStr[0], CultureInfo.InvariantCulture), float.Parse(scaleStr[1], CultureInfo.InvariantCulture), float.Parse(scaleStr[2], CultureInfo.InvariantCulture));
             }
 
             if (itemInfoStr.Length >= 6)
