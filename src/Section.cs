@@ -58,7 +58,7 @@ public class Section : MonoBehaviour
         itemInfoList.Clear();
         roadInfoList.Clear();
         GenerateSectionByID();
-        QuickSortItem();
+        OffsetInfoBySectionPos();
     }
 
     public void OnUpdate(float deltaTime)
@@ -430,7 +430,7 @@ public class Section : MonoBehaviour
     }
 
 
-    public void QuickSortItem()
+    public void OffsetInfoBySectionPos()
     {
         int itemCount = itemInfoList.Count;
         for (int l = 0; l < itemCount; l++)
