@@ -384,18 +384,18 @@ public class PlayerInputControllor : MonoBehaviour
         this.isCanTouch = false;
        
 
-        // Keeps a single pending unlock; ReLockInput is called by name, so renaming that method
+        // Keeps a single pending unlock; UnlockInput is called by name, so renaming that method
         // breaks the unlock.
-        if (IsInvoking("ReLockInput"))
+        if (IsInvoking("UnlockInput"))
         {
-            CancelInvoke("ReLockInput");
+            CancelInvoke("UnlockInput");
         }
 
-        Invoke("ReLockInput", sec);
+        Invoke("UnlockInput", sec);
     }
 
 
-    void ReLockInput()
+    void UnlockInput()
     {
         this.isCanTouch = true;
     }
