@@ -10,47 +10,47 @@ public class GuideProp : PropBase
 	public override void GetItem()
 	{
 		// This default also covers Click when GuideStepCount is neither 1 nor 9.
-		var panelType = GuideStep.GameLeftOperation;
+		var guideStep = GuideStep.GameLeftOperation;
 		switch (inputType)
 		{
             case PlayerInputType.Null:
-                panelType = GuideStep.GameStartOperation;
+                guideStep = GuideStep.GameStartOperation;
                 break;
 			case PlayerInputType.Left:
-				panelType = GuideStep.GameLeftOperation;
+				guideStep = GuideStep.GameLeftOperation;
 				break;
 			case PlayerInputType.Right:
-				panelType = GuideStep.GameRightOperation;
+				guideStep = GuideStep.GameRightOperation;
 				break;
 			case PlayerInputType.Up:
-				panelType = GuideStep.GameUpOperation;
+				guideStep = GuideStep.GameUpOperation;
 				break;
 			case PlayerInputType.Down:
-				panelType = GuideStep.GameDownOperation;
+				guideStep = GuideStep.GameDownOperation;
 				break;
 			case PlayerInputType.Slow:
-				panelType = GuideStep.GameSlowOperation;
+				guideStep = GuideStep.GameSlowOperation;
 				// The slow step runs at 0.1 time scale instead of pausing.
 				SingletonBase<GameTime>.Instance.TimeScale = 0.1f;
 				break;
 			case PlayerInputType.Click:
 				if(MonoSingletonBase<GuidePanel>.Instance.GuideStepCount == 1)
 				{
-					panelType = GuideStep.FirstEnterStartGame;
+					guideStep = GuideStep.FirstEnterStartGame;
 				}
                 else if (MonoSingletonBase<GuidePanel>.Instance.GuideStepCount == 9)
 				{
-					panelType = GuideStep.HitMonsterTip;
+					guideStep = GuideStep.HitMonsterTip;
 				}
 				break;
 		}
 
 		// Every other step freezes time and pauses. The start and slow steps keep running.
-		if(panelType != GuideStep.GameSlowOperation && panelType != GuideStep.GameStartOperation)
+		if(guideStep != GuideStep.GameSlowOperation && guideStep != GuideStep.GameStartOperation)
 		{
 			SingletonBase<GameTime>.Instance.TimeScale = 0;
 			SingletonBase<GameData>.Instance.IsPause = true;
 		}
-		MonoSingletonBase<GuidePanel>.Instance.Show(panelType);
+		MonoSingletonBase<GuidePanel>.Instance.Show(guideStep);
 	}
 }
