@@ -8,15 +8,15 @@ public class FogController : MonoSingletonBase<FogController>
 {
     private Color fogColor;
 
-    public void ChangeFog(DeviceQualityLevel deviceQualityLevel, SceneType cityIndex, bool flag)
+    public void ChangeFog(DeviceQualityLevel deviceQualityLevel, SceneType sceneType, bool isAnim)
     {
-        FogConfigure conf = FogSettingData.Instance.GetFogConfigure(cityIndex, deviceQualityLevel);
+        FogConfigure conf = FogSettingData.Instance.GetFogConfigure(sceneType, deviceQualityLevel);
         RenderSettings.fog = true;
         Shader.SetGlobalFloat("_FogStart", conf.fogStart);
         Shader.SetGlobalFloat("_FogEnd", conf.fogEnd);
         DOTween.Kill("ChangeFog");
-        // flag 为 true 时雾色在 1 秒内渐变过去
-        if (flag)
+        // isAnim 为 true 时雾色在 1 秒内渐变过去
+        if (isAnim)
         {
             Color from = fogColor;
             DOTween.To(x =>

@@ -18,8 +18,8 @@ public class LightController : MonoSingletonBase<LightController>
         Color.white,                    //Normal
     };
 
-    public void ChangeLight(SceneType cityIndex)
+    public void ChangeLight(SceneType sceneType)
     {
-        Shader.SetGlobalColor("_LightColor", lightColorArr[(int)cityIndex]);
+        Shader.SetGlobalColor("_LightColor", lightColorArr[(int)sceneType]);
     }
 }
