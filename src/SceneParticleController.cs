@@ -52,11 +52,11 @@ public class SceneParticleController : MonoSingletonBase<SceneParticleController
         return tran;
     }
 
-    public void Recycle(Transform magnetTran)
+    public void Recycle(Transform tran)
     {
-        recycleTimeDic.Remove(magnetTran);
-        ParticlePool.Despawn(magnetTran);
-        magnetTran.parent = ParticlePool.transform;
+        recycleTimeDic.Remove(tran);
+        ParticlePool.Despawn(tran);
+        tran.parent = ParticlePool.transform;
     }
 
     private void Update()

@@ -30,9 +30,9 @@ public class TrackPoint
         Show(true);
     }
 
-    public void Show(bool flag)
+    public void Show(bool isOn)
     {
-        isOn = flag;
+        this.isOn = isOn;
         Refresh();
     }
 

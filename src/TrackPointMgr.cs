@@ -30,12 +30,12 @@ public class TrackPointMgr : SingletonMonoBehaviour<TrackPointMgr>
     /// <summary>
     /// Sets the own state of every dot of this type.
     /// </summary>
-    public void SetTrackPoint(TrackPointType trackPointType, bool flag)
+    public void SetTrackPoint(TrackPointType trackPointType, bool isOn)
     {
         List<TrackPoint> points = GetTrackPoints(t => t.trackPointType == trackPointType);
         for (int i = 0; i < points.Count; i++)
         {
-            points[i].Show(flag);
+            points[i].Show(isOn);
         }
     }
 
