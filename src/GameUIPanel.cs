@@ -602,8 +602,8 @@ public class GameUIPanel : BasePanel {
         scoreText.text = Mathf.RoundToInt(num).ToString();
     }
 
-    private void HitMonsterChange(int obj) {
-        monsterText.text = obj.ToString();
+    private void HitMonsterChange(int hitCount) {
+        monsterText.text = hitCount.ToString();
 
         Sequence seq = DOTween.Sequence();
         seq.Append(monsterIcon.transform.DOScale(new Vector2(monsterIconData.oriLocalScale.x * 1.13f, monsterIconData.oriLocalScale.y * 1.21f), 0.12f));
@@ -629,18 +629,18 @@ public class GameUIPanel : BasePanel {
         popCGData.transform.localScale = Vector2.zero;
         // Roughly half the popups go to the left side: 558 units left of rest with a 40-degree
         // tilt. The others stay at the rest x with no tilt.
-        int num1 = Random.Range(0, 1f) > 0.5f ? 1 : 0;
-        float num2 = popCGData.oriLocalPos.x;
-        float num3 = 0;
-        if (num1 != 0) {
-            num2 -= 558;
-            num3 = 40;
+        int leftSide = Random.Range(0, 1f) > 0.5f ? 1 : 0;
+        float popX = popCGData.oriLocalPos.x;
+        float popTilt = 0;
+        if (leftSide != 0) {
+            popX -= 558;
+            popTilt = 40;
         }
         // A word popup on every third hit of a combo, at hits 3, 6, 9 and so on, jittered by up to
         // 30 units on each axis.
         if (doubleHitNum > 0 && doubleHitNum % 3 == 0) {
-            popCGData.transform.localPosition = new Vector2(num2 + Random.Range(-30, 30), popCGData.oriLocalPos.y + Random.Range(-30, 30));
-            popCGData.transform.eulerAngles = new Vector3(popCGData.transform.eulerAngles.x, popCGData.transform.eulerAngles.y, num3);
+            popCGData.transform.localPosition = new Vector2(popX + Random.Range(-30, 30), popCGData.oriLocalPos.y + Random.Range(-30, 30));
+            popCGData.transform.eulerAngles = new Vector3(popCGData.transform.eulerAngles.x, popCGData.transform.eulerAngles.y, popTilt);
             popImg.sprite = MonoSingletonBase<AtlasManager>.Instance
                .GetSprite(AtlasType.UIAtlas, PopImgs[UnityEngine.Random.Range(0, PopImgs.Count)]);
             popImg.SetNativeSize();
