@@ -272,12 +272,12 @@ public class ScorePanel : BasePanel
 
         int score = Mathf.RoundToInt(SingletonBase<GameData>.Instance.ScoreCount);
 
-        Sequence w = DOTween.Sequence();
-        w.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y + 15, 0.35f).SetEase(Ease.InQuad));
-        w.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y, 0.15f).SetEase(Ease.InQuad));
+        Sequence scoreSeq = DOTween.Sequence();
+        scoreSeq.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y + 15, 0.35f).SetEase(Ease.InQuad));
+        scoreSeq.Append(ScoreCG.transform.DOLocalMoveY(scoreTweenData.oriLocalPos.y, 0.15f).SetEase(Ease.InQuad));
         // The score counter only starts after the panel has finished its bounce back to the
         // original position.
-        w.SetDelay(time).OnComplete(() =>
+        scoreSeq.SetDelay(time).OnComplete(() =>
         {
             DOTween.To(value =>
             {
@@ -299,10 +299,10 @@ public class ScorePanel : BasePanel
 
         ScoreArrow.transform.localScale = new Vector2(arrowTweenData.oriLocalScale.x, arrowTweenData.oriLocalScale.y);
 
-        Sequence j = DOTween.Sequence();
-        j.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale * 1.28f, 0.3f).SetEase(Ease.InOutBack));
-        j.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale, 0.21f).SetEase(Ease.InOutBack));
-        j.SetDelay(time + 0.1f);
+        Sequence arrowSeq = DOTween.Sequence();
+        arrowSeq.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale * 1.28f, 0.3f).SetEase(Ease.InOutBack));
+        arrowSeq.Append(ScoreArrow.transform.DOScale(arrowTweenData.oriLocalScale, 0.21f).SetEase(Ease.InOutBack));
+        arrowSeq.SetDelay(time + 0.1f);
 
         time += 0.25f;
 
@@ -311,17 +311,17 @@ public class ScorePanel : BasePanel
         hitMonsterTxt.text = "0";
         hitMonsterCG.DOFade(1, 0.4f).SetDelay(time);
 
-        Sequence k = DOTween.Sequence();
-        int isHitMonster = SingletonBase<GameData>.Instance.HitMonster;
-        k.Append(hitMonsterCG.transform.DOLocalMoveY(hitMonsterTweenData.oriLocalPos.y + 15, 0.35f).SetEase(Ease.InQuad)).OnStepComplete(() =>
+        Sequence hitMonsterSeq = DOTween.Sequence();
+        int hitMonsterCount = SingletonBase<GameData>.Instance.HitMonster;
+        hitMonsterSeq.Append(hitMonsterCG.transform.DOLocalMoveY(hitMonsterTweenData.oriLocalPos.y + 15, 0.35f).SetEase(Ease.InQuad)).OnStepComplete(() =>
         {
             DOTween.To(value =>
             {
                 hitMonsterTxt.text = ((int)value).ToString();
-            }, 0, isHitMonster, 0.5f);
+            }, 0, hitMonsterCount, 0.5f);
         });
-        k.Append(hitMonsterCG.transform.DOLocalMoveY(hitMonsterTweenData.oriLocalPos.y, 0.15f).SetEase(Ease.InQuad));
-        k.SetDelay(time);
+        hitMonsterSeq.Append(hitMonsterCG.transform.DOLocalMoveY(hitMonsterTweenData.oriLocalPos.y, 0.15f).SetEase(Ease.InQuad));
+        hitMonsterSeq.SetDelay(time);
 
         time += 0.1f;
 
@@ -330,17 +330,17 @@ public class ScorePanel : BasePanel
         energyText.text = "0";
         energyCG.DOFade(1, 0.4f).SetDelay(time);
 
-        Sequence l = DOTween.Sequence();
+        Sequence energySeq = DOTween.Sequence();
         int engryCount = SingletonBase<GameData>.Instance.EnergyCount;
-        l.Append(energyCG.transform.DOLocalMoveY(energyTweenData.oriLocalPos.y + 15, 0.35f).SetEase(Ease.InQuad)).OnStepComplete(() =>
+        energySeq.Append(energyCG.transform.DOLocalMoveY(energyTweenData.oriLocalPos.y + 15, 0.35f).SetEase(Ease.InQuad)).OnStepComplete(() =>
         {
             DOTween.To(value =>
             {
                 energyText.text = ((int)value).ToString();
             }, 0, engryCount, 0.5f);
         });
-        l.Append(energyCG.transform.DOLocalMoveY(energyTweenData.oriLocalPos.y, 0.15f).SetEase(Ease.InQuad));
-        l.SetDelay(time);
+        energySeq.Append(energyCG.transform.DOLocalMoveY(energyTweenData.oriLocalPos.y, 0.15f).SetEase(Ease.InQuad));
+        energySeq.SetDelay(time);
 
         time += 0.4f;
 
