@@ -219,24 +219,24 @@ public class TaskPage : BasePage
         mainLineImgData.transform.localPosition = new Vector2(mainLineImgData.oriLocalPos.x, mainLineImgData.oriLocalPos.y - 155);
         achImgData.transform.localPosition = new Vector2(achImgData.oriLocalPos.x, achImgData.oriLocalPos.y - 155);
 
-        Sequence s = DOTween.Sequence();
-        s.Append(mainLineImgData.transform.DOLocalMoveY(mainLineImgData.oriLocalPos.y, 0.15f));
-        s.SetDelay(0.4f);
+        Sequence mainLineMoveSeq = DOTween.Sequence();
+        mainLineMoveSeq.Append(mainLineImgData.transform.DOLocalMoveY(mainLineImgData.oriLocalPos.y, 0.15f));
+        mainLineMoveSeq.SetDelay(0.4f);
 
-        Sequence s2 = DOTween.Sequence();
-        s2.Append(mainLineImgData.transform.DOScaleY(mainLineImgData.oriLocalScale.y * 1.25f, 0.13f));
+        Sequence mainLineScaleSeq = DOTween.Sequence();
+        mainLineScaleSeq.Append(mainLineImgData.transform.DOScaleY(mainLineImgData.oriLocalScale.y * 1.25f, 0.13f));
         // The tab settles at full height if it is selected, otherwise at 93%, matching the scale
         // ShowPage gave it.
-        s2.Append(mainLineImgData.transform.DOScaleY(curPageType == TaskPageType.MainLine ? mainLineImgData.oriLocalScale.y : mainLineImgData.oriLocalScale.y * 0.93f, 0.13f));
-        s2.SetDelay(0.4f);
+        mainLineScaleSeq.Append(mainLineImgData.transform.DOScaleY(curPageType == TaskPageType.MainLine ? mainLineImgData.oriLocalScale.y : mainLineImgData.oriLocalScale.y * 0.93f, 0.13f));
+        mainLineScaleSeq.SetDelay(0.4f);
 
-        Sequence s3 = DOTween.Sequence();
-        s3.Append(achImgData.transform.DOLocalMoveY(achImgData.oriLocalPos.y, 0.15f));
-        s3.SetDelay(0.57f);
+        Sequence achMoveSeq = DOTween.Sequence();
+        achMoveSeq.Append(achImgData.transform.DOLocalMoveY(achImgData.oriLocalPos.y, 0.15f));
+        achMoveSeq.SetDelay(0.57f);
 
-        Sequence s4 = DOTween.Sequence();
-        s4.Append(achImgData.transform.DOScaleY(achImgData.oriLocalScale.y * 1.25f, 0.13f));
-        s4.Append(achImgData.transform.DOScaleY(curPageType== TaskPageType.Achievement ? achImgData.oriLocalScale.y: achImgData.oriLocalScale.y * 0.93f, 0.13f));
-        s4.SetDelay(0.57f);
+        Sequence achScaleSeq = DOTween.Sequence();
+        achScaleSeq.Append(achImgData.transform.DOScaleY(achImgData.oriLocalScale.y * 1.25f, 0.13f));
+        achScaleSeq.Append(achImgData.transform.DOScaleY(curPageType== TaskPageType.Achievement ? achImgData.oriLocalScale.y: achImgData.oriLocalScale.y * 0.93f, 0.13f));
+        achScaleSeq.SetDelay(0.57f);
     }
 }
