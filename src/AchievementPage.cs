@@ -63,10 +63,10 @@ public class AchievementPage : BasePage
             // squash (1.15x wide, 0.92x tall) begins at delay + 0.17s, near the end of the drop.
             boxImgData.transform.localPosition = new Vector2(boxImgData.oriLocalPos.x, boxImgData.oriLocalPos.y + 260f);
             boxImgData.transform.DOLocalMoveY(boxImgData.oriLocalPos.y, 0.25f).SetEase(DG.Tweening.Ease.InOutBack).SetDelay(delay);
-            Sequence sequence2 = DOTween.Sequence();
-            sequence2.Append(boxImgData.transform.DOScale(new Vector2(boxImgData.oriLocalScale.x * 1.15f, boxImgData.oriLocalScale.y * 0.92f), 0.11f));
-            sequence2.Append(boxImgData.transform.DOScale(boxImgData.oriLocalScale, 0.09f));
-            sequence2.SetDelay(delay + 0.17f);
+            Sequence boxSquashSeq = DOTween.Sequence();
+            boxSquashSeq.Append(boxImgData.transform.DOScale(new Vector2(boxImgData.oriLocalScale.x * 1.15f, boxImgData.oriLocalScale.y * 0.92f), 0.11f));
+            boxSquashSeq.Append(boxImgData.transform.DOScale(boxImgData.oriLocalScale, 0.09f));
+            boxSquashSeq.SetDelay(delay + 0.17f);
             // The reward tip starts 0.65s after the box: it grows to 1.25x in 0.15s, then settles
             // back to its original scale after a further 0.15s.
             delay += 0.65f;

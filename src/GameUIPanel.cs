@@ -562,10 +562,10 @@ public class GameUIPanel : BasePanel {
 
         // The arrow starts 50 degrees back, swings 20 degrees past its rest angle, then settles.
         ScoreArrow.transform.localEulerAngles = new Vector3(arrowTweenData.LocalAngles.x, arrowTweenData.LocalAngles.y, arrowTweenData.LocalAngles.z - 50);
-        Sequence seq2 = DOTween.Sequence();
-        seq2.Append(ScoreArrow.transform.DORotate(new Vector3(arrowTweenData.LocalAngles.x, arrowTweenData.LocalAngles.y, arrowTweenData.LocalAngles.z + 20), 0.3f));
-        seq2.Append(ScoreArrow.transform.DORotate(new Vector3(arrowTweenData.LocalAngles.x, arrowTweenData.LocalAngles.y, arrowTweenData.LocalAngles.z), 0.13f));
-        seq2.SetDelay(delayTime + 0.1f).OnComplete(() => {
+        Sequence arrowSeq = DOTween.Sequence();
+        arrowSeq.Append(ScoreArrow.transform.DORotate(new Vector3(arrowTweenData.LocalAngles.x, arrowTweenData.LocalAngles.y, arrowTweenData.LocalAngles.z + 20), 0.3f));
+        arrowSeq.Append(ScoreArrow.transform.DORotate(new Vector3(arrowTweenData.LocalAngles.x, arrowTweenData.LocalAngles.y, arrowTweenData.LocalAngles.z), 0.13f));
+        arrowSeq.SetDelay(delayTime + 0.1f).OnComplete(() => {
         });
 
         Sequence sequence = DOTween.Sequence();
@@ -617,10 +617,10 @@ public class GameUIPanel : BasePanel {
             doubleHitNum++;
         }
         doubleHitData.transform.localScale = new Vector2(doubleHitData.oriLocalScale.x, doubleHitData.oriLocalScale.y);
-        Sequence sequence2 = DOTween.Sequence();
-        sequence2.Append(doubleHitData.transform.DOScale(doubleHitData.oriLocalScale * 0.88f, 0.06f));
-        sequence2.Append(doubleHitData.transform.DOScale(doubleHitData.oriLocalScale * 1.38f, 0.12f));
-        sequence2.Append(doubleHitData.transform.DOScale(doubleHitData.oriLocalScale, 0.09f).OnComplete(() => {
+        Sequence doubleHitSeq = DOTween.Sequence();
+        doubleHitSeq.Append(doubleHitData.transform.DOScale(doubleHitData.oriLocalScale * 0.88f, 0.06f));
+        doubleHitSeq.Append(doubleHitData.transform.DOScale(doubleHitData.oriLocalScale * 1.38f, 0.12f));
+        doubleHitSeq.Append(doubleHitData.transform.DOScale(doubleHitData.oriLocalScale, 0.09f).OnComplete(() => {
             // The text is written after the bounce ends, so it shows the count as it is then, not
             // as it was at the hit.
             doubleHitTxt.text = "+" + doubleHitNum;
