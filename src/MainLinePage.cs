@@ -103,13 +103,13 @@ public class MainLinePage : BasePage
 		itemPool = PoolManager.Pools["ParticlePool"];
 		// Nine alternating effects ("_1", "_2") are spaced 300 apart from -1055, so the last one
 		// sits at 1345.
-		int x = -1055;
+		int startY = -1055;
 		for (int i = 0; i < 9; i++)
 		{
 			int index = i % 2 + 1;
 			Transform ps = itemPool.Spawn("zhuxiantexiao_" + index);
 			ps.SetParent(psContainer);
-			ps.localPosition = new Vector3(0, x + i * 300, 0);
+			ps.localPosition = new Vector3(0, startY + i * 300, 0);
 		}
 	}
 
@@ -328,7 +328,7 @@ public class MainLinePage : BasePage
 		// The badge always previews the reward of step 10 of the current tier. Example: task 23
 		// gives lastTaskId 30.
 		int lastTaskId = curTaskLevel * 10 + 10;
-		var lastRewardType = (int)SingletonBase<TaskData>.Instance.GetRewardType(lastTaskId);
+		var lastRewardType = SingletonBase<TaskData>.Instance.GetRewardType(lastTaskId);
 		var lastIconName = SingletonBase<PropTypeData>.Instance.GetIconName(lastRewardType);
 		lastIconImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, lastIconName);
 		lastIconImage.SetNativeSize();
@@ -343,7 +343,7 @@ public class MainLinePage : BasePage
 		}
 		lastIconBg.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, iconBgName);
 		lastIconBg.SetNativeSize();
-		rewardType = (int)SingletonBase<TaskData>.Instance.GetRewardType(curTaskId);
+		rewardType = SingletonBase<TaskData>.Instance.GetRewardType(curTaskId);
 		var iconName = SingletonBase<PropTypeData>.Instance.GetIconName(rewardType);
 		iconImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, iconName);
 		iconImage.SetNativeSize();
