@@ -136,7 +136,7 @@ public class AchievementItem : MonoBehaviour
         lockTxt.gameObject.SetActive(!isFinish);
 
         bool isInPage = TaskPage.Instance.CurPageType == TaskPageType.Achievement;
-        bool isTab = BottomPage.Instance.PageIndex == 0;
+        bool isTab = BottomPage.Instance.PageIndex == (int)HomePageType.TaskPage;
         // No red dot while the player is already on the achievement tab.
         achRedDot.Show(isFinish && !(isInPage && isTab));
         experience = SingletonBase<AchievementData>.Instance.GetExperience(index);
@@ -167,7 +167,7 @@ public class AchievementItem : MonoBehaviour
         targetCount = targetCountArr[curLevel];
         isFinish = curCount >= targetCount;
         bool isInPage = TaskPage.Instance.CurPageType == TaskPageType.Achievement;
-        bool isTab = BottomPage.Instance.PageIndex == 0;
+        bool isTab = BottomPage.Instance.PageIndex == (int)HomePageType.TaskPage;
         achRedDot.Show(isFinish && !(isInPage && isTab));
     }
 

@@ -76,7 +76,7 @@ public class BottomPage : BasePage
         }
         // Set without calling SetState, so items keep their prefab look. Until another tab is
         // chosen, SetPageIndex for index 2 returns early.
-        pageIndex = 2;
+        pageIndex = (int)HomePageType.MainPage;
         rectTran = GetComponent<RectTransform>();
 
         // Polls the upgrade dot every 0.3s, starting immediately.
@@ -103,7 +103,7 @@ public class BottomPage : BasePage
             AdManager.Instance.ShowAD(ADSpot.CPChangeHomePage);
         }
 
-        if (pageIndex != 2)
+        if (pageIndex != (int)HomePageType.MainPage)
         {
             // The pending auto-hide is cancelled so it cannot fire later against a newer tip.
             CancelInvoke(nameof(HideTaskTip));
@@ -113,7 +113,7 @@ public class BottomPage : BasePage
 
     private void OnEnable()
     {
-        if (pageIndex == 2)
+        if (pageIndex == (int)HomePageType.MainPage)
         {
             ShowTaskTip();
         }
@@ -130,7 +130,7 @@ public class BottomPage : BasePage
         }
         else
         {
-            if (pageIndex != 2)
+            if (pageIndex != (int)HomePageType.MainPage)
             {
                 if (cityRedDot.activeInHierarchy)
                     cityRedDot.SetActive(false);
@@ -157,7 +157,7 @@ public class BottomPage : BasePage
        {
         int curCity = PlayerData.Instance.MaxCityIndex;
         // Runs only when tips are allowed, the tab is not index 1 and MaxCityIndex is at most 2.
-        if (GuidePanel.Instance.CanShowUpCityTips() && pageIndex != 1 && PlayerData.Instance.MaxCityIndex + 1 < 4)
+        if (GuidePanel.Instance.CanShowUpCityTips() && pageIndex != (int)HomePageType.CityPage && PlayerData.Instance.MaxCityIndex + 1 < 4)
         {
             int buildingCount = CityUpgradeData.Instance.GetBuildingCount(curCity);
             for (int i = 0; i < buildingCount; i++)
@@ -201,7 +201,7 @@ public class BottomPage : BasePage
         int curCity = PlayerData.Instance.MaxCityIndex;
         // Skipped while the task tip is showing, so the tip and the city dot never appear together
         // from this check.
-        if (GuidePanel.Instance.CanShowUpCityTips() && pageIndex != 1 && !isShowTips)
+        if (GuidePanel.Instance.CanShowUpCityTips() && pageIndex != (int)HomePageType.CityPage && !isShowTips)
         {
             int buildingCount = CityUpgradeData.Instance.GetBuildingCount(curCity);
             for (int i = 0; i < buildingCount; i++)
@@ -259,7 +259,7 @@ public class BottomPage : BasePage
     {
         AudioManager.Instance.PlaySound(SoundName.ButtonClick);
         ShowCityPage(true);
-        // Runs after ShowCityPage so the pageIndex != 1 check sees the new tab.
+        // Runs after ShowCityPage so the city tab check sees the new tab.
         CheckRedDot();
     }
 

@@ -234,7 +234,7 @@ public class MainLinePage : BasePage
 
 	/// <summary>
 	/// Only refreshes the tab's red-dot marker. The marker shows when the quest is complete but the
-	/// player is not already on the main-line tab of the main bottom page.
+	/// player is not already on the main-line tab of the bottom bar's task page.
 	/// </summary>
 	public void PageChangeRefresh()
 	{
@@ -248,8 +248,8 @@ public class MainLinePage : BasePage
 		targetCount = SingletonBase<TaskData>.Instance.GetTargetCount(curTaskId);
 		isFinish = curCount >= targetCount;
 		var isMainlinePage = TaskPage.Instance.CurPageType == TaskPageType.MainLine;
-		var isMainPage = BottomPage.Instance.PageIndex == 0;
-		SingletonMonoBehaviour<TrackPointMgr>.Instance.SetTrackPoint(TrackPointType.MainLineTap, isFinish && (!isMainlinePage || !isMainPage));
+		var isTaskTab = BottomPage.Instance.PageIndex == (int)HomePageType.TaskPage;
+		SingletonMonoBehaviour<TrackPointMgr>.Instance.SetTrackPoint(TrackPointType.MainLineTap, isFinish && (!isMainlinePage || !isTaskTab));
 	}
 
 	/// <summary>
