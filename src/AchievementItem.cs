@@ -259,7 +259,7 @@ public class AchievementItem : MonoBehaviour
             SingletonBase<PlayerAchievementData>.Instance.Level += 1;
         }
         // The achievement level advances only after its reward and experience have been applied.
-        SingletonBase<PlayerAchievementData>.Instance.AddLevel(SingletonBase<AchievementData>.Instance.GetAchievementType(index).ToString(), 1);
+        SingletonBase<PlayerAchievementData>.Instance.AddLevel(SingletonBase<AchievementData>.Instance.GetAchievementType(index), 1);
 
         AchievementPage.Instance.CheckFinishAll();
     }

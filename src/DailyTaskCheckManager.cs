@@ -88,8 +88,7 @@ public class DailyTaskCheckManager : SingletonBase<DailyTaskCheckManager>
             taskList.AddRange(taskDict[DailyTaskLevel.D]);
         }
 
-        int random = GetRandomTask(taskList);
-        return random;
+        return GetRandomTask(taskList);
     }
 
     void CreateTask()

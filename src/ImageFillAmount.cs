@@ -9,7 +9,6 @@ public class ImageFillAmount : MonoBehaviour
     public void SetFillAmount(float value)
     {
         // Keeps the fill between 0 and 1, so 1.4 becomes 1 and -0.2 becomes 0.
-        var target = Mathf.Clamp01(value);
-        image.fillAmount = target;
+        image.fillAmount = Mathf.Clamp01(value);
     }
 }
