@@ -64,15 +64,15 @@ public class PlayerAchievementData : IJsonData<PlayerAchievementData>
     /// <summary>
     /// Each change is sent as "Achievement_{type}", which the achievement's item listens for.
     /// </summary>
-    public void SetCount(string text, int count)
+    public void SetCount(string achievementType, int count)
     {
-        achievementData.countDic[text] = count;
-        EventManager.Send($"Achievement_{text}");
+        achievementData.countDic[achievementType] = count;
+        EventManager.Send($"Achievement_{achievementType}");
     }
 
-    public void AddCount(string text, int count)
+    public void AddCount(string achievementType, int count)
     {
-        SetCount(text, GetCount(text) + count);
+        SetCount(achievementType, GetCount(achievementType) + count);
     }
 
     /// <summary>
@@ -85,9 +85,9 @@ public class PlayerAchievementData : IJsonData<PlayerAchievementData>
         return level;
     }
 
-    public void AddLevel(string text, int value)
+    public void AddLevel(string achievementType, int value)
     {
-        achievementData.levelDic[text] = GetLevel(text) + value;
+        achievementData.levelDic[achievementType] = GetLevel(achievementType) + value;
     }
 }
 

@@ -61,10 +61,10 @@ public class PlayerDailyTaskData : IJsonData<PlayerDailyTaskData>
         dailyTaskData.taskCountDic.Clear();
     }
 
-    public void AddTaskInfo(DailyTaskInfo info1)
+    public void AddTaskInfo(DailyTaskInfo info)
     {
-        dailyTaskData.taskList.Add(info1);
-        TaskInfoChange?.Invoke(info1.taskId);
+        dailyTaskData.taskList.Add(info);
+        TaskInfoChange?.Invoke(info.taskId);
     }
 
     /// <summary>

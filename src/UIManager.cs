@@ -143,9 +143,9 @@ public class UIManager : MonoSingletonBase<UIManager>
     /// <summary>
     /// Turns touches on the UI on or off, e.g. while a panel tween runs.
     /// </summary>
-    public void SetGraphicRaycasterState(bool flag)
+    public void SetGraphicRaycasterState(bool isEnabled)
     {
-        graphicRaycaster.enabled = flag;
+        graphicRaycaster.enabled = isEnabled;
     }
 
     /// <summary>
