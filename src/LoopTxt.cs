@@ -40,8 +40,8 @@ public class LoopTxt : MonoBehaviour
         // Kills any sequence left from an earlier enable so that re-enabling never runs two tweens
         // on the same transform.
         DOTween.Kill("loopTxt");
-        var name = SingletonBase<AINameData>.Instance.GetRandomNickName();
-        pmdText.text = $"恭喜用户{name}免费获得了<color=#60FDE2>【奥特闪卡】</color> 一套"; 
+        var nickName = SingletonBase<AINameData>.Instance.GetRandomNickName();
+        pmdText.text = $"恭喜用户{nickName}免费获得了<color=#60FDE2>【奥特闪卡】</color> 一套"; 
         // The slide range is sized once from this first text's width, e.g. origin x 0 and width
         // 300 gives a move from 300 to -300; later lines of other widths reuse that range.
         var startPos = tweenData.GetOriPos().x + pmdText.preferredWidth;

@@ -41,12 +41,12 @@ public class LoopTxtCommon : MonoBehaviour
     {
         //杀死
         DOTween.Kill("LoopTxtCommon");
-        var name = SingletonBase<AINameData>.Instance.GetRandomNickName();
+        var nickName = SingletonBase<AINameData>.Instance.GetRandomNickName();
         // The list is read once per enable, and the callback below keeps using it, so later list
         // changes show only after re-enabling.
         var awards = CashTurnTableSetting.Instance.GetCurLoopCashRewardList();
         pmdText.text =
-            $"恭喜用户{name}免费获得了<color=#60FDE2>【{awards[UnityEngine.Random.Range(0, awards.Count)].name}】</color>"; 
+            $"恭喜用户{nickName}免费获得了<color=#60FDE2>【{awards[UnityEngine.Random.Range(0, awards.Count)].name}】</color>"; 
         // Same fixed range as LoopTxt: it is sized from this first text, not from each new one.
         var startPos = tweenData.GetOriPos().x + pmdText.preferredWidth;
         var endPos = tweenData.GetOriPos().x - pmdText.preferredWidth;

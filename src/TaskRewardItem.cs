@@ -32,8 +32,8 @@ public class TaskRewardItem : MonoBehaviour
 
         getGO.SetActive(index < curTaskId || PlayerTaskData.Instance.FinishAll());
 
-        string name = PropTypeData.Instance.GetIconName(TaskData.Instance.GetRewardType(index));
-        iconImage.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, name);
+        string iconName = PropTypeData.Instance.GetIconName(TaskData.Instance.GetRewardType(index));
+        iconImage.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, iconName);
         iconImage.SetNativeSize();
 
         PropType propType = (PropType)(TaskData.Instance.GetRewardType(index));
