@@ -15,7 +15,7 @@ public class GameController : MonoSingletonBase<GameController>
     {
         // Keeps the screen from dimming during runs, since touch input can pause for long
         // stretches.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = 45;
     }
 
