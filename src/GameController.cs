@@ -147,8 +147,7 @@ public class GameController : MonoSingletonBase<GameController>
         SingletonBase<GameData>.Instance.StartGame();
         UIManager.Instance.SetGraphicRaycasterState(true);
         // Music ids are offset by one from the city index. City 0 plays MusicName value 1.
-        int index = SingletonBase<PlayerData>.Instance.CurCityIndex + 1;
-        AudioManager.Instance.PlayMusic((MusicName)index);
+        AudioManager.Instance.PlayMusic((MusicName)(SingletonBase<PlayerData>.Instance.CurCityIndex + 1));
 
     }
 
