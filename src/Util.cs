@@ -95,10 +95,10 @@ public class Util
         int minute = (remainder / 60);
         //余下的秒数
         int sec = (remainder % 3600) % 60;
-        string str1 = hour.ToString().PadLeft(2, '0');
-        string str2 = minute.ToString().PadLeft(2, '0');
-        string str3 = sec.ToString().PadLeft(2, '0');
-        return string.Format("{0}:{1}:{2}", str1, str2, str3);
+        string hourText = hour.ToString().PadLeft(2, '0');
+        string minuteText = minute.ToString().PadLeft(2, '0');
+        string secText = sec.ToString().PadLeft(2, '0');
+        return string.Format("{0}:{1}:{2}", hourText, minuteText, secText);
     }
 
     public static void DebugObject(object obj)
