@@ -9,7 +9,7 @@ public class TweenRectransformData
     public Vector3 position;
     public Vector3 localPosition;
     public Vector3 localScale;
-    public Quaternion localRotation;
+    public Quaternion rotation;
     
 
     public TweenRectransformData(RectTransform rt)
@@ -17,8 +17,7 @@ public class TweenRectransformData
         position = new Vector3(rt.position.x, rt.position.y, rt.position.z);
         localPosition = new Vector3(rt.localPosition.x, rt.localPosition.y, rt.localPosition.z);
         localScale = new Vector3(rt.localScale.x, rt.localScale.y, rt.localScale.z);
-        // Stores the world rotation in a field named localRotation.
-        localRotation = new Quaternion(rt.rotation.x, rt.rotation.y, rt.rotation.z, rt.rotation.w);
+        rotation = new Quaternion(rt.rotation.x, rt.rotation.y, rt.rotation.z, rt.rotation.w);
     }
 
 }
