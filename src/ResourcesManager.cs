@@ -23,9 +23,9 @@ public class ResourcesManager : MonoSingletonBase<ResourcesManager>
     /// <summary>
     /// 生成 Resources/UI/Items 下的界面条目。
     /// </summary>
-    public GameObject LoadUIItem(string text)
+    public GameObject LoadUIItem(string itemName)
     {
-        return Instantiate(Resources.Load<GameObject>("UI/Items/" + text));
+        return Instantiate(Resources.Load<GameObject>("UI/Items/" + itemName));
     }
 
     public void PreLoadResoureces(SceneType sType)
