@@ -95,9 +95,9 @@
             titleGoData.transform.DOScale(titleGoData.GetOriScale(), 0.38f).SetEase(Ease.OutBack).SetDelay(sTime);
             float delayTime1 = sTime;
             // All items are hidden first so none appears before its own delay.
-            for (int i1 = 0; i1 < cashLotteryItems.Count; i1++)
+            for (int i = 0; i < cashLotteryItems.Count; i++)
             {
-                cashLotteryItems[i1].HideItem();
+                cashLotteryItems[i].HideItem();
             }
             // Items start 0.055 s apart, so item n starts at 0.15 + 0.055n s.
             for (int i = 0; i < cashLotteryItems.Count; i++)
@@ -160,21 +160,21 @@
         {
             // The list is indexed by slot position, so it needs at least as many entries as each
             // item list.
-            List<CashReward> werfgcashreward = CashTurnTableSetting.Instance.GetCurLoopCashRewardList();
+            List<CashReward> cashRewards = CashTurnTableSetting.Instance.GetCurLoopCashRewardList();
                 
             for (int i = 0; i < cashTurnTableItems.Count; i++)
             {
-                cashTurnTableItems[i].InitData(werfgcashreward[i]);
+                cashTurnTableItems[i].InitData(cashRewards[i]);
             }
 
             for (int i = 0; i < cashLotteryItems.Count; i++)
             {
-                cashLotteryItems[i].InitData(werfgcashreward[i]);
+                cashLotteryItems[i].InitData(cashRewards[i]);
             }
             int useCount = SingletonBase<PlayerCashTurnTableData>.Instance.UselotteryCount;
             int totalCount = SingletonBase<PlayerCashTurnTableData>.Instance.LotteryTotalCount;
-            int refreshCOunt = totalCount - useCount;
-            leftTimeTxt.text = string.Format("剩余{0}次", refreshCOunt);
+            int leftCount = totalCount - useCount;
+            leftTimeTxt.text = string.Format("剩余{0}次", leftCount);
             handObj.SetActive(false);
             box1HandObj.SetActive(false);
             box2HandObj.SetActive(false);
@@ -188,7 +188,7 @@
                 turnBtnADAddCount.SetActive(false);
                 leftTimeTxt.gameObject.SetActive(true);
             }
-            else if (refreshCOunt <= 0 && useCount < 11)
+            else if (leftCount <= 0 && useCount < 11)
             {
                 turnBtnFree.SetActive(false);
                 turnBtnAD.SetActive(false);
