@@ -204,49 +204,49 @@ public class CashReward1Panel : BasePanel
         // The three chases start on lights 2, 1 and 0 and each lights its own child, so three
         // glows move round the ring one light apart. Each step is 0.06 s and wraps to light 0 past
         // the end. With an empty list the first step throws.
-        int index1 = 2;
+        int lightIndex1 = 2;
         DOTween.Sequence().AppendCallback(() =>
         {
-            if (index1 >= lights.Count)
+            if (lightIndex1 >= lights.Count)
             {
-                index1 = 0;
+                lightIndex1 = 0;
             }
-            lights[index1].transform.GetChild(0).gameObject.SetActive(true);
+            lights[lightIndex1].transform.GetChild(0).gameObject.SetActive(true);
         }).AppendInterval(0.06f).AppendCallback(() =>
         {
-            lights[index1].transform.GetChild(0).gameObject.SetActive(false);
+            lights[lightIndex1].transform.GetChild(0).gameObject.SetActive(false);
 
-            index1++;
+            lightIndex1++;
         }).SetId("getrollchangepanel_lightSeq1").SetLoops(Int32.MaxValue);
 
-        int index2 = 1;
+        int lightIndex2 = 1;
         DOTween.Sequence().AppendCallback(() =>
         {
-            if (index2 >= lights.Count)
+            if (lightIndex2 >= lights.Count)
             {
-                index2 = 0;
+                lightIndex2 = 0;
             }
-            lights[index2].transform.GetChild(1).gameObject.SetActive(true);
+            lights[lightIndex2].transform.GetChild(1).gameObject.SetActive(true);
         }).AppendInterval(0.06f).AppendCallback(() =>
         {
-            lights[index2].transform.GetChild(1).gameObject.SetActive(false);
+            lights[lightIndex2].transform.GetChild(1).gameObject.SetActive(false);
 
-            index2++;
+            lightIndex2++;
         }).SetId("getrollchangepanel_lightSeq2").SetLoops(Int32.MaxValue);
-        int index3 = 0;
+        int lightIndex3 = 0;
 
         DOTween.Sequence().AppendCallback(() =>
         {
-            if (index3 >= lights.Count)
+            if (lightIndex3 >= lights.Count)
             {
-                index3 = 0;
+                lightIndex3 = 0;
             }
-            lights[index3].transform.GetChild(2).gameObject.SetActive(true);
+            lights[lightIndex3].transform.GetChild(2).gameObject.SetActive(true);
         }).AppendInterval(0.06f).AppendCallback(() =>
         {
-            lights[index3].transform.GetChild(2).gameObject.SetActive(false);
+            lights[lightIndex3].transform.GetChild(2).gameObject.SetActive(false);
 
-            index3++;
+            lightIndex3++;
         }).SetId("getrollchangepanel_lightSeq3").SetLoops(Int32.MaxValue);
     }
 

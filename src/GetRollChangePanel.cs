@@ -107,7 +107,7 @@ public class GetRollChangePanel : BasePanel
         time += .25f;
 
 
-        int index1 = 2;
+        int lightIndex1 = 2;
         // The sequences are killed by id first so that showing the popup again doesn't leave old
         // loops running on the same lights.
         DOTween.Kill("getrollchangepanel_lightSeq1", false);
@@ -118,53 +118,53 @@ public class GetRollChangePanel : BasePanel
         {
             // Each index wraps to 0 once it reaches the light count; start indices 2, 1 and 0 keep
             // the three children one light apart.
-            if (index1 >= lights.Count)
+            if (lightIndex1 >= lights.Count)
             {
-                index1 = 0;
+                lightIndex1 = 0;
             }
-            lights[index1].transform.GetChild(0).gameObject.SetActive(true);
+            lights[lightIndex1].transform.GetChild(0).gameObject.SetActive(true);
         });
         sequence_l.AppendInterval(.06f);
         sequence_l.AppendCallback(() =>
         {
-            lights[index1].transform.GetChild(0).gameObject.SetActive(false);
-            index1++;
+            lights[lightIndex1].transform.GetChild(0).gameObject.SetActive(false);
+            lightIndex1++;
         });
         sequence_l.SetLoops(int.MaxValue).SetId("getrollchangepanel_lightSeq1");
 
-        int index2 = 1;
+        int lightIndex2 = 1;
         Sequence sequence_m = DOTween.Sequence();
         sequence_m.AppendCallback(() =>
         {
-            if (index2 >= lights.Count)
+            if (lightIndex2 >= lights.Count)
             {
-                index2 = 0;
+                lightIndex2 = 0;
             }
-            lights[index2].transform.GetChild(1).gameObject.SetActive(true);
+            lights[lightIndex2].transform.GetChild(1).gameObject.SetActive(true);
         });
         sequence_m.AppendInterval(.06f);
         sequence_m.AppendCallback(() =>
         {
-            lights[index2].transform.GetChild(1).gameObject.SetActive(false);
-            index2++;
+            lights[lightIndex2].transform.GetChild(1).gameObject.SetActive(false);
+            lightIndex2++;
         });
         sequence_m.SetLoops(int.MaxValue).SetId("getrollchangepanel_lightSeq2");
 
-        int index3 = 0;
+        int lightIndex3 = 0;
         Sequence sequence_r = DOTween.Sequence();
         sequence_r.AppendCallback(() =>
         {
-            if (index3 >= lights.Count)
+            if (lightIndex3 >= lights.Count)
             {
-                index3 = 0;
+                lightIndex3 = 0;
             }
-            lights[index3].transform.GetChild(2).gameObject.SetActive(true);
+            lights[lightIndex3].transform.GetChild(2).gameObject.SetActive(true);
         });
         sequence_r.AppendInterval(.06f);
         sequence_r.AppendCallback(() =>
         {
-            lights[index3].transform.GetChild(2).gameObject.SetActive(false);
-            index3++;
+            lights[lightIndex3].transform.GetChild(2).gameObject.SetActive(false);
+            lightIndex3++;
         });
         sequence_r.SetLoops(int.MaxValue).SetId("getrollchangepanel_lightSeq3");
         #endregion
