@@ -48,7 +48,7 @@
         /// moves on and wraps to 0. Both callbacks capture startIndex, so they share it across
         /// loops.
         /// </summary>
-        private void ShowLight(string id, int startIndex, List<GameObject> lights, int lightIndex, float interval)
+        private void ShowLight(string id, int startIndex, List<GameObject> lights, int childIndex, float interval)
         {
             // Killing by id first keeps repeated Refresh calls from stacking sequences on the same
             // lights.
@@ -63,12 +63,12 @@
                     startIndex = 0;
                 }
 
-                lights[startIndex].transform.GetChild(lightIndex).gameObject.SetActive(true);
+                lights[startIndex].transform.GetChild(childIndex).gameObject.SetActive(true);
             });
             seq.AppendInterval(interval);
             seq.AppendCallback(() =>
             {
-                lights[startIndex].transform.GetChild(lightIndex).gameObject.SetActive(false);
+                lights[startIndex].transform.GetChild(childIndex).gameObject.SetActive(false);
                 startIndex++;
             });
             // Int32.MaxValue loops run for as long as the panel lives in practice.

@@ -42,10 +42,10 @@ public class FreeToyPanel : BasePanel
 
 
     /// <summary>
-    /// Runs a looping chase light: each tick lights child lightIndex of one light, waits interval,
+    /// Runs a looping chase light: each tick lights child childIndex of one light, waits interval,
     /// turns it off and moves to the next light, wrapping to 0 past the end.
     /// </summary>
-    void ShowLight(string id, int startIndex, List<GameObject> lights, int lightIndex, float interval)
+    void ShowLight(string id, int startIndex, List<GameObject> lights, int childIndex, float interval)
     {
         // Killing by id first keeps repeated calls (Show, OnDraw, GetReward) from stacking several
         // sequences on the same lights.
@@ -57,12 +57,12 @@ public class FreeToyPanel : BasePanel
             {
                 startIndex = 0;
             }
-            lights[startIndex].transform.GetChild(lightIndex).gameObject.SetActive(true);
+            lights[startIndex].transform.GetChild(childIndex).gameObject.SetActive(true);
         });
         seq.AppendInterval(interval);
         seq.AppendCallback(() =>
         {
-            lights[startIndex].transform.GetChild(lightIndex).gameObject.SetActive(false);
+            lights[startIndex].transform.GetChild(childIndex).gameObject.SetActive(false);
             startIndex++;
         });
         // int.MaxValue loops make it effectively endless; it only stops when the same id is
