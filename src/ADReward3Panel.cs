@@ -431,7 +431,7 @@ public class ADReward3Panel:BasePanel
                         {
                             int clipId = int.Parse(canClips[k]);
                             if (SingletonBase<EquipClipData>.Instance.GetIndex(clipId)
-                                == string.Format("{0}{1}", i + 1, plans[i].clipList[j]) && clipId <= 16)
+                                == string.Format("{0}{1}", i + 1, plans[i].clipList[j]) && clipId <= (int)PropType.Clip16)
                             {
                                 // k is not stepped back after Remove, so the element shifted into
                                 // index k is skipped this pass.
@@ -449,7 +449,7 @@ public class ADReward3Panel:BasePanel
                         {
                             int clipId = int.Parse(canClips[k]);
                             if (SingletonBase<EquipClipData>.Instance.GetIndex(clipId)
-                                   == string.Format("{0}{1}", i + 1, wings[i].clipList[j]) && clipId > 16)
+                                   == string.Format("{0}{1}", i + 1, wings[i].clipList[j]) && clipId > (int)PropType.Clip16)
                             {
                                 canClips.Remove(canClips[k]);
                             }

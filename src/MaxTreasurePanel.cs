@@ -115,7 +115,7 @@ public class MaxTreasurePanel : BasePanel
                             // A part matches when its index string equals the 1-based machine
                             // number followed by the clip entry. Ids up to 16 are checked against
                             // planes, and ids above 16 against wings.
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex])&& id <= 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex])&& id <= (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -131,7 +131,7 @@ public class MaxTreasurePanel : BasePanel
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -181,7 +181,7 @@ public class MaxTreasurePanel : BasePanel
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex]) && id <= 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex]) && id <= (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -197,7 +197,7 @@ public class MaxTreasurePanel : BasePanel
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }

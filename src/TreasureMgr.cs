@@ -442,7 +442,7 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
                             {
                                 // Ids up to 16 are dropped only when matched against planes, and
                                 // ids above 16 only against wings.
-                                if (cid <= 16)
+                                if (cid <= (int)PropType.Clip16)
                                 {
                                     clipIds.Remove(clipIds[s]);
                                 }
@@ -460,7 +460,7 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
                             int cid = int.Parse(clipIds[p]);
                             if (EquipClipData.Instance.GetIndex(cid) == string.Format("{0}{1}", w + 1, wings[w].clipList[c]))
                             {
-                                if (cid > 16)
+                                if (cid > (int)PropType.Clip16)
                                 {
                                     clipIds.Remove(clipIds[p]);
                                 }
@@ -511,7 +511,7 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
                             int cid = int.Parse(clipIds[s]);
                             if (EquipClipData.Instance.GetIndex(cid) == string.Format("{0}{1}", p + 1, planes[p].clipList[c]))
                             {
-                                if (cid <= 16)
+                                if (cid <= (int)PropType.Clip16)
                                 {
                                     clipIds.Remove(clipIds[s]);
                                 }
@@ -529,7 +529,7 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
                             int cid = int.Parse(clipIds[p]);
                             if (EquipClipData.Instance.GetIndex(cid) == string.Format("{0}{1}", w + 1, wings[w].clipList[c]))
                             {
-                                if (cid > 16)
+                                if (cid > (int)PropType.Clip16)
                                 {
                                     clipIds.Remove(clipIds[p]);
                                 }

@@ -51,7 +51,7 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                         int id = int.Parse(resultClipIdList[k]);
                         // GetIndex is compared with the 1-based plane number followed by the clip
                         // value, so plane 2 with clip 3 gives "23". Ids up to 16 are plane pieces.
-                        if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{planeInfoList[i].clipList[j]}" && id <= 16)
+                        if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{planeInfoList[i].clipList[j]}" && id <= (int)PropType.Clip16)
                         {
                             resultClipIdList.Remove(resultClipIdList[k]);
                         }
@@ -69,7 +69,7 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                     {
                         int id = int.Parse(resultClipIdList[k]);
                         // Ids above 16 are wing pieces.
-                        if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{wingInfoList[i].clipList[j]}" && id > 16)
+                        if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{wingInfoList[i].clipList[j]}" && id > (int)PropType.Clip16)
                         {
                             resultClipIdList.Remove(resultClipIdList[k]);
                         }
@@ -167,7 +167,7 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                         for (int k = 0; k < resultClipIdList.Count; k++)
                         {
                             int id = int.Parse(resultClipIdList[k]);
-                            if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{planeInfoList[i].clipList[j]}" && id <= 16)
+                            if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{planeInfoList[i].clipList[j]}" && id <= (int)PropType.Clip16)
                             {
                                 resultClipIdList.Remove(resultClipIdList[k]);
                             }
@@ -184,7 +184,7 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                         for (int k = 0; k < resultClipIdList.Count; k++)
                         {
                             int id = int.Parse(resultClipIdList[k]);
-                            if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{wingInfoList[i].clipList[j]}" && id > 16)
+                            if (SingletonBase<EquipClipData>.Instance.GetIndex(id) == $"{i + 1}{wingInfoList[i].clipList[j]}" && id > (int)PropType.Clip16)
                             {
                                 resultClipIdList.Remove(resultClipIdList[k]);
                             }
