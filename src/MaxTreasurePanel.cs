@@ -124,14 +124,14 @@ public class MaxTreasurePanel : BasePanel
                 }
 
                 List<MachineInfo> wingInfo = PlayerEquipData.Instance.equipData.wingList;
-                for (int planeIndex = 0; planeIndex < wingInfo.Count; planeIndex++)
+                for (int wingIndex = 0; wingIndex < wingInfo.Count; wingIndex++)
                 {
-                    for (int planeClipIndex = 0; planeClipIndex < wingInfo[planeIndex].clipList.Count; planeClipIndex++)
+                    for (int wingClipIndex = 0; wingClipIndex < wingInfo[wingIndex].clipList.Count; wingClipIndex++)
                     {
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > (int)PropType.Clip16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((wingIndex + 1).ToString() + wingInfo[wingIndex].clipList[wingClipIndex]) && id > (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -190,14 +190,14 @@ public class MaxTreasurePanel : BasePanel
                 }
 
                 List<MachineInfo> wingInfo = PlayerEquipData.Instance.equipData.wingList;
-                for (int planeIndex = 0; planeIndex < wingInfo.Count; planeIndex++)
+                for (int wingIndex = 0; wingIndex < wingInfo.Count; wingIndex++)
                 {
-                    for (int planeClipIndex = 0; planeClipIndex < wingInfo[planeIndex].clipList.Count; planeClipIndex++)
+                    for (int wingClipIndex = 0; wingClipIndex < wingInfo[wingIndex].clipList.Count; wingClipIndex++)
                     {
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > (int)PropType.Clip16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((wingIndex + 1).ToString() + wingInfo[wingIndex].clipList[wingClipIndex]) && id > (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
