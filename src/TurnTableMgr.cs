@@ -96,8 +96,8 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
             }
         }
 
-        int index1 = ProbabilityMgr.GetRand(pbList);
-        TurnTableAward turnTableAward = tempAwards[index1];
+        int awardIndex = ProbabilityMgr.GetRand(pbList);
+        TurnTableAward turnTableAward = tempAwards[awardIndex];
 
         // On wheel 1 outside the city scene, flight is swapped for double score after the draw, so
         // the odds and the slot index stay the same.
@@ -112,12 +112,12 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
                 }
             }
             
-            turnTableAward = tempAwards[index1];
+            turnTableAward = tempAwards[awardIndex];
         }
 
         // Each slot covers 60 degrees, which means six slots. For example, index 2 stops at 240
         // and index 0 at 360.
-        int targetAngle = index1 * 60;
+        int targetAngle = awardIndex * 60;
         targetAngle = 360 - targetAngle;
 
         turnCallBack?.Invoke(turnTableAward, targetAngle);
