@@ -189,16 +189,16 @@ public class CashLuckyRewardPanel : BasePanel
         for (int i = 0; i < cashRewardLotterys.Count; i++)
         {
             //是否到Max
-            float freeProgree = GetFreeToyProgree(cashRewardLotterys[i].propType);
-            if (freeProgree >= 0.8667f)
+            float progress = GetRewardProgress(cashRewardLotterys[i].propType);
+            if (progress >= 0.8667f)
             {
                 cashRewardLotterys[i].pb = 0;
             }
-            else if (freeProgree >= 0.6f)
+            else if (progress >= 0.6f)
             {
                 cashRewardLotterys[i].pb *= 2 / 3f;
             }
-            else if (freeProgree >= 0.4f)
+            else if (progress >= 0.4f)
             {
                 cashRewardLotterys[i].pb *= 1 / 3f;
             }
@@ -221,7 +221,7 @@ public class CashLuckyRewardPanel : BasePanel
     /// Fraction of the cap already reached, e.g. 2 of 5 gives 0.4. Float division means a cap of 0
     /// yields Infinity or NaN, not an exception.
     /// </summary>
-    private float GetFreeToyProgree(PropType propType)
+    private float GetRewardProgress(PropType propType)
     {
         int nowCount = SingletonBase<PlayerCashTurnTableData>.Instance.GetRewardProgressCount(propType);
         int maxCount = CashTurnTableSetting.Instance.GetCashRewardMaxCount(propType);

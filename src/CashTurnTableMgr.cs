@@ -19,30 +19,30 @@ public class CashTurnTableMgr : MonoSingletonBase<CashTurnTableMgr>
     /// </summary>
     public void OnStartTurn(Action<CashRewardLottery, float> turnCallBack)
     {
-        List<float> poss = CashTurnTableSetting.Instance.cashRewardLottery.Select(x => x.pb).ToList();
+        List<float> probabilityList = CashTurnTableSetting.Instance.cashRewardLottery.Select(x => x.pb).ToList();
         List<CashRewardLottery> tempCashLotteries = Util.DeepCloneObject(CashTurnTableSetting.Instance.cashRewardLottery);
         for (int i = 0; i < tempCashLotteries.Count; i++)
         {
-            var per = GetFreeToyProgree(tempCashLotteries[i].propType);
-            if (per >= 0.8667f)
+            var progress = GetRewardProgress(tempCashLotteries[i].propType);
+            if (progress >= 0.8667f)
             {
                 tempCashLotteries[i].pb = 0;
             }
-            else if (per >= 0.6f)
+            else if (progress >= 0.6f)
             {
                 tempCashLotteries[i].pb *= 2.0f / 3.0f;
             }
-            else if (per >= 0.4f)
+            else if (progress >= 0.4f)
             {
                 tempCashLotteries[i].pb *= 1.0f / 3.0f;
             }
-            poss[i] = tempCashLotteries[i].pb;
+            probabilityList[i] = tempCashLotteries[i].pb;
         }
-        int id = ProbabilityMgr.GetRand(poss);
-        CashRewardLottery res = tempCashLotteries[id];
+        int index = ProbabilityMgr.GetRand(probabilityList);
+        CashRewardLottery res = tempCashLotteries[index];
         // Each of the six segments spans 60 degrees. Index 2 gives 120, then 360 - 120 = 240.
         // Index 0 gives 360, a full turn.
-        int angle = id * 60;
+        int angle = index * 60;
         angle = 360 - angle;
         turnCallBack?.Invoke(res, angle);
     }
@@ -51,7 +51,7 @@ public class CashTurnTableMgr : MonoSingletonBase<CashTurnTableMgr>
     /// Share of the fragment target already collected, e.g. 26 of 52 gives 0.5. This is float
     /// division, so a max of zero yields Infinity or NaN rather than an exception.
     /// </summary>
-    private float GetFreeToyProgree(PropType propType)
+    private float GetRewardProgress(PropType propType)
     {
         int have = SingletonBase<PlayerCashTurnTableData>.Instance.GetRewardProgressCount(propType);
         int max = CashTurnTableSetting.Instance.GetCashRewardMaxCount(propType);
