@@ -7,12 +7,12 @@ using UnityEngine;
 /// </summary>
 public class RewardQueue
 {
-    public int propTypeArr;
-    public int propCountArr;
-    public RewardQueue(int propTypeArr, int propCountArr)
+    public int propType;
+    public int propCount;
+    public RewardQueue(int propType, int propCount)
     {
-        this.propTypeArr = propTypeArr;
-        this.propCountArr = propCountArr;
+        this.propType = propType;
+        this.propCount = propCount;
     }
 }
 
@@ -138,7 +138,7 @@ public class RewardPanel : BasePanel
         if (rewardQuenes.Count > 0)
         {
             RewardQueue queue = rewardQuenes.Dequeue();
-            InitData(queue.propTypeArr, queue.propCountArr);
+            InitData(queue.propType, queue.propCount);
         }
         else
         {
