@@ -97,10 +97,10 @@ public class OfflinePanel : BasePanel
         energy = (int) (((float) minutes / 10 * 26 * cityFactor * danFactor));
         jewel = (int) (((float) minutes / 10 * 0.67f * cityFactor * danFactor));
 
-        rewardItems[0].Init(1, energy,PanelType.None);
+        rewardItems[0].Init((int)PropType.Energy, energy,PanelType.None);
         // The jewel item is hidden when truncation leaves zero.
         rewardItems[1].gameObject.SetActive(jewel > 0);
-        rewardItems[1].Init(3, jewel,PanelType.None);
+        rewardItems[1].Init((int)PropType.Jewel, jewel,PanelType.None);
     }
 
     public override void Hide()
@@ -121,7 +121,7 @@ public class OfflinePanel : BasePanel
         }
         else
         {
-            RewardPanel.Instance.InitData(1, energy);
+            RewardPanel.Instance.InitData((int)PropType.Energy, energy);
         }
 
         UIManager.Instance.ShowPanel(PanelType.RewardPanel);
@@ -159,7 +159,7 @@ public class OfflinePanel : BasePanel
                 }
                 else
                 {
-                    RewardPanel.Instance.InitData(1, energy);
+                    RewardPanel.Instance.InitData((int)PropType.Energy, energy);
                 }
 
                 UIManager.Instance.ShowPanel(PanelType.RewardPanel, () =>
