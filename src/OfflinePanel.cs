@@ -75,13 +75,13 @@ public class OfflinePanel : BasePanel
         if (minutes < maxOfflineTime)
         {
             // Example: 3725 seconds gives 1, 02 and 05.
-            int second = (int) timeSpan.TotalSeconds;
-            int hour = second / 3600;
-            int minute = second % 3600 / 60;
-            int ss = second % 3600 % 60;
+            int totalSeconds = (int) timeSpan.TotalSeconds;
+            int hour = totalSeconds / 3600;
+            int minute = totalSeconds % 3600 / 60;
+            int second = totalSeconds % 3600 % 60;
             string hourStr = hour.ToString();
             string minuteStr = minute.ToString().PadLeft(2, '0');
-            string secondStr = ss.ToString().PadLeft(2, '0');
+            string secondStr = second.ToString().PadLeft(2, '0');
             timeTxt.text = string.Format("{0}小时{1}分{2}秒",hourStr,minuteStr,secondStr);
             isMaxOfflineTime = false;
         }
