@@ -42,8 +42,8 @@ public class CashRewardPopItem : MonoBehaviour
     public void InitData(PropType propType,int count,float delay = 0)
     {
         this.delay = delay;
-        var go = CashTurnTableSetting.Instance.GetCurLoopCashReward(propType);
-        iconImg.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, go.iconName);
+        var cashReward = CashTurnTableSetting.Instance.GetCurLoopCashReward(propType);
+        iconImg.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, cashReward.iconName);
         iconImg.SetNativeSize();
         countTxt.text = count.ToString();
     }
