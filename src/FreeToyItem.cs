@@ -121,12 +121,10 @@ public class FreeToyItem : MonoBehaviour
         nameTxt.text = freeToySetting.name;
         int needCount = freeToySetting.count;
         FreeToyType type = freeToySetting.freeToyType;
-        int _curToyProgressCount = SingletonBase<PlayerFreeToyData>.Instance.GetToyProgressCount(type);
-        countTxt.text = _curToyProgressCount + "/" + needCount;
-        string _bgName = freeToySetting.bgName;
-        iconBg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, _bgName);
-        string _iconName = freeToySetting.iconName;
-        icon.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, _iconName);
+        int curToyProgressCount = SingletonBase<PlayerFreeToyData>.Instance.GetToyProgressCount(type);
+        countTxt.text = curToyProgressCount + "/" + needCount;
+        iconBg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, freeToySetting.bgName);
+        icon.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, freeToySetting.iconName);
         icon.SetNativeSize();
     }
 
