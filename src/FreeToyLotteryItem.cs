@@ -27,14 +27,11 @@ public class FreeToyLotteryItem : MonoBehaviour
         // read for them.
         if (lotterySetting.freeToyType != FreeToyType.None)
         {
-            var bgPath = toysSetting.bgName;
-            rewardBg.sprite =MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, bgPath);
-            var iconPath = lotterySetting.icon;
-            icon.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, iconPath);
+            rewardBg.sprite =MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, toysSetting.bgName);
+            icon.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, lotterySetting.icon);
             icon.SetNativeSize();
             
-            var iconbgPath = toysSetting.titleBg;
-            titleBg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, iconbgPath);
+            titleBg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, toysSetting.titleBg);
 
             // Energy and Firework share one title layout and Model uses another; any other type
             // keeps whatever layout the prefab or an earlier Init left.
