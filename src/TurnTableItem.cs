@@ -72,23 +72,23 @@ public class TurnTableItem : MonoBehaviour
     public void EnterIconTween(float delay)
     {
         //缩放动画
-        var sequence1 = DOTween.Sequence();
-        sequence1.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 0.88f, 0.12f));
-        sequence1.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 1.12f, 0.12f));
-        sequence1.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 0.9f, 0.12f));
-        sequence1.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 1.14f, 0.12f));
-        sequence1.Append(iconImg.transform.DOScale(RTD_iconImg.localScale, 0.12f));
+        var scaleSequence = DOTween.Sequence();
+        scaleSequence.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 0.88f, 0.12f));
+        scaleSequence.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 1.12f, 0.12f));
+        scaleSequence.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 0.9f, 0.12f));
+        scaleSequence.Append(iconImg.transform.DOScale(RTD_iconImg.localScale * 1.14f, 0.12f));
+        scaleSequence.Append(iconImg.transform.DOScale(RTD_iconImg.localScale, 0.12f));
         // The five scale steps take 0.6s in total after the delay.
-        sequence1.SetDelay(delay);
+        scaleSequence.SetDelay(delay);
      
         //震动动画
-        var sequence2 = DOTween.Sequence();
-        sequence2.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.07f));
-        sequence2.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, -30), 0.12f));
-        sequence2.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.12f));
-        sequence2.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, -30), 0.12f));
-        sequence2.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.07f));
+        var shakeSequence = DOTween.Sequence();
+        shakeSequence.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.07f));
+        shakeSequence.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, -30), 0.12f));
+        shakeSequence.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.12f));
+        shakeSequence.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, -30), 0.12f));
+        shakeSequence.Append(iconImg.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.07f));
         // The shake starts 0.25s after the pulse, so the two overlap.
-        sequence2.SetDelay(delay + 0.25f);
+        shakeSequence.SetDelay(delay + 0.25f);
     }
 }
