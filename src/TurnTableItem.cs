@@ -33,8 +33,7 @@ public class TurnTableItem : MonoBehaviour
         // whatever alpha the config holds.
         descTxt.color = new Color(color.r,color.g,color.b);
         
-        var setting = SingletonBase<PropTypeData>.Instance;
-        string iconName = setting.GetIconName((int)turnTableAward.propType);
+        string iconName = SingletonBase<PropTypeData>.Instance.GetIconName((int)turnTableAward.propType);
         iconImg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, iconName);
         iconImg.SetNativeSize();
 
