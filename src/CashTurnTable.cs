@@ -61,7 +61,7 @@ public class CashTurnTable : MonoBehaviour
             // Random.Range on ints excludes the max, so the wobble is -20..-24°. The duration is
             // |dir|*0.024, e.g. 22° gives 0.528s.
             float dir = (-UnityEngine.Random.Range(20, 25));
-            float time1 = Mathf.Abs(dir * 0.024f);
+            float swingTime = Mathf.Abs(dir * 0.024f);
             float wait = UnityEngine.Random.Range(0.06f, 0.1f);
 
             // While accelerating, the wobble grows with speed. In End it shrinks with the angle
@@ -75,12 +75,12 @@ public class CashTurnTable : MonoBehaviour
                 float tmpfactor = (Mathf.Abs(endAngle) - Mathf.Abs(tmpAngle)) / (Mathf.Abs(endAngle));
                 dir = dir * tmpfactor;
             }
-            float factor2 = UnityEngine.Random.Range(0.2f, 0.5f);
+            float swingBackFactor = UnityEngine.Random.Range(0.2f, 0.5f);
 
             var seq = DG.Tweening.DOTween.Sequence();
             seq.AppendInterval(wait);
-            seq.Append(pointerImgData.transform.DOLocalRotate(new Vector3(0, 0, dir), time1).SetEase(Ease.OutBack));
-            seq.Append(pointerImgData.transform.DOLocalRotate(new Vector3(0, 0, dir * factor2), time1).SetEase(Ease.OutBack));
+            seq.Append(pointerImgData.transform.DOLocalRotate(new Vector3(0, 0, dir), swingTime).SetEase(Ease.OutBack));
+            seq.Append(pointerImgData.transform.DOLocalRotate(new Vector3(0, 0, dir * swingBackFactor), swingTime).SetEase(Ease.OutBack));
             seq.OnComplete(() =>
             {
                 isPointTweeing = false;
