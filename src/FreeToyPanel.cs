@@ -122,7 +122,7 @@ public class FreeToyPanel : BasePanel
         titleGoData.transform.localScale = Vector2.zero;
         titleGoData.transform.DOScale(titleGoData.GetOriScale(), 0.38f).SetDelay(time).SetEase(Ease.OutBack);
 
-        float time1 = time;
+        float lotteryDelay = time;
         for (int i = 0; i < freeToyLotteries.Count; i++)
         {
             freeToyLotteries[i].transform.localScale = Vector2.zero;
@@ -130,14 +130,14 @@ public class FreeToyPanel : BasePanel
         for (int i = 0; i < freeToyLotteries.Count; i++)
         {
             // Wheel cells pop in one after another, 0.05 s apart, starting when the title does.
-            freeToyLotteries[i].transform.DOScale(1, 0.28f).SetDelay(time1);
-            time1 += .05f;
+            freeToyLotteries[i].transform.DOScale(1, 0.28f).SetDelay(lotteryDelay);
+            lotteryDelay += .05f;
         }
 
         drawBtnData.transform.localScale = Vector2.zero;
         drawBtnData.transform.DOScale(Vector2.one, 0.30f).SetDelay(time);
         #endregion
-        float time2= time;
+        float itemDelay= time;
         for (int i = 0; i < freeToyItems.Count; i++)
         {
             freeToyItems[i].HideItem();
@@ -145,8 +145,8 @@ public class FreeToyPanel : BasePanel
 
         for (int i = 0; i < freeToyItems.Count; i++)
         {
-            freeToyItems[i].ShowAnim(time2);
-            time2 += .055f;
+            freeToyItems[i].ShowAnim(itemDelay);
+            itemDelay += .055f;
         }
        
     }
