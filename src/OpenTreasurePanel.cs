@@ -271,11 +271,11 @@ public class OpenTreasurePanel : BasePanel
 			{
 				string img = SingletonBase<EquipPlaneData>.Instance.GetImg(equipID);
 				equipIcon.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, img);
-				int maxClip2 = SingletonBase<EquipPlaneData>.Instance.GetMaxClip(equipID);
-				int glipNum2 = SingletonBase<PlayerEquipData>.Instance.GetPlaneClipList(equipID).Count;
-				percent = (glipNum2 - 1) * 1.0f / maxClip2;
-				float progressValue = glipNum2 * 1.0f / maxClip2;
-				progressBar.SetProgress((glipNum2 - 1) * 1.0f / maxClip2);
+				int maxClip = SingletonBase<EquipPlaneData>.Instance.GetMaxClip(equipID);
+				int glipNum = SingletonBase<PlayerEquipData>.Instance.GetPlaneClipList(equipID).Count;
+				percent = (glipNum - 1) * 1.0f / maxClip;
+				float progressValue = glipNum * 1.0f / maxClip;
+				progressBar.SetProgress((glipNum - 1) * 1.0f / maxClip);
 				Sequence seq3 = DOTween.Sequence();
 				seq3.AppendInterval(0.55f);
 				seq3.Append(DOTween.To(() => percent, (x) => percent = x, progressValue, 0.3f).OnUpdate(OnUpdate));
