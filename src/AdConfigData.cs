@@ -26,7 +26,6 @@ public class AdConfigData : ICSVData<AdConfigData>
     /// </summary>
     public ADType GetADType(string adspot, string adChannels)
     {
-        string key = GetProperty(adChannels, adspot);
-        return (ADType) System.Enum.Parse(typeof(ADType), key);
+        return (ADType) System.Enum.Parse(typeof(ADType), GetProperty(adChannels, adspot));
     }
 }
