@@ -21,13 +21,13 @@ public class RandomPropData : ICSVData<RandomPropData>
         return Rows.Count;
     }
 
-    public int GetItemId(int prop)
+    public int GetItemId(int row)
     {
-        return GetInt("ItemId", prop);
+        return GetInt("ItemId", row);
     }
 
-    public float GetItemRate(int prop)
+    public float GetItemRate(int row)
     {
-        return GetFloat("ItemRate", prop);
+        return GetFloat("ItemRate", row);
     }
 }
