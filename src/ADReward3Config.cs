@@ -83,18 +83,18 @@ public class ADReward3Config : ScriptableObject
     /// </summary>
     public List<int> GetAwardCounts(int ciryId,PropType propType)
     {
-        var adRareReward3Prop = GetAwardCity(ciryId);
-        if (adRareReward3Prop == null)
+        var adReward3Prop = GetAwardCity(ciryId);
+        if (adReward3Prop == null)
         {
             return null;
         }
 
-        var adRareReward3PropCounts = adRareReward3Prop.Value.ADReward3PropCounts;
-        for (int i = 0; i < adRareReward3PropCounts.Count; i++)
+        var adReward3PropCounts = adReward3Prop.Value.ADReward3PropCounts;
+        for (int i = 0; i < adReward3PropCounts.Count; i++)
         {
-            if (adRareReward3PropCounts[i].propType == propType)
+            if (adReward3PropCounts[i].propType == propType)
             {
-                return adRareReward3PropCounts[i].nums.ToList();
+                return adReward3PropCounts[i].nums.ToList();
             }
         }
         
