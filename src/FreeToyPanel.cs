@@ -42,10 +42,10 @@ public class FreeToyPanel : BasePanel
 
 
     /// <summary>
-    /// Runs a looping chase light: each tick lights child lightIndex of one light, waits interval,
+    /// Runs a looping chase light: each tick lights child childIndex of one light, waits interval,
     /// turns it off and moves to the next light, wrapping to 0 past the end.
     /// </summary>
-    void ShowLight(string id, int startIndex, List<GameObject> lights, int lightIndex, float interval)
+    void ShowLight(string id, int startIndex, List<GameObject> lights, int childIndex, float interval)
     {
         // Killing by id first keeps repeated calls (Show, OnDraw, GetReward) from stacking several
         // sequences on the same lights.
@@ -57,12 +57,12 @@ public class FreeToyPanel : BasePanel
             {
                 startIndex = 0;
             }
-            lights[startIndex].transform.GetChild(lightIndex).gameObject.SetActive(true);
+            lights[startIndex].transform.GetChild(childIndex).gameObject.SetActive(true);
         });
         seq.AppendInterval(interval);
         seq.AppendCallback(() =>
         {
-            lights[startIndex].transform.GetChild(lightIndex).gameObject.SetActive(false);
+            lights[startIndex].transform.GetChild(childIndex).gameObject.SetActive(false);
             startIndex++;
         });
         // int.MaxValue loops make it effectively endless; it only stops when the same id is
@@ -122,7 +122,7 @@ public class FreeToyPanel : BasePanel
         titleGoData.transform.localScale = Vector2.zero;
         titleGoData.transform.DOScale(titleGoData.GetOriScale(), 0.38f).SetDelay(time).SetEase(Ease.OutBack);
 
-        float time1 = time;
+        float lotteryDelay = time;
         for (int i = 0; i < freeToyLotteries.Count; i++)
         {
             freeToyLotteries[i].transform.localScale = Vector2.zero;
@@ -130,14 +130,14 @@ public class FreeToyPanel : BasePanel
         for (int i = 0; i < freeToyLotteries.Count; i++)
         {
             // Wheel cells pop in one after another, 0.05 s apart, starting when the title does.
-            freeToyLotteries[i].transform.DOScale(1, 0.28f).SetDelay(time1);
-            time1 += .05f;
+            freeToyLotteries[i].transform.DOScale(1, 0.28f).SetDelay(lotteryDelay);
+            lotteryDelay += .05f;
         }
 
         drawBtnData.transform.localScale = Vector2.zero;
         drawBtnData.transform.DOScale(Vector2.one, 0.30f).SetDelay(time);
         #endregion
-        float time2= time;
+        float itemDelay= time;
         for (int i = 0; i < freeToyItems.Count; i++)
         {
             freeToyItems[i].HideItem();
@@ -145,8 +145,8 @@ public class FreeToyPanel : BasePanel
 
         for (int i = 0; i < freeToyItems.Count; i++)
         {
-            freeToyItems[i].ShowAnim(time2);
-            time2 += .055f;
+            freeToyItems[i].ShowAnim(itemDelay);
+            itemDelay += .055f;
         }
        
     }

@@ -115,7 +115,7 @@ public class MaxTreasurePanel : BasePanel
                             // A part matches when its index string equals the 1-based machine
                             // number followed by the clip entry. Ids up to 16 are checked against
                             // planes, and ids above 16 against wings.
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex])&& id <= 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex])&& id <= (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -124,14 +124,14 @@ public class MaxTreasurePanel : BasePanel
                 }
 
                 List<MachineInfo> wingInfo = PlayerEquipData.Instance.equipData.wingList;
-                for (int planeIndex = 0; planeIndex < wingInfo.Count; planeIndex++)
+                for (int wingIndex = 0; wingIndex < wingInfo.Count; wingIndex++)
                 {
-                    for (int planeClipIndex = 0; planeClipIndex < wingInfo[planeIndex].clipList.Count; planeClipIndex++)
+                    for (int wingClipIndex = 0; wingClipIndex < wingInfo[wingIndex].clipList.Count; wingClipIndex++)
                     {
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((wingIndex + 1).ToString() + wingInfo[wingIndex].clipList[wingClipIndex]) && id > (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -181,7 +181,7 @@ public class MaxTreasurePanel : BasePanel
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex]) && id <= 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + planeInfo[planeIndex].clipList[planeClipIndex]) && id <= (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }
@@ -190,14 +190,14 @@ public class MaxTreasurePanel : BasePanel
                 }
 
                 List<MachineInfo> wingInfo = PlayerEquipData.Instance.equipData.wingList;
-                for (int planeIndex = 0; planeIndex < wingInfo.Count; planeIndex++)
+                for (int wingIndex = 0; wingIndex < wingInfo.Count; wingIndex++)
                 {
-                    for (int planeClipIndex = 0; planeClipIndex < wingInfo[planeIndex].clipList.Count; planeClipIndex++)
+                    for (int wingClipIndex = 0; wingClipIndex < wingInfo[wingIndex].clipList.Count; wingClipIndex++)
                     {
                         for (int keysIndex = 0; keysIndex < keys.Count; keysIndex++)
                         {
                             int id = int.Parse(keys[keysIndex]);
-                            if (EquipClipData.Instance.GetIndex(id) == ((planeIndex + 1).ToString() + wingInfo[planeIndex].clipList[planeClipIndex]) && id > 16)
+                            if (EquipClipData.Instance.GetIndex(id) == ((wingIndex + 1).ToString() + wingInfo[wingIndex].clipList[wingClipIndex]) && id > (int)PropType.Clip16)
                             {
                                 keys.Remove(keys[keysIndex]);
                             }

@@ -75,13 +75,13 @@ public class OfflinePanel : BasePanel
         if (minutes < maxOfflineTime)
         {
             // Example: 3725 seconds gives 1, 02 and 05.
-            int second = (int) timeSpan.TotalSeconds;
-            int hour = second / 3600;
-            int minute = second % 3600 / 60;
-            int ss = second % 3600 % 60;
+            int totalSeconds = (int) timeSpan.TotalSeconds;
+            int hour = totalSeconds / 3600;
+            int minute = totalSeconds % 3600 / 60;
+            int second = totalSeconds % 3600 % 60;
             string hourStr = hour.ToString();
             string minuteStr = minute.ToString().PadLeft(2, '0');
-            string secondStr = ss.ToString().PadLeft(2, '0');
+            string secondStr = second.ToString().PadLeft(2, '0');
             timeTxt.text = string.Format("{0}小时{1}分{2}秒",hourStr,minuteStr,secondStr);
             isMaxOfflineTime = false;
         }
@@ -97,10 +97,10 @@ public class OfflinePanel : BasePanel
         energy = (int) (((float) minutes / 10 * 26 * cityFactor * danFactor));
         jewel = (int) (((float) minutes / 10 * 0.67f * cityFactor * danFactor));
 
-        rewardItems[0].Init(1, energy,PanelType.None);
+        rewardItems[0].Init((int)PropType.Energy, energy,PanelType.None);
         // The jewel item is hidden when truncation leaves zero.
         rewardItems[1].gameObject.SetActive(jewel > 0);
-        rewardItems[1].Init(3, jewel,PanelType.None);
+        rewardItems[1].Init((int)PropType.Jewel, jewel,PanelType.None);
     }
 
     public override void Hide()
@@ -121,7 +121,7 @@ public class OfflinePanel : BasePanel
         }
         else
         {
-            RewardPanel.Instance.InitData(1, energy);
+            RewardPanel.Instance.InitData((int)PropType.Energy, energy);
         }
 
         UIManager.Instance.ShowPanel(PanelType.RewardPanel);
@@ -159,7 +159,7 @@ public class OfflinePanel : BasePanel
                 }
                 else
                 {
-                    RewardPanel.Instance.InitData(1, energy);
+                    RewardPanel.Instance.InitData((int)PropType.Energy, energy);
                 }
 
                 UIManager.Instance.ShowPanel(PanelType.RewardPanel, () =>
