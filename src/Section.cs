@@ -388,7 +388,7 @@ public class Section : MonoBehaviour
             else
             {
                 string[] posStr = itemInfoStr[2].Split('*');   //各个坐标分量之间的分割
-                                                                     //str1是相对物体的坐标信息
+                                                                     //posStr是相对物体的坐标信息
                 itemInfo.position = new Vector3(float.Parse(posStr[0], CultureInfo.InvariantCulture), float.Parse(posStr[1], CultureInfo.InvariantCulture), float.Parse(posStr[2], CultureInfo.InvariantCulture));
             }
 
