@@ -2,7 +2,7 @@ using UnityEngine;
 //**********************检查点道具**********************
 public class CheckPointProp : PropBase {
 
-    private ItemBase dropTran = null;
+    private ItemBase dropItem = null;
     private int dropIndex = 0;
 
     public override void InitData(int id)
@@ -12,7 +12,7 @@ public class CheckPointProp : PropBase {
         bool isBase = false;
         // The reward is dropped 2 units before the checkpoint on z. dropIndex is passed by ref and
         // persists across reuses of this pooled instance.
-        dropTran = SingletonBase<DropItemManager>.Instance.DropReward(transform.position - new Vector3(0, 0, 2), ref dropIndex, isBase);
+        dropItem = SingletonBase<DropItemManager>.Instance.DropReward(transform.position - new Vector3(0, 0, 2), ref dropIndex, isBase);
     }
 
 
@@ -46,10 +46,10 @@ public class CheckPointProp : PropBase {
 
         // Returns the dropped reward to the pool so it does not stay on the track once this
         // checkpoint is recycled.
-        if (dropTran != null)
+        if (dropItem != null)
         {
-            SingletonBase<DropItemManager>.Instance.Recycle(dropTran.transform);
-            dropTran = null;
+            SingletonBase<DropItemManager>.Instance.Recycle(dropItem.transform);
+            dropItem = null;
         }
     }
 }
