@@ -9,10 +9,9 @@ public class CheckPointProp : PropBase {
     {
         base.InitData(id);
 
-        bool isBase = false;
         // The reward is dropped 2 units before the checkpoint on z. dropIndex is passed by ref and
         // persists across reuses of this pooled instance.
-        dropItem = SingletonBase<DropItemManager>.Instance.DropReward(transform.position - new Vector3(0, 0, 2), ref dropIndex, isBase);
+        dropItem = SingletonBase<DropItemManager>.Instance.DropReward(transform.position - new Vector3(0, 0, 2), ref dropIndex, false);
     }
 
 
