@@ -360,7 +360,6 @@ public class PlayerMoveController : MonoBehaviour
             bool isGroundAndUp = IsPlayerGrounded() && jumpUpSpeed < 0;
             if (MonoSingletonBase<PlayerCamera>.Instance.curCameraType == PlayerCamera.CameraType.Fly && isGroundAndUp)
             {
-                SceneType runType = SingletonBase<GameData>.Instance.CurRunSceneType;
                 MonoSingletonBase<PlayerCamera>.Instance.SetCameraType(PlayerCamera.CameraType.Run);
             }
 
