@@ -16,9 +16,9 @@ public class ItemData : ICSVData<ItemData>
         InitData("ItemData");
     }
 
-    public string GetPrefabName(int value)
+    public string GetPrefabName(int id)
     {
-        return GetString("PrefabName", value);
+        return GetString("PrefabName", id);
     }
 
     public string GetHandleCode(int id)
