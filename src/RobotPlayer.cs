@@ -59,13 +59,13 @@ public class RobotPlayer : MonoBehaviour
         }
     }
 
-    LaneType lt;
+    LaneType itemLane;
     void DealWithItemList(string handle, ItemBase item)
     {
         // The lane is taken from the item's x at the moment of the call, not from where it was
         // first added.
-        lt = m_laneController.GetItemLaneType(item.transform.position.x);
-        List<ItemBase> list = threeLaneItemList[(int)lt];
+        itemLane = m_laneController.GetItemLaneType(item.transform.position.x);
+        List<ItemBase> list = threeLaneItemList[(int)itemLane];
 
         if (handle.CompareTo("Add") == 0)
         {
