@@ -12,20 +12,20 @@ public class TurnDoorManager : SingletonBase<TurnDoorManager>
     {
         sceneList.Clear();
 
-        int gc = PlayerData.Instance.GameCount;
-        if (gc >= 2)
+        int gameCount = PlayerData.Instance.GameCount;
+        if (gameCount >= 2)
         {
             sceneList.Add(SceneType.City2);
         }
-        if (gc >= 7)
+        if (gameCount >= 7)
         {
             sceneList.Add(SceneType.City3);
         }
-        if (gc >= 10)
+        if (gameCount >= 10)
         {
             sceneList.Add(SceneType.City4);
         }
-        if (gc >= 15)
+        if (gameCount >= 15)
         {
             sceneList.Add(SceneType.City5);
         }
