@@ -163,8 +163,8 @@ public class EquipPage : BasePage
     {
         // This loops over the current data row count rather than planeItems.Count. It assumes the
         // lists built in the Init*Content methods still match the data tables.
-        int itemLen = SingletonBase<EquipPlaneData>.Instance.GetDataRow();
-        for (int i = 0; i < itemLen; i++)
+        int planeLen = SingletonBase<EquipPlaneData>.Instance.GetDataRow();
+        for (int i = 0; i < planeLen; i++)
         {
             planeItems[i].Refresh();
         }
