@@ -154,16 +154,16 @@ public class AddResourcesItem : MonoBehaviour
     /// <summary>
     /// 预加载Normal下的资源
     /// </summary>
-    public void PreLoadNormalTypeRes(Action e = null)
+    public void PreLoadNormalTypeRes(Action callBack = null)
     {
         // Stays false until the coroutine has gone through every Normal path.
         isFinishPreLoad = false;
 
-        if (e != null)
+        if (callBack != null)
         {
             // Passing null keeps the earlier callback, so that callback runs again when this
             // preload completes.
-            PreLoadNormalTypeResCallBack = e;
+            PreLoadNormalTypeResCallBack = callBack;
         }
 
         List<string> resPathList = new List<string>();
