@@ -145,8 +145,7 @@ public class AddResourcesItem : MonoBehaviour
 
         for (int i = 0; i < resPathList.Count; i++)
         {
-            string path = resPathList[i];
-            LoadResourcesByPath(path);
+            LoadResourcesByPath(resPathList[i]);
             yield return null;
         }
 
@@ -183,8 +182,7 @@ public class AddResourcesItem : MonoBehaviour
 
         for (int i = 0; i < len; i++)
         {
-            string path = resPathList[i];
-            LoadResourcesByPath(path);
+            LoadResourcesByPath(resPathList[i]);
             yield return wait;
         }
 

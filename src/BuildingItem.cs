@@ -87,8 +87,7 @@ public class BuildingItem : MonoBehaviour
         buildingId = Util.GetBuildingId(cityIndex, buildingIndex, curLevel);
         propType = BuildingData.Instance.GetCostType(buildingId);
         costCount = BuildingData.Instance.GetCostCount(buildingId);
-        string iconName = PropTypeData.Instance.GetIconName((int)propType);
-        iconImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, iconName);
+        iconImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, PropTypeData.Instance.GetIconName((int)propType));
         iconImage.SetNativeSize();
         countText.text = costCount.ToString();
 

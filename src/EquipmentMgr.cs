@@ -108,8 +108,7 @@ public class EquipmentMgr : MonoSingletonBase<EquipmentMgr>
         if (wingId == planeWingId)
         {
             //获取飞机装备关联加成值
-            int scoreMultiple = EquipPlaneData.Instance.GetLinkEffectValue(planeId);
-            GameData.Instance.ScoreMultiple += scoreMultiple;
+            GameData.Instance.ScoreMultiple += EquipPlaneData.Instance.GetLinkEffectValue(planeId);
         }
     }
 
@@ -286,8 +285,7 @@ public class EquipmentMgr : MonoSingletonBase<EquipmentMgr>
         this.planeId = planeId;
         if(this.planeId > 0)
         {
-            Vector3 pos = new Vector3(-2.5f, 0.7f, 28.7f);
-            SceneParticleController.Instance.PlayParticle("tx_show_liaoji_01", pos, 2);
+            SceneParticleController.Instance.PlayParticle("tx_show_liaoji_01", new Vector3(-2.5f, 0.7f, 28.7f), 2);
         }
         // Invoke finds the method by name, so renaming LoadEquipPagePlaneModelDelay breaks this
         // call.

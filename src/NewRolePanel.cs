@@ -42,8 +42,7 @@ public class NewRolePanel : BasePanel
         // Fog is off only while this panel shows; Hide turns it back on.
         RenderSettings.fog = false;
 
-        string nameImgName = SingletonBase<ModelData>.Instance.GetNameImg(SingletonBase<PlayerData>.Instance.MaxCityIndex + 1);
-        nameImg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas,nameImgName);
+        nameImg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas,SingletonBase<ModelData>.Instance.GetNameImg(SingletonBase<PlayerData>.Instance.MaxCityIndex + 1));
         nameImg.SetNativeSize();
 
         if (showUIModel != null)

@@ -22,8 +22,7 @@ public class ShowUIModel : MonoBehaviour
     public void LoadModel(int roleId, PanelType panelType)
     {
         UnLoadModel();
-        string prefabName = SingletonBase<ModelData>.Instance.GetPrefabName(roleId);
-        roleTran = PoolManager.Pools["ModelPool"].Spawn(prefabName, transform);
+        roleTran = PoolManager.Pools["ModelPool"].Spawn(SingletonBase<ModelData>.Instance.GetPrefabName(roleId), transform);
         modelGO = roleTran.gameObject;
     }
 
