@@ -145,8 +145,7 @@ public class AddResourcesItem : MonoBehaviour
 
         for (int i = 0; i < resPathList.Count; i++)
         {
-            string path = resPathList[i];
-            LoadResourcesByPath(path);
+            LoadResourcesByPath(resPathList[i]);
             yield return null;
         }
 
@@ -154,16 +153,16 @@ public class AddResourcesItem : MonoBehaviour
     /// <summary>
     /// 预加载Normal下的资源
     /// </summary>
-    public void PreLoadNormalTypeRes(Action e = null)
+    public void PreLoadNormalTypeRes(Action callBack = null)
     {
         // Stays false until the coroutine has gone through every Normal path.
         isFinishPreLoad = false;
 
-        if (e != null)
+        if (callBack != null)
         {
             // Passing null keeps the earlier callback, so that callback runs again when this
             // preload completes.
-            PreLoadNormalTypeResCallBack = e;
+            PreLoadNormalTypeResCallBack = callBack;
         }
 
         List<string> resPathList = new List<string>();
@@ -183,8 +182,7 @@ public class AddResourcesItem : MonoBehaviour
 
         for (int i = 0; i < len; i++)
         {
-            string path = resPathList[i];
-            LoadResourcesByPath(path);
+            LoadResourcesByPath(resPathList[i]);
             yield return wait;
         }
 
