@@ -206,9 +206,9 @@ public class PlayerData : IJsonData<PlayerData>
         }
     }
 
-    public int GetBuildingLevel(int curCity, int i)
+    public int GetBuildingLevel(int cityIndex, int buildingIndex)
     {
-        return playerData.cityInfo.CityList[curCity].buildingLevels[i];
+        return playerData.cityInfo.CityList[cityIndex].buildingLevels[buildingIndex];
     }
 
     /// <summary>
