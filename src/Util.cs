@@ -122,7 +122,6 @@ public class Util
     public static T DeepCloneObject<T>(T obj)
     {
         // Copies by a JSON round trip, so only members Newtonsoft.Json serializes survive.
-        string str = JsonConvert.SerializeObject(obj);
-        return JsonConvert.DeserializeObject<T>(str);
+        return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(obj));
     }
 }
