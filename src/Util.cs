@@ -76,7 +76,7 @@ public class Util
         float screenRate = 1.7777778f;
         // Taller than 16:9 and at least 720 px wide is treated as notched and gets a fixed 80-unit
         // offset.
-        if ((Screen.height*1f / Screen.width*1f > screenRate) && Screen.width >= 720)
+        if ((Screen.height*1f / Screen.width > screenRate) && Screen.width >= 720)
         { 
             return 80f ;
         }
