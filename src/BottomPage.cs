@@ -168,7 +168,7 @@ public class BottomPage : BasePage
                 // A building whose cost-type lookup throws is skipped instead of ending the scan.
                 try
                 {
-                    type = (PropType)BuildingData.Instance.GetCostType(buildingId);
+                    type = BuildingData.Instance.GetCostType(buildingId);
                 }
                 catch (Exception e)
                 {
@@ -211,7 +211,7 @@ public class BottomPage : BasePage
                 PropType type;
                 try
                 {
-                    type = (PropType)BuildingData.Instance.GetCostType(buildingId);
+                    type = BuildingData.Instance.GetCostType(buildingId);
                 }
                 catch (Exception e)
                 {
