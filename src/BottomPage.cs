@@ -137,7 +137,7 @@ public class BottomPage : BasePage
                 return;
             }
 
-            if (GuidePanel.Instance.CurGuideStep != 0)
+            if (GuidePanel.Instance.CurGuideStep != GuideStep.Null)
             {
                 if (cityRedDot.activeInHierarchy)
                     cityRedDot.SetActive(false);
