@@ -43,7 +43,7 @@ public class AchievementPage : BasePage
     private bool isShowPage = false;
     public void ShowTween(float delay = 0f)
     {
-        // Nothing animates while the task tab is the current one, and isShowPage stays as it was.
+        // Nothing animates while the main-line tab is current, and isShowPage stays as it was.
         if (TaskPage.Instance.CurPageType == TaskPageType.MainLine)
         {
             return;

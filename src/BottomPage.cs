@@ -156,7 +156,7 @@ public class BottomPage : BasePage
     public void CheckRedDot()
        {
         int curCity = PlayerData.Instance.MaxCityIndex;
-        // Runs only when tips are allowed, the tab is not index 1 and MaxCityIndex is at most 2.
+        // Runs only when tips are allowed, the city tab is not open and MaxCityIndex is at most 2.
         if (GuidePanel.Instance.CanShowUpCityTips() && pageIndex != (int)HomePageType.CityPage && PlayerData.Instance.MaxCityIndex + 1 < 4)
         {
             int buildingCount = CityUpgradeData.Instance.GetBuildingCount(curCity);
