@@ -82,8 +82,8 @@ public class TaskGoManager : SingletonBase<TaskGoManager>
 				break;
 			case TaskType.OpenTreasure:
 				BottomPage.Instance.MainPageOnClick();
-				// Four empty slots are read as having nothing to open.
-				if (TreasureMgr.Instance.GetEmptyCount() == 4)
+				// Every slot empty is read as having nothing to open.
+				if (TreasureMgr.Instance.GetEmptyCount() == TreasureSetting.Instance.maxTreasureCount)
 				{
 					HandPanel.Instance.Show(HandShowType.MainPageStart);
 				}
