@@ -231,9 +231,9 @@ public class AchievementItem : MonoBehaviour
                     SetData();
                     if (curLevel < targetCountArr.Length)
                     {
-                        int to = TransformIndex;
-                        AchievementPage.Instance.MoveItemToBottom(to);
-                        AchievementPage.Instance.ComplementAnim(to);
+                        int slotIndex = TransformIndex;
+                        AchievementPage.Instance.MoveItemToBottom(slotIndex);
+                        AchievementPage.Instance.ComplementAnim(slotIndex);
                     }
                     else
                     {
