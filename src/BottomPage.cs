@@ -137,7 +137,7 @@ public class BottomPage : BasePage
                 return;
             }
 
-            if (GuidePanel.Instance.CurGuideStep != 0)
+            if (GuidePanel.Instance.CurGuideStep != GuideStep.Null)
             {
                 if (cityRedDot.activeInHierarchy)
                     cityRedDot.SetActive(false);
@@ -156,7 +156,7 @@ public class BottomPage : BasePage
     public void CheckRedDot()
        {
         int curCity = PlayerData.Instance.MaxCityIndex;
-        // Runs only when tips are allowed, the tab is not index 1 and MaxCityIndex is at most 2.
+        // Runs only when tips are allowed, the city tab is not open and MaxCityIndex is at most 2.
         if (GuidePanel.Instance.CanShowUpCityTips() && pageIndex != (int)HomePageType.CityPage && PlayerData.Instance.MaxCityIndex + 1 < 4)
         {
             int buildingCount = CityUpgradeData.Instance.GetBuildingCount(curCity);
@@ -168,7 +168,7 @@ public class BottomPage : BasePage
                 // A building whose cost-type lookup throws is skipped instead of ending the scan.
                 try
                 {
-                    type = (PropType)BuildingData.Instance.GetCostType(buildingId);
+                    type = BuildingData.Instance.GetCostType(buildingId);
                 }
                 catch (Exception e)
                 {
@@ -211,7 +211,7 @@ public class BottomPage : BasePage
                 PropType type;
                 try
                 {
-                    type = (PropType)BuildingData.Instance.GetCostType(buildingId);
+                    type = BuildingData.Instance.GetCostType(buildingId);
                 }
                 catch (Exception e)
                 {
