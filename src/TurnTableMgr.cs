@@ -27,12 +27,11 @@ public class TurnTableMgr : MonoSingletonBase<TurnTableMgr>
         List<float> pbList = turnTableData.turnTableAwardCities[SingletonBase<PlayerData>.Instance.MaxCityIndex].turnTableAwards.Select(x => x.pb).ToList();
         var awards = turnTableData.turnTableAwardCities[SingletonBase<PlayerData>.Instance.MaxCityIndex].turnTableAwards;
         var tempAwards = new List<TurnTableAward>();
-        var tempTurnTableAwardCity = turnTableData.turnTableAwardCities[SingletonBase<PlayerData>.Instance.MaxCityIndex].turnTableAwards;
         
-        for (int i = 0; i < tempTurnTableAwardCity.Count; i++)
+        for (int i = 0; i < awards.Count; i++)
         {
             // Copies are used so the edits below never touch the shared setting asset.
-            tempAwards.Add(new TurnTableAward(tempTurnTableAwardCity[i]));
+            tempAwards.Add(new TurnTableAward(awards[i]));
         }
 
         // On wheel 2 past the first city, pieces the player already owns are dropped from the
