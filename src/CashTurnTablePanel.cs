@@ -93,7 +93,7 @@
             sTime += 0.15f;
             titleGoData.transform.localScale = Vector2.zero;
             titleGoData.transform.DOScale(titleGoData.GetOriScale(), 0.38f).SetEase(Ease.OutBack).SetDelay(sTime);
-            float delayTime1 = sTime;
+            float itemDelay = sTime;
             // All items are hidden first so none appears before its own delay.
             for (int i = 0; i < cashLotteryItems.Count; i++)
             {
@@ -102,8 +102,8 @@
             // Items start 0.055 s apart, so item n starts at 0.15 + 0.055n s.
             for (int i = 0; i < cashLotteryItems.Count; i++)
             {
-                cashLotteryItems[i].ShowAnim(delayTime1);
-                delayTime1 += 0.055f;
+                cashLotteryItems[i].ShowAnim(itemDelay);
+                itemDelay += 0.055f;
             }
         }
 
