@@ -332,13 +332,13 @@
         {
             int useCount = SingletonBase<PlayerCashTurnTableData>.Instance.UselotteryCount;
             int totalCount = SingletonBase<PlayerCashTurnTableData>.Instance.LotteryTotalCount;
-            int curCount = totalCount - useCount;
+            int leftCount = totalCount - useCount;
             if (useCount < 11)
             {
                 // Reports the 1-based number of the spin being tried.
                 CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Turntable_Click,"Count",(useCount+1).ToString());
             }
-            if (useCount >= 11 || curCount <= 0)
+            if (useCount >= 11 || leftCount <= 0)
             {
                 // Being past the cap takes priority over an empty count, and shows the tips panel
                 // without the ad option.
@@ -348,7 +348,7 @@
                     CashTurnTimeOutTipsPanel.Instance.InitData(false);
                     return;
                 }
-                if (curCount <= 0)
+                if (leftCount <= 0)
                 {
                     UIManager.Instance.ShowPanel(PanelType.CashTurnTimeOutTipsPanel, null);
                     CashTurnTimeOutTipsPanel.Instance.InitData(true);
