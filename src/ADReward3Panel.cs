@@ -422,16 +422,16 @@ public class ADReward3Panel:BasePanel
             // remaining clip.
             case PropType.Equip_Clip:
                 List<string> canClips = SingletonBase<EquipClipData>.Instance.CanDrawIds();
-                List<MachineInfo> plans = SingletonBase<PlayerEquipData>.Instance.equipData.planeList;
-                for (int i = 0; i < plans.Count; i++)
+                List<MachineInfo> planes = SingletonBase<PlayerEquipData>.Instance.equipData.planeList;
+                for (int i = 0; i < planes.Count; i++)
                 {
-                    for (int j = 0; j < plans[i].clipList.Count; j++)
+                    for (int j = 0; j < planes[i].clipList.Count; j++)
                     {
                         for (int k = 0; k < canClips.Count; k++)
                         {
                             int clipId = int.Parse(canClips[k]);
                             if (SingletonBase<EquipClipData>.Instance.GetIndex(clipId)
-                                == string.Format("{0}{1}", i + 1, plans[i].clipList[j]) && clipId <= (int)PropType.Clip16)
+                                == string.Format("{0}{1}", i + 1, planes[i].clipList[j]) && clipId <= (int)PropType.Clip16)
                             {
                                 // k is not stepped back after Remove, so the element shifted into
                                 // index k is skipped this pass.
