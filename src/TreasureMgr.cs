@@ -455,14 +455,14 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
                 {
                     for (int c = 0; c < wings[w].clipList.Count; c++)
                     {
-                        for (int p = 0; p < clipIds.Count; p++)
+                        for (int s = 0; s < clipIds.Count; s++)
                         {
-                            int cid = int.Parse(clipIds[p]);
+                            int cid = int.Parse(clipIds[s]);
                             if (EquipClipData.Instance.GetIndex(cid) == string.Format("{0}{1}", w + 1, wings[w].clipList[c]))
                             {
                                 if (cid > (int)PropType.Clip16)
                                 {
-                                    clipIds.Remove(clipIds[p]);
+                                    clipIds.Remove(clipIds[s]);
                                 }
                             }
                         }
@@ -524,14 +524,14 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
                 {
                     for (int c = 0; c < wings[w].clipList.Count; c++)
                     {
-                        for (int p = 0; p < clipIds.Count; p++)
+                        for (int s = 0; s < clipIds.Count; s++)
                         {
-                            int cid = int.Parse(clipIds[p]);
+                            int cid = int.Parse(clipIds[s]);
                             if (EquipClipData.Instance.GetIndex(cid) == string.Format("{0}{1}", w + 1, wings[w].clipList[c]))
                             {
                                 if (cid > (int)PropType.Clip16)
                                 {
-                                    clipIds.Remove(clipIds[p]);
+                                    clipIds.Remove(clipIds[s]);
                                 }
                             }
                         }
