@@ -419,8 +419,8 @@ public class TreasureMgr : MonoSingletonBase<TreasureMgr>
         {
             List<int> counts = setting.GetAwardCounts(cityId, returnProps[i]);
             // Picks one count uniformly.
-            int randCount = UnityEngine.Random.Range(0, counts.Count);
-            int count = counts[randCount];
+            int countIndex = UnityEngine.Random.Range(0, counts.Count);
+            int count = counts[countIndex];
             if (returnProps[i] == PropType.Equip_Clip)
             {
                 getClip = true;
