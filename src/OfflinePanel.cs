@@ -67,8 +67,7 @@ public class OfflinePanel : BasePanel
         danNameTxt.text = SingletonBase<DanData>.Instance.GetName(danIndex);
         danAddTxt.text = ((int)(danFactors[danIndex - 1] * 100)) + "%";
 
-        int index = SingletonBase<PlayerData>.Instance.MaxCityIndex;
-        float cityFactor = cityFactors[index];
+        float cityFactor = cityFactors[SingletonBase<PlayerData>.Instance.MaxCityIndex];
         System.TimeSpan timeSpan = System.DateTime.Now - SingletonBase<PlayerData>.Instance.LastQuitTime;
         int minutes = (int)timeSpan.TotalMinutes;
 
