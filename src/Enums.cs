@@ -2,12 +2,11 @@
 
 /// <summary>
 /// 道具 / 货币 id。值即 PropTypeData 表的 id（PropTypeData 以 (int)PropType 取行）。
-/// 1..4 是玩家库存货币（TurnTableMgr 只把 1..4 加入库存；OfflinePanel 以 1 表示能量币，
-/// NewRolePanel 以 4 表示胶囊）。Coin 是跑酷中拾取的能量币，与 Energy 同值（Section 以
-/// (int)PropType.Coin 认出金币道具）。
+/// 1..4 是玩家库存货币（TurnTableMgr 只把 1..4 加入库存）。Coin 是跑酷中拾取的能量币，
+/// 与 Energy 同值（Section 以 (int)PropType.Coin 认出金币道具）。
 /// 5..25 是装备碎片，值即 EquipClipData 的碎片 id：5..16 为飞机碎片（4 架 × 3 片），
 /// 17..25 为翅膀碎片（3 个 × 3 片）；OpenTreasurePanel 以 Ice..Clip20（最后一片）判断碎片、
-/// 以 &gt; Clip16 判断翅膀；NewRolePanel 以 11、20 显示 Plane_Clip_3_1、Wing_Clip_2_1。
+/// 以 &gt; Clip16 判断翅膀。
 /// 36..41 是现金转盘的六种奖励（CashTurnTablePanel 随机 36..41）。
 /// </summary>
 public enum PropType
