@@ -93,7 +93,7 @@
             sTime += 0.15f;
             titleGoData.transform.localScale = Vector2.zero;
             titleGoData.transform.DOScale(titleGoData.GetOriScale(), 0.38f).SetEase(Ease.OutBack).SetDelay(sTime);
-            float delayTime1 = sTime;
+            float itemDelay = sTime;
             // All items are hidden first so none appears before its own delay.
             for (int i = 0; i < cashLotteryItems.Count; i++)
             {
@@ -102,8 +102,8 @@
             // Items start 0.055 s apart, so item n starts at 0.15 + 0.055n s.
             for (int i = 0; i < cashLotteryItems.Count; i++)
             {
-                cashLotteryItems[i].ShowAnim(delayTime1);
-                delayTime1 += 0.055f;
+                cashLotteryItems[i].ShowAnim(itemDelay);
+                itemDelay += 0.055f;
             }
         }
 
@@ -332,13 +332,13 @@
         {
             int useCount = SingletonBase<PlayerCashTurnTableData>.Instance.UselotteryCount;
             int totalCount = SingletonBase<PlayerCashTurnTableData>.Instance.LotteryTotalCount;
-            int curCount = totalCount - useCount;
+            int leftCount = totalCount - useCount;
             if (useCount < 11)
             {
                 // Reports the 1-based number of the spin being tried.
                 CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Turntable_Click,"Count",(useCount+1).ToString());
             }
-            if (useCount >= 11 || curCount <= 0)
+            if (useCount >= 11 || leftCount <= 0)
             {
                 // Being past the cap takes priority over an empty count, and shows the tips panel
                 // without the ad option.
@@ -348,7 +348,7 @@
                     CashTurnTimeOutTipsPanel.Instance.InitData(false);
                     return;
                 }
-                if (curCount <= 0)
+                if (leftCount <= 0)
                 {
                     UIManager.Instance.ShowPanel(PanelType.CashTurnTimeOutTipsPanel, null);
                     CashTurnTimeOutTipsPanel.Instance.InitData(true);

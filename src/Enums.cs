@@ -2,9 +2,8 @@
 
 /// <summary>
 /// 道具 / 货币 id。值即 PropTypeData 表的 id（PropTypeData 以 (int)PropType 取行）。
-/// 1..4 是玩家库存货币（TurnTableMgr 只把 1..4 加入库存）。
-/// Coin 是跑酷中拾取的能量币，与 Energy 同值（Section 以
-/// (int)PropType.Coin 认出金币道具）。
+/// 1..4 是玩家库存货币（TurnTableMgr 只把 1..4 加入库存）。Coin 是跑酷中拾取的能量币，
+/// 与 Energy 同值（Section 以 (int)PropType.Coin 认出金币道具）。
 /// 5..25 是装备碎片，值即 EquipClipData 的碎片 id：5..16 为飞机碎片（4 架 × 3 片），
 /// 17..25 为翅膀碎片（3 个 × 3 片）；OpenTreasurePanel 以 Ice..Clip20（最后一片）判断碎片、
 /// 以 &gt; Clip16 判断翅膀。
